@@ -1,0 +1,13 @@
+using UnityEngine;
+public class UIButtonSpawner : MonoBehaviour
+{
+    public GameObject objectToSpawn;
+    public void StartDragging()
+    {
+        if (objectToSpawn)
+        {
+            var gObject = Instantiate(objectToSpawn);
+            gObject.transform.position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GameTutorial : MonoBehaviour {
+	protected virtual void OnEnable () {
+	}
+
+	public virtual void MarkAsFinished () {
+
+	}
+}

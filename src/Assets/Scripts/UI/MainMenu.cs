@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MainMenu : PersistentManager<MainMenu> {
+
+    public static bool returnToMap;
+    public static MapScreenType targetMapType = MapScreenType.Classic;
+
+    public static void SetTargetMapToOpenAfterLoad(MapScreenType mapType) {
+        returnToMap = true;
+        targetMapType = mapType;
+    }
+
+    public void StartGame() {
+        PersistentManager<MenusManager>.findSelf.OnPlayButtonClicked ();
+    }
+
+	public void OnShopButtonClicked() {
+		PersistentManager<MenusManager>.findSelf.OpenShop ();
+	}
+
+    void OnEnable() {
+        LevelManager.runningFromEditor = false;
+        if (returnToMap) {
+            if (targetMapType == MapScreenType.Classic)
+                PersistentManager<MenusManager>.findSelf.SlideToMapInstant ();
+            else if (targetMapType == MapScreenType.XMass)
+                PersistentManager<MenusManager>.findSelf.OpenXMassMapPanel ();
+            else if (targetMapType == MapScreenType.Stars)
+                PersistentManager<MenusManager>.findSelf.OpenStarsMapPanel ();
+            else if (targetMapType == MapScreenType.GameModes)
+                PersistentManager<MenusManager>.findSelf.gameModesPanel.gameObject.SetActive(true);
+        }
+    }
+}

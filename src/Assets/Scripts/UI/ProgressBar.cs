@@ -1,0 +1,29 @@
+using System.Collections;
+using UnityEngine;
+
+public class ProgressBar : MonoBehaviour {
+
+    public RectTransform filler;
+
+    public float maxLen = 520f;
+    public float valueChangeTime = 0.15f;
+
+    IEnumerator ChangeValue(Vector2 target) {
+        yield break;
+    }
+    
+    public virtual void SetValue(float valuePCT, bool instant = false) {
+        float maxWidth = ((RectTransform)transform).rect.width;
+        float maxHeight = ((RectTransform)transform).rect.height;
+
+        float targetValue = maxWidth * valuePCT / 100f;
+
+        if (instant) {
+            StopAllCoroutines ();
+            filler.sizeDelta = new Vector2 (targetValue, maxHeight);
+        } else {
+            StopAllCoroutines ();
+            StartCoroutine(ChangeValue(new Vector2(targetValue, maxHeight)));
+        }
+    }
+}

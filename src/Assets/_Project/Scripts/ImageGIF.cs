@@ -1,0 +1,29 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ImageGIF : MonoBehaviour {
+
+ 
+	public Image targetGraphic;	
+	
+	public Sprite[] frames;
+		
+	public int frameRate=2;
+	
+	int currentFrame;
+ 
+	IEnumerator Animate(){
+		while(true){
+			targetGraphic.SetNativeSize();
+			targetGraphic.sprite= frames[currentFrame];
+			yield return new WaitForSeconds(1f/frameRate);
+			currentFrame = (currentFrame +1)%frames.Length;
+		}
+	}
+ 
+	void OnEnable(){
+		StopAllCoroutines ();
+		StartCoroutine(Animate());		
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public class RotationWidget_Accept : MonoBehaviour
+{
+	public RotationWidget rotationWidget;
+
+	void OnMouseDown()
+	{
+		rotationWidget.Accept();
+	}
+}

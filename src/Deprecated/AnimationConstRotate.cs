@@ -1,0 +1,26 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+/// <summary>
+/// Animation component. Attach to a root game object of any prefab
+/// and customize the options in the Inspector to your liking.
+/// </summary>
+public class AnimationConstRotate : GenericAnimation
+{
+	[Header("Rotation Options")]
+	public float speed = 30;
+
+	protected override IEnumerator Animation (float normalizedTime)
+	{
+		while (true)
+		{
+			transform.Rotate(0f, 0f, speed * Time.deltaTime);
+			yield return null;
+		}
+	}
+
+
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public class TouchRotator : MonoBehaviour
+{
+	void Start () {
+
+	}
+	void Update () {
+
+	}
+}

@@ -1,0 +1,24 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AnimationTranslate : GenericAnimation {
+	private Vector2 basePosition = Vector3.zero;
+	public float duration = 1f;
+	public Vector2 targetPosition = new Vector3(0, 200);
+
+	protected override void OnEnable() {
+		basePosition = (transform as RectTransform).anchoredPosition;
+		base.OnEnable();
+	}
+
+	protected override IEnumerator Animation(float normalizedTime) {
+		float time = 0;
+		while (time < duration) {
+			time = Mathf.MoveTowards(time, duration, Time.deltaTime);
+			(transform as RectTransform).localPosition = Vector3.Lerp(basePosition, (basePosition + targetPosition), time / duration);
+			yield return null;
+		}
+	}
+}

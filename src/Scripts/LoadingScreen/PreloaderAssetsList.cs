@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class PreloaderAssetsList : ScriptableObject {
+	public string[] list;
+}

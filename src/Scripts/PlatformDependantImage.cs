@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PlatformDependantImage : MonoBehaviour
+{
+	public Image targetImage;
+	public Sprite iOS;
+	public Sprite android;
+
+	private void OnEnable() {
+		targetImage.sprite = android;
+		targetImage.SetNativeSize();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class SceneObjectsContainer : MonoBehaviour {
+
+	public List<SceneObjectEntry> objects = new List<SceneObjectEntry>();
+}

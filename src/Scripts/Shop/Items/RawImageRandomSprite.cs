@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RawImageRandomSprite : MonoBehaviour {
+
+	public Texture2D[] textures;
+
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MatchSizeWithChildren : MonoBehaviour
+{
+	void Start ()
+    {
+		
+	}
+	
+	void Update ()
+    {
+	
+	}
+}
