@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using CodeStage.AntiCheat.ObscuredTypes;
 
 public class LevelManager : PersistentManager<LevelManager>
 {	
@@ -170,7 +171,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		if(GameUI.findSelf) {
 			GameUI.self.objectsBar.Clear();
 
-			List<DragableObjectEntry> dragableObjects = level.GetDragableObjects();
+			DragableObjectEntry[] dragableObjects = level.GetDragableObjects();
 			foreach(DragableObjectEntry dragableObj in dragableObjects) {
 				if(dragableObj.uiHandle != null) {
 					ObjectUIHandle handle = Instantiate(dragableObj.uiHandle) as ObjectUIHandle;
@@ -606,7 +607,7 @@ public class LevelManager : PersistentManager<LevelManager>
 				} else {
 					string currentMapName = jsonlevels[index].name;
 					GameWorld currentWorld = FindGameWorldByMapName(currentMapName);
-					ShopManager.ShowPopup_NotEnoughStars(currentWorld, GameManager.GetTotalStarsCount());
+					ShopManager.ShowPopup_NotEnoughStars(currentWorld, GameManager.GetTotalStarsCount(), true);
 				}
 			} else {
 				print(string.Format("cant load next level, is not the same type! map1={0} map2={1}", level.name, jsonlevels[index].name));

@@ -54,7 +54,7 @@ public class EndlessRevivePopup : MonoBehaviour
 			if (OnReviveResolved != null) {
 				OnReviveResolved(true);
 			}
-		})) {
+		}, null)) {
 			StopAllCoroutines();
 		}
 	}

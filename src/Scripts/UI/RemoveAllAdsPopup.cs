@@ -40,7 +40,7 @@ public class RemoveAllAdsPopup : ManagedWindow
 		base.OnDisable();
 
 		if (PersistentManager<AdsManager>.findSelf) {
-			PersistentManager<AdsManager>.findSelf.ShowInterstitial();
+			PersistentManager<AdsManager>.findSelf.ShowInterstitial(null, null);
 		}
 	}
 }

@@ -23,3 +23,33 @@ using System;
         return scale;
     }
 }
+
+public class ObjectUIHandle : MonoBehaviour
+{
+    public SubstanceType substance;
+    public bool isRound;
+    public float createObjectScale = 1f;
+    public Vector4 myCustomBlockColor = new Vector4(0f, 0f, 0f, 0f);
+
+    [Header("References")]
+    public UIOnDragInstantiateDragableObject dragInstantiate;
+    public SVGImporter.SVGImage svgModel;
+    public SVGImporter.SVGImage substanceIcon;
+
+    public void Initialize()
+    {
+        // block colour from the palette, shown on the handle's model
+        myCustomBlockColor = PersistentManager<SubstanceManager>.self.customBlocksColorPalette.GetNextRandomColor();
+
+        Material mat = Instantiate(PersistentManager<SubstanceManager>.self.customBlocksMaterialUI) as Material;
+        mat.SetVector("colorPaletteUV", myCustomBlockColor);
+        svgModel.material = mat;
+
+        substanceIcon.vectorGraphics = SubstanceManager.substanceIconMappings[substance];
+
+        // parameters of the block created from this handle
+        dragInstantiate.uiHandle = this;
+        dragInstantiate.createdObjectScale = createObjectScale;
+        dragInstantiate.myCustomBlockColor = myCustomBlockColor;
+    }
+}

@@ -38,7 +38,7 @@ public class Hint : MonoBehaviour {
     }
 
     public void OnHintButtonClicked() {
-        if (GameManager.RemoveHint ()) {
+        if (GameManager.RemoveHint (1)) {
             PersistentManager<LevelManager>.findSelf.hintContent.gameObject.SetActive (true);
             gameObject.SetActive(false);
         } else {

@@ -16,7 +16,7 @@ public class SkipLevelUnlockWorld : MonoBehaviour {
 
 	public void OnBuyButtonClicked() {
 		if (GameManager.RemoveDiamonds(ShopManager.findSelf.worldUnlockCost)) {
-			GameManager.UnlockWorld(targetWorld, doSave: true, doEvent: true, allMaps: true);
+			GameManager.UnlockWorld(targetWorld, true, true, true);
 			gameObject.SetActive(false);
 			GameWorld world = LevelManager.GetGameWorld (targetWorld);
 			if (world != null && autoLoad) {

@@ -97,14 +97,14 @@ public class MapLevelWidget : MonoBehaviour
     IEnumerator LoadingCoordinator()
     {
         yield return new WaitForSeconds(0.5f);
-        SoundManager.PlayRandomSoundVariation("01_click");
+        SoundManager.PlayRandomSoundVariation("01_click", 1, 3);
     }
 
     public void OnButtonClicked()
     {
         if (GameManager.IsLevelUnlocked(this.name))
         {
-            SoundManager.PlayRandomSoundVariation("01_click");
+            SoundManager.PlayRandomSoundVariation("01_click", 1, 3);
 
             if (isLoading == true)
                 return;
@@ -124,7 +124,7 @@ public class MapLevelWidget : MonoBehaviour
             var gameWorld = LevelManager.FindGameWorldByMapName(this.name);
             if(gameWorld != null)
             {
-                ShopManager.ShowPopup_UnlockLevel(this.name);
+                ShopManager.ShowPopup_UnlockLevel(this.name, false);
             }
         }
     }

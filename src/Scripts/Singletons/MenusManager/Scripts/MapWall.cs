@@ -27,6 +27,6 @@ public class MapWall : MonoBehaviour
 
     public void OnButtonClicked()
     {
-        ShopManager.ShowPopup_NotEnoughStars(gameWorld, GameManager.GetTotalStarsCount());
+        ShopManager.ShowPopup_NotEnoughStars(gameWorld, GameManager.GetTotalStarsCount(), false);
     }
 }

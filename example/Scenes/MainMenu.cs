@@ -1,0 +1,7 @@
+// Scene 1, "MainMenu".
+using UnityEngine;
+
+public static partial class Host
+{
+    static void BuildMainMenu() { }
+}

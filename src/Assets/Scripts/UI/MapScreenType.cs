@@ -1,0 +1,7 @@
+public enum MapScreenType
+{
+    Classic,
+    XMass,
+    Stars,
+    GameModes
+}

@@ -1,0 +1,6 @@
+public enum SpriteState
+{
+    Normal,
+    Damaged,
+    Destroyed
+}

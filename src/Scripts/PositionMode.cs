@@ -1,0 +1,5 @@
+public enum PositionMode
+{
+    NORMALIZED,
+    PIXEL
+}

@@ -1,0 +1,7 @@
+public enum WatermarkLocation
+{
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight
+}

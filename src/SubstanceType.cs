@@ -1,0 +1,10 @@
+public enum SubstanceType
+{
+    None,
+    Fire,
+    Glass,
+    Magnetic,
+    Metal,
+    Nitro,
+    Wood
+}

@@ -1,0 +1,84 @@
+// Stand-in for Google Mobile Ads / AdMob (GoogleMobileAds.Api): ads load at once, show at once and close at once;
+// a rewarded video is always watched to the end.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static void Initialize(string appId) { }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message;
+    }
+
+    public class Reward : EventArgs
+    {
+    }
+
+    public class InterstitialAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        bool loaded;
+
+        public InterstitialAd(string adUnitId) { }
+
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+        public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        bool loaded;
+
+        RewardBasedVideoAd() { }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            loaded = true;
+            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
+            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+        }
+    }
+}

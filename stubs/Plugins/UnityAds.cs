@@ -1,0 +1,28 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): ready as soon as it is initialised; Show plays the ad
+// to the end at once (ShowResult.Finished).
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+    }
+
+    public static class Advertisement
+    {
+        public static bool isInitialized { get; private set; }
+
+        public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
+
+        public static bool IsReady(string placementId) { return isInitialized; }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(result);
+        }
+    }
+}
