@@ -95,6 +95,9 @@ public class MainMenuGameModesPanel : MonoBehaviour {
 
     public void OnMasterButtonClicked() {
         if(GameManager.IsMasterModeUnlocked()) {
+            MapsManager.findSelf.useMasterMode = true;
+            MapsManager.findSelf.scrollerEndless.gameObject.SetActive(true);
+            OnClassicButtonClicked();
         }
         else {
             ShopManager.ShowPopup_UnlockMasterMode();
