@@ -1,4 +1,4 @@
-// Progress: the popups ShopManager opens (scene 0, under its popups canvas), the hint pack, widget and content, the X-Mas maps panel and MapsManager's master regions (scene 1).
+// Progress: the popups ShopManager opens and GameManager's hint pack (scene 0), the X-Mas maps panel and MapsManager's master regions (scene 1).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -9,7 +9,7 @@ public static partial class Host
 {
     static Text PopupText(string name, Transform parent, string text = "") { var t = AddUI<Text>(name, parent); t.text = text; return t; }
     static Button PopupButton(string name, Transform parent, UnityAction onClick) { var b = AddUI<Button>(name, parent); b.onClick.AddListener(onClick); return b; }
-    static T Popup<T>(Transform root) where T : Component
+    static T ProgressPopup<T>(Transform root) where T : Component
     {
         var p = AddUI<T>(typeof(T).Name, root);
         p.gameObject.SetActive(false);
@@ -21,9 +21,8 @@ public static partial class Host
     public static void BuildPopups(ShopManager shop, GameManager game)
     {
         Transform root = shop.popupsCanvas.transform;
-        var shared = UI("SharedWidgets", root);
 
-        var ood = shop.outOfDiamondsPopup = Popup<OutOfDiamondsPopup>(root);
+        var ood = shop.outOfDiamondsPopup = ProgressPopup<OutOfDiamondsPopup>(root);
         ood.cost0300 = PopupText("Cost0300", ood.transform); ood.cost1000 = PopupText("Cost1000", ood.transform); ood.cost3000 = PopupText("Cost3000", ood.transform);
         PopupButton("Buy0300", ood.transform, ood.BuyDiamonds0300); PopupButton("Buy1000", ood.transform, ood.BuyDiamonds1000); PopupButton("Buy3000", ood.transform, ood.BuyDiamonds3000);
         ood.freeDiamondsButton = AddUI<GetFreeDiamondsButton>("FreeDiamonds", ood.transform);
@@ -31,25 +30,19 @@ public static partial class Host
         ood.freeDiamondsButton.icon = UI("Icon", ood.freeDiamondsButton.transform);
         ood.freeDiamondsButton.gameObject.AddComponent<Button>().onClick.AddListener(ood.OnFreeDiamondsClicked);
 
-        var buy = shop.buyItemPopup = Popup<BuyItemPopup>(root);
-        buy.costText = PopupText("Cost", buy.transform); buy.itemNameText = PopupText("ItemName", buy.transform);
-        buy.sharedWidgets = shared; buy.outOfDiamondsPopup = ood.gameObject;
-        buy.itemAnchor = (RectTransform)UI("ItemAnchor", buy.transform).transform;
-        PopupButton("Buy", buy.transform, buy.OnBuyItemClicked);
-
-        var level = shop.unlockLevelPopup = Popup<UnlockLevelPopup>(root);
+        var level = shop.unlockLevelPopup = ProgressPopup<UnlockLevelPopup>(root);
         level.levelNameText = PopupText("LevelName", level.transform); level.costText = PopupText("Cost", level.transform);
         PopupButton("Buy", level.transform, level.OnBuyButtonClicked);
 
-        var stars = shop.notEnoughStarsPopup = Popup<NotEnoughStarsPopup>(root);
+        var stars = shop.notEnoughStarsPopup = ProgressPopup<NotEnoughStarsPopup>(root);
         stars.worldNameText = PopupText("WorldName", stars.transform); stars.progressText = PopupText("Progress", stars.transform); stars.costText = PopupText("Cost", stars.transform);
         PopupButton("Buy", stars.transform, stars.OnBuyButtonClicked);
 
-        var skip = shop.skipLevelUnlockWorldPopup = Popup<SkipLevelUnlockWorld>(root);
+        var skip = shop.skipLevelUnlockWorldPopup = ProgressPopup<SkipLevelUnlockWorld>(root);
         skip.worldNameText = PopupText("WorldName", skip.transform);
         PopupButton("Buy", skip.transform, skip.OnBuyButtonClicked);
 
-        var master = shop.unlockMasterMode = Popup<UnlockMasterModePopup>(root);
+        var master = shop.unlockMasterMode = ProgressPopup<UnlockMasterModePopup>(root);
         master.costText = PopupText("Cost", master.transform, game.masterModeDiamondsCost.ToString());
         PopupButton("Unlock", master.transform, master.OnUnlockButtonClicked);
 
@@ -59,24 +52,6 @@ public static partial class Host
             var h = r.AddComponent<HintItem>();
             h.shopName = "3 HINTS"; h.hintsCount = 3; h.shopDiamondsCost = 100;
         }).GetComponent<HintItem>();
-    }
-
-    /// <summary>LevelManager's hint template: the solution shown over the level (LevelManager.Load fills itemsContainer).</summary>
-    public static HintContent HintContentPrefab() => EngineHost.BuildPrefab("HintContent", r =>
-    {
-        var h = r.AddComponent<HintContent>();
-        h.canvas = r.AddComponent<Canvas>();
-        h.background = Obj("Background", r.transform).transform;
-        h.itemsContainer = Obj("Items", r.transform).transform;
-    }).GetComponent<HintContent>();
-
-    /// <summary>Scene 2: GameUI's hint widget, the hint button with the hints count.</summary>
-    public static GameObject BuildHintWidget(Transform parent)
-    {
-        var h = AddUI<Hint>("HintWidget", parent);
-        h.countText = PopupText("Count", h.transform);
-        h.gameObject.AddComponent<Button>().onClick.AddListener(h.OnHintButtonClicked);
-        return h.gameObject;
     }
 
     /// <summary>Scene 1: the X-Mas maps panel beside the game-modes panel, its map buttons made from a CollectionMapButton prefab.</summary>
