@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -6,12 +10,39 @@ using Xunit;
 /// <summary>Each test starts the engine afresh through the example's host, on a prefs file of its own.</summary>
 public static class TestHost
 {
-    public static void Fresh() => Host.Setup(Path.GetTempFileName());
+    /// <summary>A fresh engine, as a new process on a new device: the game's static fields at their initial values,
+    /// an empty cloud store, a new prefs file.</summary>
+    public static void Fresh(string prefsFile = null)
+    {
+        var types = typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && !t.Name.StartsWith("<")).ToList();
+        types.AddRange(types.SelectMany(t => Bases(t)).Where(t => t.IsGenericType && !t.ContainsGenericParameters).Distinct().ToList());
+        foreach (Type t in types)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (t.TypeInitializer != null) Rerun(t.TypeInitializer);
+        }
+        var cloud = VoxelBusters.NativePlugins.NPBinding.CloudServices;
+        ((System.Collections.IDictionary)cloud.GetType().GetField("store", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cloud)).Clear();
+        Host.Setup(prefsFile ?? Path.GetTempFileName());
+    }
+
+    // Runs a static constructor again (ConstructorInfo.Invoke does not once the type is initialised).
+    static void Rerun(ConstructorInfo cctor)
+    {
+        var m = new DynamicMethod("cctor", null, Type.EmptyTypes, typeof(GameManager).Module, true);
+        ILGenerator il = m.GetILGenerator();
+        il.Emit(OpCodes.Call, cctor);
+        il.Emit(OpCodes.Ret);
+        ((Action)m.CreateDelegate(typeof(Action)))();
+    }
+
+    static System.Collections.Generic.IEnumerable<Type> Bases(Type t) { for (t = t.BaseType; t != null; t = t.BaseType) yield return t; }
 
     /// <summary>Boots scene 0 and steps until the main menu is loaded and initialised.</summary>
-    public static void BootToMainMenu()
+    public static void BootToMainMenu(string prefsFile = null)
     {
-        Fresh();
+        Fresh(prefsFile);
         Host.Boot();
         Assert.True(Host.StepUntil(() => Host.ActiveScene == "MainMenu" && MapsManager.findSelf != null, 60));
         UnityEngine.EngineHost.Run(1);

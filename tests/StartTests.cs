@@ -1,0 +1,100 @@
+// Jobs 1 and 2: the start (scene 0 to the main menu) and the main menu with its game-modes panel and the back key.
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    static void Press(KeyCode key) { Input.SetKey(key, true); EngineHost.Step(); Input.SetKey(key, false); EngineHost.Step(); }
+
+    static List<string> Logged(System.Action run)
+    {
+        var log = new List<string>();
+        Application.LogCallback add = (text, trace, type) => log.Add(text);
+        Application.logMessageReceived += add;
+        try { run(); } finally { Application.logMessageReceived -= add; }
+        return log;
+    }
+
+    [Fact]
+    public void TheStartInitialisesTheProgressOnTheFirstRunAndCountsEveryRun()
+    {
+        string prefs = Path.GetTempFileName();
+        var log = Logged(() => TestHost.BootToMainMenu(prefs));
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.Contains("FIRST GAME RUN INITIALIZATION", log);
+        Assert.DoesNotContain(log, l => l.Contains("EXCEPTION DURING MANAGER INITIALIZATION"));
+        Assert.Equal(Application.version, PlayerPrefs.GetString("APP_VERSION"));
+        foreach (string key in new[] { "WORLD_UNLOCKED_World01", "LEVEL_UNLOCKED_01", "LEVEL_UNLOCKED_sm_00", "LEVEL_UNLOCKED_mm_01", "LEVEL_UNLOCKED_xms_01" })
+            Assert.Equal(1, PlayerPrefs.GetInt(key));
+        Assert.Equal(0, PlayerPrefs.GetInt("WORLD_UNLOCKED_World02"));
+        GameManager gm = GameManager.self;
+        foreach (PurchaseableItem item in new PurchaseableItem[] { gm.przecinaki[0], gm.musicItems[0] })
+            Assert.True(GameManager.IsItemUnlocked(item.shopID) && GameManager.IsItemSelected(item.shopID));
+        Assert.False(GameManager.IsItemUnlocked(gm.przecinaki[1].shopID));
+        Assert.Equal(1, GameManager.GetHintsCount());
+        Assert.True(SoundManager.self.musicSource.isPlaying);
+        Assert.Same(gm.musicItems[0].clip, SoundManager.self.musicSource.clip);
+
+        // the next run on the same prefs: one launch more, no starter pack again
+        int launches = PlayerPrefs.GetInt("GAME_STAT_LAUNCH_COUNT");
+        GameManager.SetHintsCount(0);
+        log = Logged(() => TestHost.BootToMainMenu(prefs));
+        Assert.Contains("Game launched " + (launches + 1) + " times", log);
+        Assert.Equal(launches + 1, PlayerPrefs.GetInt("GAME_STAT_LAUNCH_COUNT"));
+        Assert.Equal(0, GameManager.GetHintsCount());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheMainMenuOpensTheGameModesAndTheMapsAndTheBackKeyClosesTheNewestWindow()
+    {
+        TestHost.BootToMainMenu();
+        MenusManager mm = MenusManager.self;
+        MainMenuGameModesPanel modes = mm.gameModesPanel;
+        MainMenu.findSelf.StartGame();
+        Assert.True(modes.gameObject.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("UP1_GAME_MODES_BUTTON_NEW"));
+        Assert.Equal(new[] { "O/5", "BEST: O", "O/6", "" }, new[] { modes.classicModeMapsFinished.text, modes.endlessModeMapsFinished.text, modes.starsModeMapsFinished.text, modes.xmassModeMapsFinished.text });
+        Assert.True(modes.masterUnlockInfo.activeSelf && modes.xmassUnlockInfo.activeSelf);
+        modes.OnReturnButtonClicked();
+
+        mm.GoToClassicMaps();
+        EngineHost.Run(1);
+        Assert.True(mm.mapWindow.gameObject.activeSelf && mm.home.activeSelf && !mm.settings.activeSelf);
+        Assert.Equal((Vector2)mm.targetMainMenuPosition_In, mm.mainMenu.anchoredPosition);
+        mm.OnHomeButtonClick();
+        EngineHost.Run(1);
+        Assert.True(mm.settings.activeSelf && !mm.home.activeSelf);
+        Assert.Equal((Vector2)mm.targetMainMenuPosition_Out, mm.mainMenu.anchoredPosition);
+
+        // back key: the newest open window closes first; with none open the app goes to the background
+        mm.OnNoAdsButtonClicked();
+        ShopManager.ShowPopup_RateThisApp();
+        GameObject noAds = ShopManager.self.noAdsPopup.gameObject, rate = ShopManager.self.rateThisAppPopup.gameObject;
+        Assert.True(noAds.activeSelf && rate.activeSelf);
+        Press(KeyCode.Escape);
+        Assert.True(noAds.activeSelf && !rate.activeSelf);
+        Press(KeyCode.Escape);
+        Assert.False(noAds.activeSelf);
+        Assert.Contains("Android call: moveTaskToBack", Logged(() => Press(KeyCode.Escape)));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheGameModesLabelsShowTheProgress()
+    {
+        TestHost.BootToMainMenu();
+        GameManager.SetLevelFinished("01");
+        GameManager.SetLevelFinished("02");
+        GameManager.SetEndlessModeTopBlocks(12);
+        GameManager.SetLevelStarsRecord("sm_00", 2);
+        GameManager.SetLevelStarsRecord("sm_01", 3); // locked: not counted
+        foreach (string map in new[] { "01", "02", "03", "04" }) GameManager.SetLevelStarsRecord(map, 3);
+        MenusManager.self.OnGameModesButtonClicked();
+        MainMenuGameModesPanel modes = MenusManager.self.gameModesPanel;
+        Assert.Equal(new[] { "2/5", "BEST: 12", "2/6", "O/1" }, new[] { modes.classicModeMapsFinished.text, modes.endlessModeMapsFinished.text, modes.starsModeMapsFinished.text, modes.xmassModeMapsFinished.text });
+        Assert.False(modes.xmassUnlockInfo.activeSelf);
+    }
+}
