@@ -38,6 +38,7 @@ public static partial class Host
         settings.screenshotX = UI("ScreenshotX", settings.transform);
         settings.loadingCloudDataIndicator = Inactive(UI("LoadingCloudData", settings.transform));
         settings.loadingCloudDataFailedIndicator = Inactive(UI("LoadingCloudDataFailed", settings.transform));
+        Btn("SettingsButton", mm.settings.transform, () => settings.gameObject.SetActive(true));
 
         var maps = AddUI<MapsManager>("Maps", m);
         mm.maps = (RectTransform)maps.transform;
