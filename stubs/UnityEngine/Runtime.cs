@@ -93,6 +93,17 @@ namespace UnityEngine
             finally { SceneManager.creatingIn = before; }
         }
 
+        // As Unity's SendMouseEvents (before Update): a left press sends OnMouseDown to the object of the nearest 2D collider
+        // under the mouse (its body's object if it has a Rigidbody2D).
+        static void SendMouseEvents()
+        {
+            if (!Input.GetMouseButtonDown(0) || !(Camera.main is Camera cam)) return;
+            Collider2D hit = Physics2D.OverlapPointAll(cam.ScreenToWorldPoint(Input.mousePosition), cam.cullingMask & Physics2D.DefaultRaycastLayers).OrderBy(c => c.transform.position.z).FirstOrDefault();
+            if (hit == null) return;
+            GameObject target = hit.attachedRigidbody != null ? hit.attachedRigidbody.gameObject : hit.gameObject;
+            foreach (MonoBehaviour b in target.GetComponents<MonoBehaviour>()) Send(b, "OnMouseDown");
+        }
+
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Step(float dt = 1 / 60f)
         {
@@ -115,6 +126,7 @@ namespace UnityEngine
                 Resume(c => c.wait is WaitForFixedUpdate);
                 Time.inFixed = false;
             }
+            SendMouseEvents();
             foreach (MonoBehaviour b in Active()) if (Runs(b) && b.started) Send(b, "Update");
             Resume(c => c.frame < Time.frameCount && IsReady(c));
             foreach (MonoBehaviour b in Active()) if (Runs(b) && b.started) Send(b, "LateUpdate");
@@ -153,6 +165,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets every scene, asset and coroutine (a fresh engine, for the next test).</summary>
         public static void Reset()
         {
+            foreach (MonoBehaviour b in behaviours.ToArray()) if (b.onEnableCalled && !b.destroyed) { b.onEnableCalled = false; Send(b, "OnDisable"); } // unsubscribes static events, as on quit
             foreach (GameObject g in GameObject.live.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); Exceptions.Clear();
             SceneManager.Reset(); Resources.registered.Clear(); Input.Reset();
