@@ -167,7 +167,7 @@ public class Dragable : MonoBehaviour {
 		// This is checked in FixedUpdate so no delay is created
 		if (Inputs.touchCount > 0 && isDragging == false)
 			{
-				var touch = Input.GetTouch(0);
+				var touch = Inputs.touches[0];
 				if (touch.phase == TouchPhase.Began && dragHandle.Contains(Camera.main.ScreenToWorldPoint(touch.position)))
 				{
 					movingFingerID = touch.fingerId;
