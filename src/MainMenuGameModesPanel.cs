@@ -95,8 +95,6 @@ public class MainMenuGameModesPanel : MonoBehaviour {
 
     public void OnMasterButtonClicked() {
         if(GameManager.IsMasterModeUnlocked()) {
-            MapsManager.findSelf.useMasterMode = true;
-            MapsManager.findSelf.scrollerEndless.gameObject.SetActive(true);
             OnClassicButtonClicked();
         }
         else {

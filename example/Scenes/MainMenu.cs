@@ -60,6 +60,7 @@ public static partial class Host
         modes.xmassModePanel = Popup<XMassModeMapsPanel>(m);
         modes.xmassModePanel.modesPanel = modes;
         modes.xmassModePanel.mapsRoot = UI("Maps", modes.xmassModePanel.transform).transform;
+        BuildXMassPanel(modes.xmassModePanel);
     }
 
     /// <summary>A button whose click the scene wires to a handler.</summary>

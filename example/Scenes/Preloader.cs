@@ -59,6 +59,7 @@ public static partial class Host
         pc.rigidbodyGroup = Add<Rigidbody2DGroup>("RigidbodyGroup", pc.transform);
         Add<TimeManager>("TimeManager", t);
         BuildShop(Add<ShopManager>("ShopManager", t));
+        BuildProgressPopups(t.GetComponentInChildren<ShopManager>(true), gm);
         Add<Purchaser>("Purchaser", t);
 
         var ads = gs.adsManager = Add<AdsManager>("AdsManager", t);

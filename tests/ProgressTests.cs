@@ -1,0 +1,113 @@
+// Jobs 8, 9 and 12: unlocking levels, worlds and master mode with diamonds, hints, the X-Mas and master maps.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ProgressTests
+{
+    static ShopManager Shop => ShopManager.self;
+
+    // The program's start on prefs that hold the given diamonds.
+    static void Start(int diamonds)
+    {
+        string prefs = Path.GetTempFileName();
+        TestHost.Fresh(prefs);
+        GameManager.SetDiamondsCount(diamonds);
+        TestHost.BootToMainMenu(prefs);
+    }
+
+    static bool Loaded(string level) => Host.StepUntil(() => Host.ActiveScene == "LevelLoader" && GameUI.self != null && LevelManager.self.loadedLevel == level);
+
+    [Fact]
+    public void ALockedMapIsBoughtFromItsWidgetAndThenLoads()
+    {
+        Start(1000);
+        var widget = MapsManager.self.regions[0].FindMapWidget("02");
+        int cost = Shop.GetCostForLevel("02");
+        widget.OnButtonClicked();
+        Assert.True(Shop.unlockLevelPopup.gameObject.activeSelf);
+        Assert.Equal(cost.ToString(), Shop.unlockLevelPopup.costText.text);
+        Shop.unlockLevelPopup.OnBuyButtonClicked();
+        Assert.Equal(1000 - cost, GameManager.GetDiamondsCount());
+        Assert.True(GameManager.IsLevelUnlocked("02"));
+        Assert.False(Shop.unlockLevelPopup.gameObject.activeSelf);
+        widget.OnButtonClicked();
+        Assert.True(Loaded("02"));
+    }
+
+    [Fact]
+    public void AWorldWallsPopupBuysTheWorld()
+    {
+        Start(600);
+        var wall = MapsManager.self.regions[1].wall;
+        Assert.True(wall.gameObject.activeSelf);
+        wall.OnButtonClicked();
+        Assert.Equal("0/6", Shop.notEnoughStarsPopup.progressText.text);
+        Shop.notEnoughStarsPopup.OnBuyButtonClicked();
+        Assert.Equal(100, GameManager.GetDiamondsCount());
+        Assert.True(GameManager.IsWorldUnlocked("World02") && GameManager.IsLevelUnlocked("04"));
+        Assert.False(wall.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MasterModeIsBoughtAndItsButtonLeadsToTheMasterMaps()
+    {
+        Start(3100);
+        MenusManager.self.OnGameModesButtonClicked();
+        var modes = MenusManager.self.gameModesPanel;
+        modes.OnMasterButtonClicked();
+        Assert.True(Shop.unlockMasterMode.gameObject.activeSelf);
+        Shop.unlockMasterMode.OnUnlockButtonClicked();
+        Assert.Equal(100, GameManager.GetDiamondsCount());
+        Assert.True(GameManager.IsMasterModeUnlocked());
+        Assert.False(modes.masterUnlockInfo.activeSelf);
+        modes.OnMasterButtonClicked();
+        EngineHost.Run(1);
+        Assert.False(modes.gameObject.activeSelf);
+        Assert.True(MenusManager.self.mapWindow.gameObject.activeSelf);
+        var widget = MapsManager.self.regionsEndless[0].FindMapWidget("mm_01");
+        Assert.NotSame(widget.lockedSprite, widget.image.sprite);
+        widget.OnButtonClicked();
+        Assert.True(Loaded("mm_01"));
+    }
+
+    [Fact]
+    public void TooFewDiamondsOpenTheOutOfDiamondsPopupAndUnlockNothing()
+    {
+        Start(50);
+        MapsManager.self.regions[0].FindMapWidget("02").OnButtonClicked();
+        Shop.unlockLevelPopup.OnBuyButtonClicked();
+        Assert.True(Shop.outOfDiamondsPopup.gameObject.activeSelf);
+        Assert.False(GameManager.IsLevelUnlocked("02"));
+        MenusManager.self.gameModesPanel.OnMasterButtonClicked();
+        Shop.unlockMasterMode.OnUnlockButtonClicked();
+        Assert.True(Shop.outOfDiamondsPopup.gameObject.activeSelf);
+        Assert.False(GameManager.IsMasterModeUnlocked());
+        Assert.Equal(50, GameManager.GetDiamondsCount());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ALevelCostsMoreTheFurtherItLiesPastTheLastUnlockedOne()
+    {
+        Start(0);
+        Assert.Equal(new[] { 100, 125, 175, 100, 100 }, new[] { "02", "03", "05", "xms_02", "sm_01" }.Select(Shop.GetCostForLevel));
+        GameManager.UnlockLevel("04");
+        Assert.Equal(100, Shop.GetCostForLevel("05"));
+    }
+
+    [Fact]
+    public void WorldsUnlockOnceTheStarsReachTheirRequirement()
+    {
+        Start(0);
+        GameManager.SetLevelStarsRecord("01", 3);
+        GameManager.SetLevelStarsRecord("02", 2);
+        GameManager.self.UnlockValidWorlds();
+        Assert.False(GameManager.IsWorldUnlocked("World02"));
+        GameManager.SetLevelStarsRecord("02", 3);
+        GameManager.self.UnlockValidWorlds();
+        Assert.True(GameManager.IsWorldUnlocked("World02") && GameManager.IsLevelUnlocked("04"));
+    }
+}
