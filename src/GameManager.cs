@@ -475,6 +475,7 @@ public class GameManager : PersistentManager<GameManager>
         {
             playerController = FindObjectOfType<PlayerController>();
             playerController.OnNewObjectConfirmed += OnNewObjectConfirmed;           
+            playerController.OnObjectReturned += OnObjectReturned;
         }
 
         UIOnDragInstantiate<DragableObject>.OnObjectCreated -= OnNewObjectCreated;
@@ -561,6 +562,13 @@ public class GameManager : PersistentManager<GameManager>
         }
     }
 
+    //a block taken back (rewind) is no longer confirmed
+    void OnObjectReturned(DragableObject dragable)
+    {
+        if (itemsConfirmed.Remove(dragable))
+            GameUI.self.progressBar.SetValue(((float)itemsConfirmed.Count / GameUI.self.objectsBar.GetObjectsCount() * 100.0f), false);
+    }
+
     DragableObject lastConfirmedObject;
 
     bool countdownCollision;
@@ -578,6 +586,7 @@ public class GameManager : PersistentManager<GameManager>
         if (playerController)
         {
             playerController.OnNewObjectConfirmed -= OnNewObjectConfirmed;
+            playerController.OnObjectReturned -= OnObjectReturned;
         }
 
         DragableObject.OnCollisionEnter -= OnDragableCollision;

@@ -9,7 +9,13 @@ public class ProgressBar : MonoBehaviour {
     public float valueChangeTime = 0.15f;
 
     IEnumerator ChangeValue(Vector2 target) {
-        yield break;
+        Vector2 start = filler.sizeDelta;
+        float time = 0;
+        while (time < valueChangeTime) {
+            time = Mathf.MoveTowards (time, valueChangeTime, Time.deltaTime);
+            filler.sizeDelta = Vector2.Lerp (start, target, time / valueChangeTime);
+            yield return null;
+        }
     }
     
     public virtual void SetValue(float valuePCT, bool instant = false) {

@@ -1,0 +1,200 @@
+// Playing a classic level (jobs 3-7) and the rules it rests on. Play holds the player's steps, for other tests to reuse.
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>A player's steps in scene "LevelLoader": load a map from the menu, drag a handle, tap, cut, land.</summary>
+public static class Play
+{
+    /// <summary>Boots to the main menu and presses the map's button (MapLevelWidget.OnButtonClicked); waits for the level.</summary>
+    public static void LoadMap(string map = "01")
+    {
+        TestHost.BootToMainMenu();
+        PersistentManager<MenusManager>.findSelf.GoToClassicMaps();
+        EngineHost.Run(0.5f);
+        Object.FindObjectsOfType<MapLevelWidget>().First(w => w.name == map).OnButtonClicked();
+        WaitForLevel(map);
+    }
+
+    public static void WaitForLevel(string map)
+    {
+        Assert.True(Host.StepUntil(() => Host.ActiveScene == "LevelLoader" && LevelManager.findSelf.loadedLevel == map && Handles.Length > 0));
+        EngineHost.Run(0.5f);
+    }
+
+    public static ObjectUIHandle[] Handles => GameUI.findSelf.objectsBar.objectsRoot.GetComponentsInChildren<ObjectUIHandle>(true);
+    public static Stand Stand => Object.FindObjectOfType<Stand>();
+    public static DragableObject Current => PersistentManager<PlayerController>.findSelf.GetCurrentDragableObject();
+
+    public static void Mouse(float x, float y, bool? pressed = null, float seconds = 0.05f)
+    {
+        Input.mousePosition = new Vector3(x, y);
+        if (pressed.HasValue) Input.SetKey(KeyCode.Mouse0, pressed.Value);
+        EngineHost.Run(seconds);
+    }
+
+    /// <summary>Presses the bar, drags down and lets UIOnDragInstantiate.OnBeginDrag create handle i's block; it follows the touch.</summary>
+    public static DragableObject Drag(int i)
+    {
+        Mouse(540, 1800, true);
+        Mouse(540, 1600);
+        Handles[i].dragInstantiate.OnBeginDrag(new PointerEventData(EventSystem.current));
+        Mouse(540, 1200);
+        return Current;
+    }
+
+    /// <summary>Lets go of the block, then taps twice elsewhere: TouchesManager's double tap makes RopeCutter cut the chain.</summary>
+    public static void ReleaseAndCut()
+    {
+        Mouse(540, 1200, false, 0.1f);
+        for (int i = 0; i < 2; i++) { Mouse(100, 300, true); Mouse(100, 300, false); }
+        EngineHost.Run(0.3f);
+    }
+
+    /// <summary>What the physics would deliver when a falling block lands on the stand.</summary>
+    public static void Land(DragableObject block)
+    {
+        EngineHost.Collide(block.GetComponent<Collider2D>(), Stand.GetComponent<Collider2D>());
+        EngineHost.Run(0.5f);
+    }
+
+    public static DragableObject Place(int i)
+    {
+        DragableObject block = Drag(i);
+        ReleaseAndCut();
+        Land(block);
+        return block;
+    }
+}
+
+public class PlayLevelTests
+{
+    [Fact]
+    public void AMapButtonLoadsTheLevelWithItsHandlesStandsAndHint()
+    {
+        Play.LoadMap("01");
+        var level = LevelManager.findSelf.jsonlevels.Find(l => l.name == "01");
+        Assert.Equal(level.dragableObjectEntries.Count, Play.Handles.Length);
+        Assert.All(Play.Handles, h => Assert.NotNull(h.dragInstantiate.objectToSpawn));
+        Assert.Equal(level.standEntries.Select(e => (Vector2)e.position), Object.FindObjectsOfType<Stand>().Select(s => (Vector2)s.transform.position));
+        HintContent hint = LevelManager.findSelf.hintContent;
+        Assert.False(hint.gameObject.activeSelf);
+        Assert.Equal(level.dragableObjectEntries.Count, hint.itemsContainer.childCount);
+        Assert.NotNull(GameObject.FindGameObjectWithTag("GROUND_LEVEL").GetComponent<DropDetector>());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ADraggedBlockFollowsTheTouchFallsWhenCutAndIsConfirmedWhenItLands()
+    {
+        Play.LoadMap("01");
+        DragableObject block = Play.Drag(0);
+        Assert.False(Play.Handles[0].gameObject.activeSelf);
+        Play.Mouse(700, 1000);
+        Assert.Equal((Vector2)InputUtility.ScreenToWorldPosZ0(new Vector2(700, 1000)), (Vector2)block.transform.position);
+        Play.ReleaseAndCut();
+        Assert.Null(Play.Current);
+        Assert.False(block.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.False(block.GetComponent<Collider2D>().isTrigger);
+        Play.Land(block);
+        Assert.Equal(0.5f * 520, GameUI.findSelf.progressBar.filler.sizeDelta.x, 1);
+        Assert.Equal(1, CameraColorChanger.self.backgroundImage.material.GetFloat("_Position"));
+        Assert.False(Play.Handles[0].gameObject.activeSelf);
+
+        GameUI.findSelf.OnRewindButtonClicked();
+        EngineHost.Run(0.5f);
+        Assert.False(block);
+        Assert.True(Play.Handles[0].gameObject.activeSelf);
+        Assert.Equal(0, GameUI.findSelf.progressBar.filler.sizeDelta.x, 1);
+
+        DragableObject again = Play.Drag(0);
+        Play.Mouse(540, 1850);
+        Play.Mouse(540, 1850, false, 0.5f);
+        Assert.False(again);
+        Assert.True(Play.Handles[0].gameObject.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ConfirmingEveryBlockWinsTheStarsAndDiamondsGameManagerComputed()
+    {
+        Play.LoadMap("01");
+        int diamonds = GameManager.GetDiamondsCount();
+        for (int i = 0; i < Play.Handles.Length; i++) Play.Place(i);
+        var screen = GameUI.findSelf.levelCompletedScreen.GetComponent<GameFinishedScreen_WellDone>();
+        Assert.True(Host.StepUntil(() => screen.gameObject.activeSelf && screen.newDiamondsText.gameObject.activeSelf, 20));
+        Assert.All(screen.stars, s => Assert.True(s.transform.GetChild(1).gameObject.activeSelf));
+        Assert.Equal("+1O", screen.newDiamondsText.text);
+        Assert.Equal(diamonds + 10, GameManager.GetDiamondsCount());
+        Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
+        Assert.True(GameManager.IsLevelFinished("01"));
+        Assert.True(GameManager.IsLevelUnlocked("02"));
+        Assert.False(GameUI.findSelf.levelFailedScreen.activeSelf);
+    }
+
+    [Fact]
+    public void ABlockTouchingTheGroundLosesTheLevel()
+    {
+        Play.LoadMap("01");
+        DragableObject block = Play.Drag(0);
+        Play.ReleaseAndCut();
+        EngineHost.Trigger(block.GetComponent<Collider2D>(), GameObject.FindGameObjectWithTag("GROUND_LEVEL").GetComponent<Collider2D>());
+        Assert.True(Host.StepUntil(() => GameUI.findSelf.levelFailedScreen.activeSelf, 3));
+        Assert.False(GameUI.findSelf.levelCompletedScreen.activeSelf);
+        Assert.Equal(2, GameManager.currentLevelTries);
+    }
+
+    [Fact]
+    public void NextRestartPauseAndSkipDoWhatGameUISays()
+    {
+        Play.LoadMap("01");
+        GameUI ui = GameUI.findSelf;
+        ui.OnPauseButtonClick();
+        Assert.Equal(0, Time.timeScale);
+        Assert.True(ui.pausePanel.activeSelf);
+        ui.OnResumeButtonClicked();
+        Assert.Equal(1, Time.timeScale);
+
+        ui.OnRestartLevelButtonClick();
+        Assert.True(Host.StepUntil(() => GameUI.findSelf != ui));
+        Play.WaitForLevel("01");
+
+        GameUI.findSelf.OnNextLevelButtonClick();
+        Play.WaitForLevel("02");
+        Assert.True(GameManager.IsLevelUnlocked("02"));
+
+        GameUI.findSelf.OnSkipButtonClicked();
+        EngineHost.Run(0.5f);
+        Assert.Equal("02", LevelManager.findSelf.loadedLevel);
+        Assert.True(ShopManager.self.unlockLevelPopup.gameObject.activeSelf);
+        GameManager.UnlockLevel("03");
+        GameUI.findSelf.OnSkipButtonClicked();
+        Play.WaitForLevel("03");
+    }
+
+    [Fact]
+    public void StarsAndDiamondsFollowTimeAndTheRecord()
+    {
+        Play.LoadMap("01");
+        var time = PersistentManager<TimeManager>.findSelf;
+        FieldInfo elapsed = typeof(TimeManager).GetField("curTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        int Stars(float t) { elapsed.SetValue(time, t); return time.GetCurrentStarsCount(); }
+        Assert.Equal(new[] { 4, 3, 2, 1 }, new[] { 10f, 30f, 50f, 70f }.Select(Stars));
+
+        MethodInfo resolve = typeof(GameManager).GetMethod("ResolveStars", BindingFlags.NonPublic | BindingFlags.Instance);
+        string Resolve(float t)
+        {
+            elapsed.SetValue(time, t);
+            object[] args = new object[4];
+            var split = (int[])resolve.Invoke(GameManager.findSelf, args);
+            return string.Join(",", split) + $" record:{args[0]} stars:{args[1]} diamonds:{args[2]}";
+        }
+        Assert.Equal("3,3,4 record:True stars:3 diamonds:10", Resolve(10));
+        Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
+        Assert.Equal("1,1,2 record:False stars:0 diamonds:4", Resolve(10));
+        Assert.Equal("1,1 record:False stars:-1 diamonds:2", Resolve(30));
+        Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
+    }
+}
