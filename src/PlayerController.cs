@@ -54,6 +54,12 @@ public class PlayerController : PersistentManager<PlayerController>
         }
     }
 
+    void OnDisable()
+    {
+        UIOnDragInstantiate<DragableObject>.OnObjectCreated -= OnNewObjectCreated;
+        DragableObject.OnCollisionEnter -= OnDragableCollision;
+    }
+
     public DragableObject GetCurrentDragableObject()
     {
         return currentDragable;

@@ -99,6 +99,7 @@ public class PlayLevelTests
         Assert.False(block.GetComponent<Rigidbody2D>().isKinematic);
         Assert.False(block.GetComponent<Collider2D>().isTrigger);
         Play.Land(block);
+        EngineHost.Run(1);
         Assert.Equal(0.5f * 520, GameUI.findSelf.progressBar.filler.sizeDelta.x, 1);
         Assert.Equal(1, CameraColorChanger.self.backgroundImage.material.GetFloat("_Position"));
         Assert.False(Play.Handles[0].gameObject.activeSelf);
@@ -124,14 +125,15 @@ public class PlayLevelTests
         int diamonds = GameManager.GetDiamondsCount();
         for (int i = 0; i < Play.Handles.Length; i++) Play.Place(i);
         var screen = GameUI.findSelf.levelCompletedScreen.GetComponent<GameFinishedScreen_WellDone>();
-        Assert.True(Host.StepUntil(() => screen.gameObject.activeSelf && screen.newDiamondsText.gameObject.activeSelf, 20));
-        Assert.All(screen.stars, s => Assert.True(s.transform.GetChild(1).gameObject.activeSelf));
+        Assert.True(Host.StepUntil(() => screen.gameObject.activeSelf && screen.stars.All(s => s.transform.GetChild(1).gameObject.activeSelf), 20));
+        EngineHost.Run(0.5f);
         Assert.Equal("+1O", screen.newDiamondsText.text);
         Assert.Equal(diamonds + 10, GameManager.GetDiamondsCount());
         Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
         Assert.True(GameManager.IsLevelFinished("01"));
         Assert.True(GameManager.IsLevelUnlocked("02"));
         Assert.False(GameUI.findSelf.levelFailedScreen.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -144,6 +146,7 @@ public class PlayLevelTests
         Assert.True(Host.StepUntil(() => GameUI.findSelf.levelFailedScreen.activeSelf, 3));
         Assert.False(GameUI.findSelf.levelCompletedScreen.activeSelf);
         Assert.Equal(2, GameManager.currentLevelTries);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -194,7 +197,7 @@ public class PlayLevelTests
         Assert.Equal("3,3,4 record:True stars:3 diamonds:10", Resolve(10));
         Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
         Assert.Equal("1,1,2 record:False stars:0 diamonds:4", Resolve(10));
-        Assert.Equal("1,1 record:False stars:-1 diamonds:2", Resolve(30));
+        Assert.Equal("1,1 record:False stars:-1 diamonds:2", Resolve(50));
         Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
     }
 }

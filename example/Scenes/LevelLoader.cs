@@ -16,6 +16,7 @@ public static partial class Host
     /// <summary>The worlds' ground levels (LevelManager.gameWorlds[].groundLevels) and the hint template (LevelManager.hintTemplatePrefab).</summary>
     public static GameObject[] GroundLevels;
     public static HintContent HintTemplate;
+    static GameObject piece;
 
     static void BuildLevelLoader()
     {
@@ -33,7 +34,7 @@ public static partial class Host
         var area = AddUI<DropableObjectReturnArea>("ReturnArea", areaCanvas.transform);
         area.canvas = areaCanvas;
         ((RectTransform)area.transform).sizeDelta = new Vector2(1080, 300);
-        area.transform.localPosition = new Vector3(0, 810, 0);
+        area.transform.localPosition = new Vector3(0, 960, 0); // DropableObjectReturnArea's bounds reach down from its position
 
         var ui = Obj("GameUI", null, typeof(RectTransform), typeof(Canvas), typeof(GameUI)).GetComponent<GameUI>();
         Transform u = ui.transform;
@@ -104,7 +105,6 @@ public static partial class Host
 
         var cutter = Obj("RopeCutter", null, typeof(RopeCutter)).GetComponent<RopeCutter>();
         cutter.initializeOnAwake = true; cutter.doNotDestroyOnLoad = false; // the scene's own: Initialize it on Awake, gone with the scene
-        Obj("Inputs", null, typeof(Inputs));
         Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
 
         Ground("GroundLevel", null);
@@ -226,6 +226,16 @@ public static partial class Host
             h.background = Obj("Background", root.transform, typeof(SpriteRenderer)).transform;
         }).GetComponent<HintContent>();
 
+        piece = EngineHost.BuildPrefab("DestructionPiece", root =>
+        {
+            var mr = root.AddComponent<MeshRenderer>();
+            mr.sharedMaterial = new Material(Shader.Find("Piece"));
+            root.AddComponent<Rigidbody2D>();
+            var p = root.AddComponent<DestructionPiece>();
+            p.mr = mr; p.pieceTextures = new[] { new Texture2D(4, 4) };
+            root.AddComponent<ReturnToPoolAfterDuration>();
+        });
+
         // a block and a bar handle for every name the shipped levels use (stands are blocks too)
         string dir = Path.Combine(Resources.RootFolder, "JSONLevels");
         var levels = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.json").Select(f => JSONLevel.LoadFromString(File.ReadAllText(f))).ToList() : new List<JSONLevel>();
@@ -234,7 +244,7 @@ public static partial class Host
         {
             string[] parts = name.Split('_');
             string folder = "Dragables/" + parts[0] + "/" + parts[0] + "_" + parts[1] + "/";
-            Resources.Register(folder + name, Block(name));
+            Resources.Register(folder + name, Block(name, parts[2] == "L" ? 5 : parts[2] == "M" ? 3 : 2));
             parts[parts.Length - 1] = "UI";
             string handle = string.Join("_", parts);
             if (handles.Add(handle)) Resources.Register(folder + handle, Handle(handle));
@@ -242,9 +252,9 @@ public static partial class Host
     }
 
     /// <summary>A block: kinematic until its chain is cut; its chain hangs from chainPinpoint at its top.</summary>
-    static GameObject Block(string name) => EngineHost.BuildPrefab(name, root =>
+    static GameObject Block(string name, float width) => EngineHost.BuildPrefab(name, root =>
     {
-        var size = new Vector2(2, 1);
+        var size = new Vector2(width, 1);
         root.tag = "Dropable";
         root.AddComponent<Rigidbody2D>().isKinematic = true;
         root.AddComponent<BoxCollider2D>().size = size;
@@ -254,7 +264,7 @@ public static partial class Host
         var block = root.AddComponent<DragableObject>();
         block.svgRenderer = graphic.GetComponent<SVGRenderer>();
         block.chainPinpoint = pin.transform;
-        root.AddComponent<ColorToCube>();
+        root.AddComponent<ColorToCube>().spawnedObjectPrefab = piece;
         var scale = root.AddComponent<AnimationScale>();
         scale.startScale = Vector3.one / 4; scale.endScale = Vector3.one; scale.duration = 0.25f;
     });

@@ -229,7 +229,7 @@ namespace UnityEngine
             path = path.Trim('/');
             string folder = path.Length == 0 ? "" : path + "/";
             foreach (var r in registered)
-                if ((all ? r.Key.StartsWith(folder, StringComparison.OrdinalIgnoreCase) || path.Length == 0 : string.Equals(r.Key, path, StringComparison.OrdinalIgnoreCase)) && type.IsInstanceOfType(r.Value))
+                if ((all ? r.Key.StartsWith(folder, StringComparison.OrdinalIgnoreCase) || path.Length == 0 : string.Equals(r.Key, path, StringComparison.OrdinalIgnoreCase)) && type.IsInstanceOfType(AsType(r.Value, type)))
                     yield return AsType(r.Value, type);
             if (!type.IsAssignableFrom(typeof(TextAsset))) yield break;
             string dir = Path.Combine(RootFolder, Path.GetDirectoryName(path) ?? "");

@@ -153,6 +153,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets every scene, asset and coroutine (a fresh engine, for the next test).</summary>
         public static void Reset()
         {
+            // as when the player quits: OnDisable and OnDestroy, where scripts drop their handlers from static events
+            foreach (MonoBehaviour b in behaviours.ToArray()) if (b.onEnableCalled) { b.onEnableCalled = false; Send(b, "OnDisable"); }
+            foreach (MonoBehaviour b in behaviours.ToArray()) Send(b, "OnDestroy");
             foreach (GameObject g in GameObject.live.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); Exceptions.Clear();
             SceneManager.Reset(); Resources.registered.Clear(); Input.Reset();
