@@ -85,16 +85,16 @@ public static partial class Host
         ui.canvas = ui.GetComponent<Canvas>(); ui.topMostCanvas = AddUI<Canvas>("TopMostCanvas", u);
         ui.timeWidget = time; ui.levelName = AddUI<Text>("LevelName", u);
         ui.countdownTimer = countdown; ui.hintWidget = hint.gameObject;
-        ui.finishedAllLevelsPopup = Hidden("FinishedAllLevelsPopup", u);
-        ui.hintAvialablePopup = Hidden("HintAvailablePopup", u);
-        ui.dangerWoodFire = Hidden("DangerWoodFire", u);
-        ui.allLevelFinishedXMas = Hidden("AllLevelsFinishedXMas", u);
-        ui.editorButton = Hidden("EditorButton", u);
+        ui.finishedAllLevelsPopup = Inactive(UI("FinishedAllLevelsPopup", u));
+        ui.hintAvialablePopup = Inactive(UI("HintAvailablePopup", u));
+        ui.dangerWoodFire = Inactive(UI("DangerWoodFire", u));
+        ui.allLevelFinishedXMas = Inactive(UI("AllLevelsFinishedXMas", u));
+        ui.editorButton = Inactive(UI("EditorButton", u));
         Btn("PauseButton", u, ui.OnPauseButtonClick);
         Btn("RewindButton", u, ui.OnRewindButtonClicked);
         Btn("RestartButton", u, ui.OnRestartLevelButtonClick);
 
-        ui.pausePanel = Hidden("PausePanel", u);
+        ui.pausePanel = Inactive(UI("PausePanel", u));
         Btn("Resume", ui.pausePanel.transform, ui.OnResumeButtonClicked);
         Btn("Restart", ui.pausePanel.transform, ui.OnRestartLevelButtonClick);
         Btn("Map", ui.pausePanel.transform, ui.GoToMap);
@@ -186,15 +186,6 @@ public static partial class Host
         logo.skeletonGraphic = logo.GetComponent<SkeletonGraphic>();
         logo.inAnimation = "in"; logo.idleAnimation = "idle"; logo.outAnimation = "out";
         return logo;
-    }
-
-    static GameObject Hidden(string name, Transform parent) { var go = UI(name, parent); go.SetActive(false); return go; }
-
-    static Button Btn(string name, Transform parent, UnityAction onClick)
-    {
-        var b = AddUI<Button>(name, parent);
-        b.onClick.AddListener(onClick);
-        return b;
     }
 
     /// <summary>The ground: the drop detector's trigger under the stands, on the "Base" layer.</summary>

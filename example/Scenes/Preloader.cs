@@ -41,6 +41,7 @@ public static partial class Host
 
         var lm = Add<LevelManager>("LevelManager", t);
         lm.patterns = new[] { new Texture2D(4, 4) { name = "Pattern" } };
+        lm.hintTemplatePrefab = HintTemplate;
         lm.gameWorlds = new List<GameWorld> { World("World01", "WORLD 1", 0, "01", "02", "03"), World("World02", "WORLD 2", 6, "04", "05") };
 
         var snd = Add<SoundManager>("SoundManager", t);
@@ -79,6 +80,7 @@ public static partial class Host
         cm.sc = shot.GetComponent<ScreenshotCapturer>();
         cm.desRenCam = Add<Camera>("DestructiblesCamera", cm.transform);
         cm.desRenCam.enabled = false;
+        cm.desRenCam.targetTexture = new RenderTexture(64, 64, 24);
         Add<SocialManager>("SocialManager", t);
 
         var loading = Add<MainMenuLoadingScreen>("MainMenuLoadingScreen");
