@@ -53,6 +53,14 @@ public static class Play
         EngineHost.Run(0.3f);
     }
 
+    public static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        EngineHost.Run(0.05f);
+        Input.SetKey(key, false);
+        EngineHost.Run(0.3f);
+    }
+
     /// <summary>What the physics would deliver when a falling block lands on the stand.</summary>
     public static void Land(DragableObject block)
     {
@@ -94,7 +102,12 @@ public class PlayLevelTests
         Assert.False(Play.Handles[0].gameObject.activeSelf);
         Play.Mouse(700, 1000);
         Assert.Equal((Vector2)InputUtility.ScreenToWorldPosZ0(new Vector2(700, 1000)), (Vector2)block.transform.position);
+        Collider2D ground = GameObject.FindGameObjectWithTag("GROUND_LEVEL").GetComponent<Collider2D>();
+        EngineHost.Trigger(block.GetComponent<Collider2D>(), ground);
         Play.ReleaseAndCut();
+        Assert.Equal(block, Play.Current);
+        EngineHost.Trigger(block.GetComponent<Collider2D>(), ground, "Exit");
+        Play.Press(KeyCode.Space);
         Assert.Null(Play.Current);
         Assert.False(block.GetComponent<Rigidbody2D>().isKinematic);
         Assert.False(block.GetComponent<Collider2D>().isTrigger);
@@ -175,6 +188,29 @@ public class PlayLevelTests
         GameManager.UnlockLevel("03");
         GameUI.findSelf.OnSkipButtonClicked();
         Play.WaitForLevel("03");
+    }
+
+    [Fact]
+    public void NextLevelCrossesIntoAWorldOnlyWithItsStars()
+    {
+        Play.LoadMap("01");
+        LevelManager levels = LevelManager.findSelf;
+        GameManager.UnlockLevel("03");
+        levels.LoadLevel("03");
+        Play.WaitForLevel("03");
+        levels.LoadNextLevel();
+        EngineHost.Run(0.5f);
+        Assert.True(ShopManager.self.notEnoughStarsPopup.gameObject.activeSelf);
+        Assert.False(levels.UnlockMapIfPossible(levels.GetLevelIndex("05")));
+        Assert.False(GameManager.IsWorldUnlocked("World02"));
+        GameManager.SetLevelStarsRecord("01", 3);
+        GameManager.SetLevelStarsRecord("02", 3);
+        levels.LoadNextLevel();
+        Play.WaitForLevel("04");
+        Assert.True(GameManager.IsWorldUnlocked("World02"));
+        Assert.True(levels.UnlockMapIfPossible(levels.GetLevelIndex("sm_01")));
+        Assert.True(GameManager.IsLevelUnlocked("sm_01"));
+        Assert.False(levels.UnlockMapIfPossible(levels.jsonlevels.Count));
     }
 
     [Fact]
