@@ -109,6 +109,7 @@ public class PlayLevelTests
         EngineHost.Trigger(block.GetComponent<Collider2D>(), ground, "Exit");
         Play.Press(KeyCode.Space);
         Assert.Null(Play.Current);
+        Assert.NotNull(GameUI.findSelf.topMostCanvas.GetComponentInChildren<PrzecinakGeneric>());
         Assert.False(block.GetComponent<Rigidbody2D>().isKinematic);
         Assert.False(block.GetComponent<Collider2D>().isTrigger);
         Play.Land(block);

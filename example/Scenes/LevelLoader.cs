@@ -242,6 +242,21 @@ public static partial class Host
         }
     }
 
+    /// <summary>A cutter (GameManager.przecinaki): where a chain is cut it plays its Spine cut animation and particles, then goes.</summary>
+    public static Przecinak Cutter(string name, int cost)
+    {
+        var cutter = Item<PrzecinakGeneric>(name, cost);
+        cutter.animationName = "cut";
+        GameObject skeleton = EngineHost.BuildPrefab("Skeleton", r => { r.AddComponent<RectTransform>(); r.AddComponent<MeshRenderer>(); });
+        cutter.skelAnimation = skeleton.AddComponent<SkeletonAnimation>();
+        skeleton.transform.SetParent(cutter.transform, false);
+        GameObject particles = EngineHost.BuildPrefab("Particles", r => r.AddComponent<ParticleSystem>());
+        particles.SetActive(false);
+        particles.transform.SetParent(cutter.transform, false);
+        cutter.particles = particles.GetComponent<ParticleSystem>();
+        return cutter;
+    }
+
     /// <summary>A block: kinematic until its chain is cut; its chain hangs from chainPinpoint at its top.</summary>
     static GameObject Block(string name, float width) => EngineHost.BuildPrefab(name, root =>
     {

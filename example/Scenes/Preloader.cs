@@ -23,7 +23,7 @@ public static partial class Host
         Transform t = gs.transform;
 
         var gm = Add<GameManager>("GameManager", t);
-        gm.przecinaki = new List<Przecinak> { Item<Przecinak>("Cutter_Classic", 0), Item<Przecinak>("Cutter_Saw", 150), Item<Przecinak>("Cutter_Chicken", 300) };
+        gm.przecinaki = new List<Przecinak> { Cutter("Cutter_Classic", 0), Cutter("Cutter_Saw", 150), Cutter("Cutter_Chicken", 300) };
         gm.musicItems = new List<MusicItem> { Music("Music_Classic", 0), Music("Music_Funky", 200), Music("Music_Facebook", 400) };
         gm.hintPack = Item<HintItem>("HintPack", 50);
         gm.hintPack.hintsCount = 3;
