@@ -1,12 +1,10 @@
 // Scene 2, "LevelLoader", and the prefabs that LevelManager loads on its way (blocks and their bar handles for the
-// names in the shipped levels, the hint template, the ground levels).
-using System;
+// names in the shipped levels, the hint template, the ground levels, the destruction pieces) and the cutters.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SVGImporter;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Spine.Unity;
