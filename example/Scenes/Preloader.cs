@@ -23,7 +23,7 @@ public static partial class Host
         Transform t = gs.transform;
 
         var gm = Add<GameManager>("GameManager", t);
-        gm.przecinaki = new List<Przecinak> { Item<Przecinak>("Cutter_Classic", 0), Item<Przecinak>("Cutter_Saw", 150), Item<Przecinak>("Cutter_Chicken", 300) };
+        gm.przecinaki = new List<Przecinak> { Cutter("Cutter_Classic", 0), Cutter("Cutter_Saw", 150), Cutter("Cutter_Chicken", 300) };
         gm.musicItems = new List<MusicItem> { Music("Music_Classic", 0), Music("Music_Funky", 200), Music("Music_Facebook", 400) };
         gm.hintPack = Item<HintItem>("HintPack", 50);
         gm.hintPack.hintsCount = 3;
@@ -41,6 +41,7 @@ public static partial class Host
 
         var lm = Add<LevelManager>("LevelManager", t);
         lm.patterns = new[] { new Texture2D(4, 4) { name = "Pattern" } };
+        lm.hintTemplatePrefab = HintTemplate;
         lm.gameWorlds = new List<GameWorld> { World("World01", "WORLD 1", 0, "01", "02", "03"), World("World02", "WORLD 2", 6, "04", "05") };
 
         var snd = Add<SoundManager>("SoundManager", t);
@@ -80,6 +81,7 @@ public static partial class Host
         cm.sc = shot.GetComponent<ScreenshotCapturer>();
         cm.desRenCam = Add<Camera>("DestructiblesCamera", cm.transform);
         cm.desRenCam.enabled = false;
+        cm.desRenCam.targetTexture = new RenderTexture(64, 64, 24);
         Add<SocialManager>("SocialManager", t);
 
         var loading = Add<MainMenuLoadingScreen>("MainMenuLoadingScreen");
