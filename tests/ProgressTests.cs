@@ -18,8 +18,6 @@ public class ProgressTests
         TestHost.BootToMainMenu(prefs);
     }
 
-    static bool Loaded(string level) => Host.StepUntil(() => Host.ActiveScene == "LevelLoader" && GameUI.self != null && LevelManager.self.loadedLevel == level);
-
     [Fact]
     public void ALockedMapIsBoughtFromItsWidgetAndThenLoads()
     {
@@ -34,7 +32,8 @@ public class ProgressTests
         Assert.True(GameManager.IsLevelUnlocked("02"));
         Assert.False(Shop.unlockLevelPopup.gameObject.activeSelf);
         widget.OnButtonClicked();
-        Assert.True(Loaded("02"));
+        Play.WaitForLevel("02");
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
@@ -70,7 +69,67 @@ public class ProgressTests
         var widget = MapsManager.self.regionsEndless[0].FindMapWidget("mm_01");
         Assert.NotSame(widget.lockedSprite, widget.image.sprite);
         widget.OnButtonClicked();
-        Assert.True(Loaded("mm_01"));
+        Play.WaitForLevel("mm_01");
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AHintShowsTheSolutionAndWithNoneLeftTheHintPackIsOffered()
+    {
+        Start(1000);
+        GameManager.UnlockLevel("03");
+        MapsManager.self.regions[0].FindMapWidget("03").OnButtonClicked();
+        Play.WaitForLevel("03");
+        GameUI.self.OnSkipButtonClicked(); // the next world is locked: skipping buys it
+        Shop.skipLevelUnlockWorldPopup.OnBuyButtonClicked();
+        Assert.Equal(500, GameManager.GetDiamondsCount());
+        Play.WaitForLevel("04");
+
+        var hint = GameUI.self.hintWidget.GetComponent<Hint>();
+        Assert.Equal("1", hint.countText.text);
+        hint.OnHintButtonClicked();
+        Assert.Equal(0, GameManager.GetHintsCount());
+        Assert.True(LevelManager.self.hintContent.gameObject.activeSelf);
+        Assert.False(hint.gameObject.activeSelf);
+
+        GameUI.self.OnRestartLevelButtonClick();
+        Assert.True(Host.StepUntil(() => GameUI.self.hintWidget != hint.gameObject));
+        Play.WaitForLevel("04");
+        GameUI.self.hintWidget.GetComponent<Hint>().OnHintButtonClicked();
+        Assert.False(LevelManager.self.hintContent.gameObject.activeSelf);
+        Assert.True(Shop.buyItemPopup.gameObject.activeSelf);
+        Shop.buyItemPopup.OnBuyItemClicked();
+        Assert.Equal(500 - GameManager.self.hintPack.shopDiamondsCost, GameManager.GetDiamondsCount());
+        Assert.Equal(GameManager.self.hintPack.hintsCount, GameManager.GetHintsCount());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheXMasPanelOpensAboveTenStarsAndItsMapsPlayOnClassicRules()
+    {
+        Start(0);
+        MenusManager.self.OnGameModesButtonClicked();
+        var modes = MenusManager.self.gameModesPanel;
+        foreach (string map in new[] { "01", "02", "03" }) GameManager.SetLevelStarsRecord(map, 3);
+        GameManager.SetLevelStarsRecord("04", 1);
+        modes.OnXMassButtonClicked();
+        Assert.False(modes.xmassModePanel.gameObject.activeSelf);
+        GameManager.SetLevelStarsRecord("04", 2);
+        modes.OnXMassButtonClicked();
+        Assert.True(modes.xmassModePanel.gameObject.activeSelf);
+        Assert.False(modes.gameObject.activeSelf);
+
+        var reported = VoxelBusters.NativePlugins.NPBinding.GameServices.reportedProgress;
+        int achievements = reported.Count(p => p.Key == "<ACHIEVEMENT_ID_XMASS>");
+        var button = modes.xmassModePanel.mapsRoot.GetComponentsInChildren<CollectionMapButton>().Single(b => b.name == "xms_01");
+        button.button.onClick.Invoke();
+        Play.WaitForLevel("xms_01");
+        Assert.Null(GameManager.self.currentGameMode);
+        for (int i = 0; i < Play.Handles.Length; i++) Play.Place(i);
+        Assert.True(Host.StepUntil(() => GameUI.self.levelCompletedScreen.activeSelf, 20));
+        Assert.True(GameManager.IsLevelFinished("xms_01"));
+        Assert.Equal(achievements + 1, reported.Count(p => p.Key == "<ACHIEVEMENT_ID_XMASS>"));
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
