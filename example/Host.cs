@@ -26,6 +26,7 @@ public static partial class Host
         Resources.RootFolder = Path.Combine(Application.dataPath, "Resources");
         PlayerPrefs.FilePath = prefsFile;
         BuildPrefabs();
+        BuildEditorPrefabs();
         EngineHost.RegisterScene(0, "Preloader", BuildPreloader);
         EngineHost.RegisterScene(1, "MainMenu", BuildMainMenu);
         EngineHost.RegisterScene(2, "LevelLoader", BuildLevelLoader);

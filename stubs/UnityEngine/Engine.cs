@@ -229,8 +229,8 @@ namespace UnityEngine
             path = path.Trim('/');
             string folder = path.Length == 0 ? "" : path + "/";
             foreach (var r in registered)
-                if ((all ? r.Key.StartsWith(folder, StringComparison.OrdinalIgnoreCase) || path.Length == 0 : string.Equals(r.Key, path, StringComparison.OrdinalIgnoreCase)) && type.IsInstanceOfType(r.Value))
-                    yield return AsType(r.Value, type);
+                if ((all ? r.Key.StartsWith(folder, StringComparison.OrdinalIgnoreCase) || path.Length == 0 : string.Equals(r.Key, path, StringComparison.OrdinalIgnoreCase)) && AsType(r.Value, type) is Object a && type.IsInstanceOfType(a))
+                    yield return a;
             if (!type.IsAssignableFrom(typeof(TextAsset))) yield break;
             string dir = Path.Combine(RootFolder, Path.GetDirectoryName(path) ?? "");
             if (all) dir = Path.Combine(RootFolder, path);
@@ -241,7 +241,9 @@ namespace UnityEngine
                 yield return new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) };
         }
 
-        static Object AsType(Object asset, Type type) => asset is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : asset;
+        // A prefab loads as its GameObject or as any of its root's components, as in Unity.
+        static Object AsType(Object asset, Type type) => asset is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type)
+            : asset is Component c && type == typeof(GameObject) ? c.gameObject : asset;
     }
 
     public class AndroidJavaObject : IDisposable

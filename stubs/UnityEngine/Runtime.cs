@@ -115,12 +115,22 @@ namespace UnityEngine
                 Resume(c => c.wait is WaitForFixedUpdate);
                 Time.inFixed = false;
             }
+            SendMouseEvents();
             foreach (MonoBehaviour b in Active()) if (Runs(b) && b.started) Send(b, "Update");
             Resume(c => c.frame < Time.frameCount && IsReady(c));
             foreach (MonoBehaviour b in Active()) if (Runs(b) && b.started) Send(b, "LateUpdate");
             Resume(c => c.wait is WaitForEndOfFrame);
             Input.EndFrame();
             foreach (var d in toDestroy.ToArray()) if (d.Value <= Time.time) { toDestroy.Remove(d); DestroyNow(d.Key); }
+        }
+
+        // Before Update, as Unity does: a left press over a 2D collider sends OnMouseDown to its object (the nearest to the camera).
+        static void SendMouseEvents()
+        {
+            Camera cam = Camera.main;
+            if (!Input.GetMouseButtonDown(0) || cam == null) return;
+            Collider2D hit = Physics2D.OverlapPointAll(cam.ScreenToWorldPoint(Input.mousePosition)).OrderBy(c => c.transform.position.z).FirstOrDefault();
+            if (hit != null) hit.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Steps frames for the given seconds of game time.</summary>
@@ -342,7 +352,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             if (source == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var copy = original is Material mat ? new Material(mat) : (Object)Activator.CreateInstance(original.GetType(), true);
                 map[original] = copy;
                 CopyFields(original, copy, map);
                 copy.name = original.name + "(Clone)";
