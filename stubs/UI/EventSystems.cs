@@ -47,7 +47,7 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
-        public static EventSystem current { get { s_EventSystems.RemoveAll(e => e == null); return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; } }
+        public static EventSystem current { get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; } }
 
         // The first enabled input module on this GameObject.
         public BaseInputModule currentInputModule

@@ -135,15 +135,6 @@ namespace UnityEngine
             foreach (var d in toDestroy.ToArray()) if (d.Value <= Time.time) { toDestroy.Remove(d); DestroyNow(d.Key); }
         }
 
-        // Before Update, as Unity does: a left press over a 2D collider sends OnMouseDown to its object (the nearest to the camera).
-        static void SendMouseEvents()
-        {
-            Camera cam = Camera.main;
-            if (!Input.GetMouseButtonDown(0) || cam == null) return;
-            Collider2D hit = Physics2D.OverlapPointAll(cam.ScreenToWorldPoint(Input.mousePosition)).OrderBy(c => c.transform.position.z).FirstOrDefault();
-            if (hit != null) hit.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
-        }
-
         /// <summary>Steps frames for the given seconds of game time.</summary>
         public static void Run(float seconds, float dt = 1 / 60f) { for (float t = 0; t < seconds; t += dt) Step(dt); }
 
