@@ -18,6 +18,7 @@ public static partial class Host
 
     static void BuildLevelLoader()
     {
+        BuildGameSystems(); // removes itself while the booted one lives; the level editor's play-test comes here without one
         var cam = Obj("Main Camera", null, typeof(Camera)).GetComponent<Camera>();
         cam.tag = "MainCamera";
         cam.orthographicSize = 9.6f;
@@ -87,7 +88,7 @@ public static partial class Host
         ui.hintAvialablePopup = Inactive(UI("HintAvailablePopup", u));
         ui.dangerWoodFire = Inactive(UI("DangerWoodFire", u));
         ui.allLevelFinishedXMas = Inactive(UI("AllLevelsFinishedXMas", u));
-        ui.editorButton = Inactive(UI("EditorButton", u));
+        ui.editorButton = Btn("EditorButton", u, u.gameObject.AddComponent<GenericScriptsCollection>().LoadEditModeScene);
         Btn("PauseButton", u, ui.OnPauseButtonClick);
         Btn("RewindButton", u, ui.OnRewindButtonClicked);
         Btn("RestartButton", u, ui.OnRestartLevelButtonClick);
@@ -268,6 +269,7 @@ public static partial class Host
         var block = root.AddComponent<DragableObject>();
         block.svgRenderer = graphic.GetComponent<SVGRenderer>();
         block.chainPinpoint = pin.transform;
+        block.minPosX = -5.4f; block.maxPosX = 5.4f; // the screen's width at size 9.6 (PlayerController sets its own; the editor keeps these)
         root.AddComponent<ColorToCube>().spawnedObjectPrefab = piece;
         var scale = root.AddComponent<AnimationScale>();
         scale.startScale = Vector3.one / 4; scale.endScale = Vector3.one; scale.duration = 0.25f;
