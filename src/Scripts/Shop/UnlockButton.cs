@@ -40,4 +40,10 @@ public class UnlockButton : MonoBehaviour
 	{
 		ShowState( stateUnlockNowFacebook );
 	}
+
+	// The button's click: the shop it belongs to (ShopCutters or ShopMusic) handles it.
+	public void OnClicked()
+	{
+		GetComponentInParent<Shop>().SendMessage( "OnUnlockButtonPressed" );
+	}
 }
