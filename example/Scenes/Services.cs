@@ -20,7 +20,7 @@ public static partial class Host
         gifts.facebookMusic = gm.musicItems.Find(x => x.name == "Music_Facebook");
     }
 
-    static T Popup<T>(ShopManager sm, params (string name, UnityAction<T> click)[] buttons) where T : Component
+    static T ServicePopup<T>(ShopManager sm, params (string name, UnityAction<T> click)[] buttons) where T : Component
     {
         T popup = AddUI<T>(typeof(T).Name, sm.popupsCanvas.transform);
         foreach (var b in buttons) ShopButton(b.name, popup.transform, () => b.click(popup));
@@ -28,44 +28,33 @@ public static partial class Host
         return popup;
     }
 
-    static Text Label(string name, Component parent) => AddUI<Text>(name, parent.transform);
+    static Text ServiceText(string name, Component parent) => AddUI<Text>(name, parent.transform);
 
-    // The in-app purchase popups, the rate-app and join-on-Facebook popups and the play-time gift popups.
+    // Under ShopManager's popups canvas: the in-app purchase popups, the rate-app and join-on-Facebook popups and the play-time gift popups.
     static void BuildPurchasePopups(ShopManager sm, GiftsManager gifts)
     {
-        var noAds = sm.noAdsPopup = Popup<NoAdsPopup>(sm, ("Buy", p => p.BuyNoAds()), ("Close", p => p.Close()));
-        noAds.priceText = Label("Price", noAds);
-        var removeAds = sm.removeAllAdsPopup = Popup<RemoveAllAdsPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.OnCloseButtonClicked()));
-        removeAds.priceText = Label("Price", removeAds);
-        var offer = sm.specialOfferPopup = Popup<SpecialOfferPopup>(sm, ("Buy", p => p.BuySpecialOffer()), ("Close", p => p.Close()));
-        (offer.priceOffer, offer.priceOverall, offer.offText) = (Label("PriceOffer", offer), Label("PriceOverall", offer), Label("Off", offer));
+        var noAds = sm.noAdsPopup = ServicePopup<NoAdsPopup>(sm, ("Buy", p => p.BuyNoAds()), ("Close", p => p.Close()));
+        noAds.priceText = ServiceText("Price", noAds);
+        var removeAds = sm.removeAllAdsPopup = ServicePopup<RemoveAllAdsPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.OnCloseButtonClicked()));
+        removeAds.priceText = ServiceText("Price", removeAds);
+        var offer = sm.specialOfferPopup = ServicePopup<SpecialOfferPopup>(sm, ("Buy", p => p.BuySpecialOffer()), ("Close", p => p.Close()));
+        (offer.priceOffer, offer.priceOverall, offer.offText) = (ServiceText("PriceOffer", offer), ServiceText("PriceOverall", offer), ServiceText("Off", offer));
         offer.crossout = UI("Crossout", offer.transform);
-        var levels = sm.unlockAllLevelsPopup = Popup<UnlockAllLevelsPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.Close()));
-        levels.priceText = Label("Price", levels);
-        var cutters = sm.unlockAllCuttersPopup = Popup<UnlockAllCuttersPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.Close()));
-        cutters.priceText = Label("Price", cutters);
-        var music = sm.unlockAllMusicPopup = Popup<UnlockAllMusicPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.Close()));
-        music.priceText = Label("Price", music);
-        var restore = sm.restorePurchasesPopup = Popup<RestorePurchasesPopup>(sm, ("Close", p => p.Close()));
+        var levels = sm.unlockAllLevelsPopup = ServicePopup<UnlockAllLevelsPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.Close()));
+        levels.priceText = ServiceText("Price", levels);
+        var cutters = sm.unlockAllCuttersPopup = ServicePopup<UnlockAllCuttersPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.Close()));
+        cutters.priceText = ServiceText("Price", cutters);
+        var music = sm.unlockAllMusicPopup = ServicePopup<UnlockAllMusicPopup>(sm, ("Buy", p => p.OnBuyButtonClicked()), ("Close", p => p.Close()));
+        music.priceText = ServiceText("Price", music);
+        var restore = sm.restorePurchasesPopup = ServicePopup<RestorePurchasesPopup>(sm, ("Close", p => p.Close()));
         restore.textSuccessful = UI("Successful", restore.transform);
         restore.textFailed = UI("Failed", restore.transform);
-        var rate = sm.rateThisAppPopup = Popup<RateThisAppPopup>(sm, ("Rate", p => p.OnRateButtonClicked()), ("Close", p => p.Close()));
+        var rate = sm.rateThisAppPopup = ServicePopup<RateThisAppPopup>(sm, ("Rate", p => p.OnRateButtonClicked()), ("Close", p => p.Close()));
         rate.androidUrl = "market://details?id=com.example.findthebalance";
         rate.iosUrl = "itms-apps://itunes.apple.com/app/id000000000";
-        sm.joinOnFacebookPopup = Popup<JoinOnFacebook>(sm, ("Like", p => p.OnLikeButtonClicked()), ("Close", p => p.gameObject.SetActive(false)));
-        sm.unlockedChicken = Popup<RectTransform>(sm, ("Show", p => { p.gameObject.SetActive(false); gifts.OpenShopWithChicken(); }), ("Close", p => p.gameObject.SetActive(false))).gameObject;
-        sm.unlockedMusic = Popup<RectTransform>(sm, ("Show", p => { p.gameObject.SetActive(false); gifts.OpenShopWithMusic(); }), ("Close", p => p.gameObject.SetActive(false))).gameObject;
-    }
-
-    /// <summary>The buy side of the out-of-diamonds popup: the three diamond packs with their store prices and the free-diamonds video.</summary>
-    static void BuildOutOfDiamondsBuySide(OutOfDiamondsPopup popup)
-    {
-        popup.cost0300 = Label("Cost0300", ShopButton("Buy0300", popup.transform, popup.BuyDiamonds0300).transform);
-        popup.cost1000 = Label("Cost1000", ShopButton("Buy1000", popup.transform, popup.BuyDiamonds1000).transform);
-        popup.cost3000 = Label("Cost3000", ShopButton("Buy3000", popup.transform, popup.BuyDiamonds3000).transform);
-        var free = popup.freeDiamondsButton = ShopButton("FreeDiamonds", popup.transform, popup.OnFreeDiamondsClicked).AddComponent<GetFreeDiamondsButton>();
-        free.icon = UI("Icon", free.transform);
-        free.avialableInText = Label("AvailableIn", free);
+        sm.joinOnFacebookPopup = ServicePopup<JoinOnFacebook>(sm, ("Like", p => p.OnLikeButtonClicked()), ("Close", p => p.gameObject.SetActive(false)));
+        sm.unlockedChicken = ServicePopup<RectTransform>(sm, ("Show", p => { p.gameObject.SetActive(false); gifts.OpenShopWithChicken(); }), ("Close", p => p.gameObject.SetActive(false))).gameObject;
+        sm.unlockedMusic = ServicePopup<RectTransform>(sm, ("Show", p => { p.gameObject.SetActive(false); gifts.OpenShopWithMusic(); }), ("Close", p => p.gameObject.SetActive(false))).gameObject;
     }
 
     // AdsManager's providers, one child each: weights pick the next provider after each ad, the highest priority goes first.

@@ -1,5 +1,5 @@
 // ShopManager's shop (scene 0): the cutters and music shops with their ShopTable pages, TouchSwiper and UnlockButton,
-// the buy-item popup, and the shop's items (the cutter and music item prefabs of GameManager's lists).
+// and the shop's items (the cutter and music item prefabs of GameManager's lists).
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -45,7 +45,7 @@ public static partial class Host
         m.images[0].sprite = Art(name);
     }).GetComponent<MusicItem>();
 
-    /// <summary>The shop under ShopManager: the shops canvas (closed until Open) and the popups canvas with the buy-item popup.</summary>
+    /// <summary>The shop under ShopManager: the shops canvas (closed until Open) and the popups canvas.</summary>
     static void BuildShop(ShopManager sm)
     {
         sm.buttonActive = Art("shop_tab_active"); sm.buttonInactive = Art("shop_tab");
@@ -69,15 +69,6 @@ public static partial class Host
         sm.shopImageEffects = AddUI<ShopImageEffects>("ShopImageEffects", sm.shopsRoot.transform);
         sm.shopsRoot.SetActive(false);
 
-        var buy = AddUI<BuyItemPopup>("BuyItemPopup", sm.popupsCanvas.transform);
-        sm.buyItemPopup = buy;
-        buy.costText = AddUI<Text>("Cost", buy.transform);
-        buy.itemNameText = AddUI<Text>("Name", buy.transform);
-        buy.itemAnchor = UI("ItemAnchor", buy.transform).GetComponent<RectTransform>();
-        buy.sharedWidgets = tabs.gameObject;
-        ShopButton("Buy", buy.transform, buy.OnBuyItemClicked);
-        ShopButton("Close", buy.transform, buy.Close);
-        buy.gameObject.SetActive(false);
     }
 
     // A shop page (closed): item name, indicator, buy-all button, the tables root paged by its TouchSwiper, and the

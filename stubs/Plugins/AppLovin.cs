@@ -7,6 +7,7 @@ public static class AppLovin
     static string listenerName;
     static bool interstitialLoaded, rewardedLoaded;
 
+    internal static void Reset() { listenerName = null; interstitialLoaded = rewardedLoaded = false; }
     public static void SetSdkKey(string sdkKey) { }
     public static void InitializeSdk() { }
     public static void SetUnityAdListener(string gameObjectName) { listenerName = gameObjectName; }

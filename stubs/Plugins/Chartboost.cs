@@ -30,6 +30,13 @@ namespace ChartboostSDK
         static readonly HashSet<string> videos = new HashSet<string>();
         static bool autoCache = true;
 
+        internal static void Reset()
+        {
+            didCacheInterstitial = null; didFailToLoadInterstitial = null; didDismissInterstitial = null; didCacheRewardedVideo = null;
+            didFailToLoadRewardedVideo = null; didCompleteRewardedVideo = null; didDismissRewardedVideo = null;
+            interstitials.Clear(); videos.Clear(); autoCache = true;
+        }
+
         public static void setAutoCacheAds(bool autoCacheAds) { autoCache = autoCacheAds; }
 
         public static void cacheInterstitial(CBLocation location)

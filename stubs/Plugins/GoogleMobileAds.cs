@@ -54,7 +54,8 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
-        public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
+        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+        internal static void Reset() { Instance = new RewardBasedVideoAd(); }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;

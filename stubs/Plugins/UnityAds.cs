@@ -15,6 +15,7 @@ namespace UnityEngine.Advertisements
     {
         public static bool isInitialized { get; private set; }
 
+        internal static void Reset() { isInitialized = false; }
         public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
 
         public static bool IsReady(string placementId) { return isInitialized; }

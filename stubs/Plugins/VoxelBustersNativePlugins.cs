@@ -9,9 +9,16 @@ namespace VoxelBusters.NativePlugins
 {
     public static class NPBinding
     {
-        public static readonly CloudServices CloudServices = new CloudServices();
-        public static readonly GameServices GameServices = new GameServices();
-        public static readonly Sharing Sharing = new Sharing();
+        public static CloudServices CloudServices { get; private set; } = new CloudServices();
+        public static GameServices GameServices { get; private set; } = new GameServices();
+        public static Sharing Sharing { get; private set; } = new Sharing();
+
+        // A fresh process (EngineHost.Reset): an empty cloud store with no listeners, nothing reported or shared.
+        internal static void Reset()
+        {
+            CloudServices = new CloudServices(); GameServices = new GameServices(); Sharing = new Sharing();
+            CloudServices.ClearListeners();
+        }
     }
 
     public enum eCloudDataStoreValueChangeReason { SERVER, INITIAL_SYNC, QUOTA_VIOLATION, STORE_ACCOUNT }
@@ -24,6 +31,7 @@ namespace VoxelBusters.NativePlugins
 
         public static event KeyValueStoreDidSynchronise KeyValueStoreDidSynchroniseEvent;
         public static event KeyValueStoreDidChangeExternally KeyValueStoreDidChangeExternallyEvent;
+        internal static void ClearListeners() { KeyValueStoreDidSynchroniseEvent = null; KeyValueStoreDidChangeExternallyEvent = null; }
 
         readonly Dictionary<string, string> store = new Dictionary<string, string>();
         bool initialSyncPending;

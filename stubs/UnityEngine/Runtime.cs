@@ -157,6 +157,9 @@ namespace UnityEngine
             GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); Exceptions.Clear();
             SceneManager.Reset(); Resources.registered.Clear(); Input.Reset();
             Time.timeScale = 1; Time.frameCount = 0; Time.timeValue = Time.unscaledTimeValue = Time.realtime = 0; fixedAccumulator = 0;
+            // the plug-ins' process-wide state: the cloud store, game services, ad SDKs, the store's test switch
+            VoxelBusters.NativePlugins.NPBinding.Reset(); GoogleMobileAds.Api.RewardBasedVideoAd.Reset(); ChartboostSDK.Chartboost.Reset(); AppLovin.Reset();
+            UnityEngine.Advertisements.Advertisement.Reset(); UnityEngine.Purchasing.UnityPurchasing.approvePurchases = false;
         }
 
         static IEnumerable<MonoBehaviour> Active() => behaviours.ToArray();
