@@ -231,7 +231,7 @@ public class GameFinishedScreen_WellDone : GameFinishedScreen {
         InitializeLevelName ();
         StartCoroutine (BackgroundFadeIn ());
         yield return null;
-        if (PersistentManager<AdsManager>.findSelf && PersistentManager<AdsManager>.findSelf.ShowInterstitial(OnAdClosed, "YOUR_INTERSTITIAL_PLACEMENT_ID")) {
+        if (PersistentManager<AdsManager>.findSelf && PersistentManager<AdsManager>.findSelf.ShowInterstitial(OnAdClosed, AdsManager.INTERSITIAL_LOCATION_WELLDONE)) {
             yield return StartCoroutine (WaitForAdClose ());
             popupsShown++;
         }
