@@ -1,5 +1,5 @@
-// Stand-in for the AppLovin SDK's Unity class (global AppLovin): ads load and show at once, and a rewarded video
-// is always approved. Events reach the listener object as the SDK sends them: SendMessage("onAppLovinEventReceived", event).
+// Stand-in for the AppLovin SDK's Unity class (global AppLovin): ads load and show at once and are hidden on the next
+// frame; a rewarded video is always approved. Events reach the listener object as the SDK sends them: SendMessage("onAppLovinEventReceived", event).
 using UnityEngine;
 
 public static class AppLovin
@@ -26,7 +26,7 @@ public static class AppLovin
         if (!interstitialLoaded) return;
         interstitialLoaded = false;
         Send("DISPLAYEDINTER");
-        Send("HIDDENINTER");
+        EngineHost.NextFrame(() => Send("HIDDENINTER"));
     }
 
     public static void LoadRewardedInterstitial() { rewardedLoaded = true; Send("LOADEDREWARDED"); }
@@ -35,7 +35,6 @@ public static class AppLovin
     {
         if (!rewardedLoaded) return;
         rewardedLoaded = false;
-        Send("REWARDAPPROVEDINFO");
-        Send("HIDDENREWARDED");
+        EngineHost.NextFrame(() => { Send("REWARDAPPROVEDINFO"); Send("HIDDENREWARDED"); });
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Chartboost SDK (ChartboostSDK): caching succeeds at once, showing plays and dismisses at once;
+// Stand-in for the Chartboost SDK (ChartboostSDK): caching succeeds at once, showing plays, and dismisses on the next frame;
 // a rewarded video is always completed. With auto-caching on (the SDK's default) a shown ad is cached again.
 using System;
 using System.Collections.Generic;
@@ -50,8 +50,11 @@ namespace ChartboostSDK
         public static void showInterstitial(CBLocation location)
         {
             if (!interstitials.Remove(location.ToString())) return;
-            if (didDismissInterstitial != null) didDismissInterstitial(location);
-            if (autoCache) cacheInterstitial(location);
+            UnityEngine.EngineHost.NextFrame(() =>
+            {
+                if (didDismissInterstitial != null) didDismissInterstitial(location);
+                if (autoCache) cacheInterstitial(location);
+            });
         }
 
         public static void cacheRewardedVideo(CBLocation location)
@@ -65,9 +68,12 @@ namespace ChartboostSDK
         public static void showRewardedVideo(CBLocation location)
         {
             if (!videos.Remove(location.ToString())) return;
-            if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 1);
-            if (didDismissRewardedVideo != null) didDismissRewardedVideo(location);
-            if (autoCache) cacheRewardedVideo(location);
+            UnityEngine.EngineHost.NextFrame(() =>
+            {
+                if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 1);
+                if (didDismissRewardedVideo != null) didDismissRewardedVideo(location);
+                if (autoCache) cacheRewardedVideo(location);
+            });
         }
     }
 }

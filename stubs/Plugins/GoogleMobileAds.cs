@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads / AdMob (GoogleMobileAds.Api): ads load at once, show at once and close at once;
+// Stand-in for Google Mobile Ads / AdMob (GoogleMobileAds.Api): ads load at once, show at once and close on the next frame;
 // a rewarded video is always watched to the end.
 using System;
 
@@ -48,7 +48,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            UnityEngine.EngineHost.NextFrame(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
         }
     }
 
@@ -78,8 +78,11 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            UnityEngine.EngineHost.NextFrame(() =>
+            {
+                if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
+                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            });
         }
     }
 }

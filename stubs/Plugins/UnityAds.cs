@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): ready as soon as it is initialised; Show plays the ad
-// to the end at once (ShowResult.Finished).
+// to the end, its result reported on the next frame (ShowResult.Finished).
 using System;
 
 namespace UnityEngine.Advertisements
@@ -23,7 +23,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions)
         {
             ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
-            if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(result);
+            if (showOptions != null && showOptions.resultCallback != null) EngineHost.NextFrame(() => showOptions.resultCallback(result));
         }
     }
 }

@@ -80,6 +80,9 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static float fixedAccumulator;
+        // What a plug-in delivers on a later frame (an ad is closed after it was shown), run at the start of the next Step.
+        static readonly List<Action> nextFrame = new List<Action>();
+        internal static void NextFrame(Action action) => nextFrame.Add(action);
 
         /// <summary>Registers the builder of a scene (called when the scene loads, to create its objects).</summary>
         public static void RegisterScene(int buildIndex, string name, Action build) => SceneManager.registered[buildIndex] = new KeyValuePair<string, Action>(name, build);
@@ -111,6 +114,8 @@ namespace UnityEngine
             Time.realtime += dt; Time.unscaledTimeValue += dt; Time.unscaledDelta = dt;
             Time.delta = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale; Time.timeValue += Time.delta;
             SceneManager.ProcessPending();
+            Action[] later = nextFrame.ToArray(); nextFrame.Clear();
+            foreach (Action a in later) try { a(); } catch (Exception e) { LogException(e); }
             for (int pass = 0; pass < 4; pass++)
             {
                 var toStart = Active().Where(b => !b.started).ToList();
@@ -167,7 +172,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in behaviours.ToArray()) if (b.onEnableCalled && !b.destroyed) { b.onEnableCalled = false; Send(b, "OnDisable"); } // unsubscribes static events, as on quit
             foreach (GameObject g in GameObject.live.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-            GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); Exceptions.Clear();
+            GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); nextFrame.Clear(); Exceptions.Clear();
             SceneManager.Reset(); Resources.registered.Clear(); Input.Reset();
             Time.timeScale = 1; Time.frameCount = 0; Time.timeValue = Time.unscaledTimeValue = Time.realtime = 0; fixedAccumulator = 0;
             // the plug-ins' process-wide state: the cloud store, game services, ad SDKs, the store's test switch
