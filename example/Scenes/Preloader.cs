@@ -23,7 +23,7 @@ public static partial class Host
         Transform t = gs.transform;
 
         var gm = Add<GameManager>("GameManager", t);
-        gm.przecinaki = new List<Przecinak> { Item<Przecinak>("Cutter_Classic", 0), Item<Przecinak>("Cutter_Saw", 150), Item<Przecinak>("Cutter_Chicken", 300) };
+        gm.przecinaki = new List<Przecinak> { CutterItem("Cutter_Classic", 0), CutterItem("Cutter_Saw", 150), CutterItem("Cutter_Chicken", 300) };
         gm.musicItems = new List<MusicItem> { Music("Music_Classic", 0), Music("Music_Funky", 200), Music("Music_Facebook", 400) };
         gm.hintPack = Item<HintItem>("HintPack", 50);
         gm.hintPack.hintsCount = 3;
@@ -62,7 +62,7 @@ public static partial class Host
         Add<Purchaser>("Purchaser", t);
 
         var ads = gs.adsManager = Add<AdsManager>("AdsManager", t);
-        ads.providers = new List<AdsManager.ProviderEntry> { Ads<AdsProviderAdMob>(ads, 40, 30, 2, 1), Ads<AdsProviderUnity>(ads, 20, 40, 1, 2), Ads<AdsProviderChartboost>(ads, 30, 20, 0, 0), Ads<AdsProviderApplovin>(ads, 10, 10, 0, 0) };
+        ads.providers = new List<AdsManager.ProviderEntry> { Ads<AdsProviderAdMob>(ads, 40, 30, 2, 1), Ads<AdsProviderUnity>(ads, 0, 40, 1, 2), Ads<AdsProviderChartboost>(ads, 30, 20, 0, 0), Ads<AdsProviderApplovin>(ads, 10, 10, 0, 0) };
         ads.intersitialFallbackProvider = ads.providers[0].provider;
         ads.videoFallbackProvider = ads.providers[1].provider;
 
@@ -86,6 +86,7 @@ public static partial class Host
         loading.overlayIn = Inactive(UI("OverlayIn", loading.transform));
         loading.overlayOut = Inactive(UI("OverlayOut", loading.transform));
         loading.loadingInfo = Inactive(UI("LoadingInfo", loading.transform));
+        BuildShopAndServices(gs);
         return gs;
     }
 

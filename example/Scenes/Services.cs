@@ -44,12 +44,11 @@ public static partial class Host
     }
 
     /// <summary>The settings panel's buttons (music, sound and screenshot toggles, restore purchases, reset progress, load
-    /// from cloud, close) and the button beside it that opens it.</summary>
+    /// from cloud, close).</summary>
     static void BuildSettingsButtons(SettingsPanel s)
     {
         TapButtons(s, ("Music", s.ToggleMusic), ("Sfx", s.ToggleSFX), ("Screenshot", s.ToggleScreenshot), ("RestorePurchases", s.RestorePurchases),
             ("ResetProgress", s.OnResetProgressButtonClicked), ("LoadFromCloud", s.OnLoadFromCloudButtonClicked), ("Close", () => s.gameObject.SetActive(false)));
-        Tap(UI("SettingsButton", s.transform.parent), () => s.gameObject.SetActive(true));
     }
 
     /// <summary>The polaroid's tap (share) and its watermarks: the game's logo bottom left, the store badge top right.</summary>

@@ -1,5 +1,5 @@
 // ShopManager's shop (scene 0): the tabs, the cutters and music pages with their ShopTable pages, TouchSwiper and
-// UnlockButton, filled into the shop objects scene 0's builder makes; and the cutter items (Spine cutters).
+// UnlockButton, and the buy-item popup, filled into the shop objects scene 0's builder makes; and the cutter items.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -25,7 +25,8 @@ public static partial class Host
         c.particles.gameObject.SetActive(false);
     }).GetComponent<Przecinak>();
 
-    /// <summary>The shop's tabs and pages: tab and return buttons, and each page's widgets, tables and unlock button.</summary>
+    /// <summary>The shop's tabs and pages (tab and return buttons, each page's widgets, tables and unlock button) and the
+    /// buy-item popup (the item shown at its anchor while the tabs hide).</summary>
     static void BuildShopPages(ShopManager sm)
     {
         Tap(sm.buttonCutters.gameObject, sm.OnCuttersButtonClicked);
@@ -43,6 +44,12 @@ public static partial class Host
         ShopPage(m, m.OnIntemClicked, out m.currentItemNameText, out m.currentIndicator, out m.swiper);
         (m.tablesRoot, m.shopTablePrefab) = ((RectTransform)m.swiper.transform, table);
         Tap(m.buyAllButton, sm.OnBuyAllMusicButtonClicked);
+
+        BuyItemPopup buy = sm.buyItemPopup;
+        buy.sharedWidgets = sm.buttonCutters.transform.parent.gameObject;
+        buy.itemAnchor = (RectTransform)UI("ItemAnchor", buy.transform).transform;
+        Tap(UI("Buy", buy.transform), buy.OnBuyItemClicked);
+        Tap(UI("Close", buy.transform), buy.Close);
     }
 
     // A page's item name, "n/N" indicator (seven dots), showcase button, tables root paged by its TouchSwiper, and the
