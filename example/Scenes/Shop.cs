@@ -1,5 +1,5 @@
 // ShopManager's shop (scene 0): the tabs, the cutters and music pages with their ShopTable pages, TouchSwiper and
-// UnlockButton, and the buy-item popup, filled into the shop objects scene 0's builder makes; and the cutter items.
+// UnlockButton, and the buy-item popup, filled into the shop objects scene 0's builder makes.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -12,18 +12,6 @@ public static partial class Host
         (go.GetComponent<Button>() ?? go.AddComponent<Button>()).onClick.AddListener(click);
         return go;
     }
-
-    /// <summary>A cutter prefab (PrzecinakGeneric): a Spine skeleton that plays its cut and the cut's particles.</summary>
-    public static Przecinak CutterItem(string name, int cost) => EngineHost.BuildPrefab(name, root =>
-    {
-        root.AddComponent<RectTransform>();
-        var c = root.AddComponent<PrzecinakGeneric>();
-        c.shopName = name.Replace('_', ' '); c.shopDiamondsCost = cost; c.shopID = name.ToUpperInvariant();
-        c.animationName = "cut";
-        c.skelAnimation = UI("Skeleton", root.transform, typeof(Spine.Unity.SkeletonAnimation), typeof(MeshRenderer)).GetComponent<Spine.Unity.SkeletonAnimation>();
-        c.particles = Add<ParticleSystem>("Particles", root.transform);
-        c.particles.gameObject.SetActive(false);
-    }).GetComponent<Przecinak>();
 
     /// <summary>The shop's tabs and pages (tab and return buttons, each page's widgets, tables and unlock button) and the
     /// buy-item popup (the item shown at its anchor while the tabs hide).</summary>
