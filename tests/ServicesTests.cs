@@ -330,6 +330,11 @@ public class ServicesTests
         Assert.Contains(new KeyValuePair<string, double>("<ACHIEVEMENT_ID_WORLD_01>", 100), services.reportedProgress);
         Assert.Contains(new KeyValuePair<string, long>(SocialManager.self.leaderboardLevelsID, 1), services.reportedScores);
         Assert.Contains(new KeyValuePair<string, long>(SocialManager.self.leaderboardStarsID, GameManager.GetTotalStarsCount()), services.reportedScores);
+        GameUI.findSelf.GoToMainMenu();
+        Assert.True(Host.StepUntil(() => GameManager.IsMainMenuLoaded() && MenusManager.findSelf != null, 10));
+        foreach (string b in new[] { "AchievementsButton", "LeaderboardsButton" })
+            MenusManager.findSelf.mainMenu.Find(b).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.Equal(new[] { "achievements", "leaderboard " + SocialManager.self.leaderboardLevelsID }, services.shownUIs);
     }
 
     [Fact]

@@ -39,7 +39,7 @@ public static partial class Host
         settings.loadingCloudDataIndicator = Inactive(UI("LoadingCloudData", settings.transform));
         settings.loadingCloudDataFailedIndicator = Inactive(UI("LoadingCloudDataFailed", settings.transform));
         Btn("SettingsButton", mm.settings.transform, () => settings.gameObject.SetActive(true));
-        BuildSettingsButtons(settings);
+        BuildMenuServices(mm, settings);
 
         var maps = AddUI<MapsManager>("Maps", m);
         mm.maps = (RectTransform)maps.transform;

@@ -1,5 +1,5 @@
 // The shop and services of scene 0 filled into the objects scene 0's builder makes (the shop pages, the in-app
-// purchase, rate, Facebook and gift popups' buttons and marks), the settings panel's buttons (scene 1) and the
+// purchase, rate, Facebook and gift popups' buttons and marks), the menu's social and settings buttons (scene 1) and the
 // well-done screen's polaroid (scene 2).
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,10 +43,13 @@ public static partial class Host
         TapButtons(music.transform, ("Show", () => { music.SetActive(false); gifts.OpenShopWithMusic(); }), ("Close", () => music.SetActive(false)));
     }
 
-    /// <summary>The settings panel's buttons (music, sound and screenshot toggles, restore purchases, reset progress, load
-    /// from cloud, close).</summary>
-    static void BuildSettingsButtons(SettingsPanel s)
+    /// <summary>The main menu's achievements and leaderboards buttons, and the settings panel's buttons (music, sound and
+    /// screenshot toggles, restore purchases, reset progress, load from cloud, close).</summary>
+    static void BuildMenuServices(MenusManager mm, SettingsPanel s)
     {
+        Tap(UI("AchievementsButton", mm.mainMenu), mm.OnAchievementsButtonClicked);
+        var leaderboards = UI("LeaderboardsButton", mm.mainMenu, typeof(LeaderboardsButton)).GetComponent<LeaderboardsButton>();
+        Tap(leaderboards.gameObject, leaderboards.ShowLeaderboards);
         TapButtons(s, ("Music", s.ToggleMusic), ("Sfx", s.ToggleSFX), ("Screenshot", s.ToggleScreenshot), ("RestorePurchases", s.RestorePurchases),
             ("ResetProgress", s.OnResetProgressButtonClicked), ("LoadFromCloud", s.OnLoadFromCloudButtonClicked), ("Close", () => s.gameObject.SetActive(false)));
     }
