@@ -19,10 +19,13 @@ public static partial class Host
         foreach (var b in buttons) Tap(UI(b.name, popup.transform), b.click);
     }
 
-    // The buy and close buttons of the in-app purchase popups (their price texts come from the store), the restore
-    // popup's two answers, the rate-app and join-on-Facebook buttons, and the play-time gift popups.
+    // The buy and close buttons of the in-app purchase popups and the out-of-diamonds popup's diamond packs (their price
+    // texts come from the store), the restore popup's two answers, the rate-app and join-on-Facebook buttons, and the
+    // play-time gift popups.
     static void BuildPurchasePopups(ShopManager sm, GiftsManager gifts)
     {
+        var ood = sm.outOfDiamondsPopup;
+        TapButtons(ood, ("Buy0300", ood.BuyDiamonds0300), ("Buy1000", ood.BuyDiamonds1000), ("Buy3000", ood.BuyDiamonds3000));
         TapButtons(sm.noAdsPopup, ("Buy", sm.noAdsPopup.BuyNoAds), ("Close", sm.noAdsPopup.Close));
         TapButtons(sm.removeAllAdsPopup, ("Buy", sm.removeAllAdsPopup.OnBuyButtonClicked), ("Close", sm.removeAllAdsPopup.OnCloseButtonClicked));
         TapButtons(sm.specialOfferPopup, ("Buy", sm.specialOfferPopup.BuySpecialOffer), ("Close", sm.specialOfferPopup.Close));

@@ -174,7 +174,7 @@ namespace UnityEngine
             foreach (GameObject g in GameObject.live.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); nextFrame.Clear(); Exceptions.Clear();
             SceneManager.Reset(); Resources.registered.Clear(); Input.Reset();
-            Time.timeScale = 1; Time.frameCount = 0; Time.timeValue = Time.unscaledTimeValue = Time.realtime = 0; fixedAccumulator = 0;
+            Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0; Time.timeValue = Time.unscaledTimeValue = Time.realtime = 0; fixedAccumulator = 0;
             // the plug-ins' process-wide state: the cloud store, game services, ad SDKs, the store's test switch
             VoxelBusters.NativePlugins.NPBinding.Reset(); GoogleMobileAds.Api.RewardBasedVideoAd.Reset(); ChartboostSDK.Chartboost.Reset(); AppLovin.Reset();
             UnityEngine.Advertisements.Advertisement.Reset(); UnityEngine.Purchasing.UnityPurchasing.approvePurchases = false;
