@@ -54,9 +54,7 @@ public static partial class Host
         modes.starsButtonNewIndicator = UI("StarsNew", modes.transform);
         modes.masterUnlockInfo = UI("MasterUnlockInfo", modes.transform);
         modes.xmassUnlockInfo = UI("XMasUnlockInfo", modes.transform);
-        modes.collectionModePanel = Popup<CollectionModeMapsPanel>(m);
-        modes.collectionModePanel.modesPanel = modes;
-        modes.collectionModePanel.mapsRoot = (RectTransform)UI("Maps", modes.collectionModePanel.transform).transform;
+        modes.collectionModePanel = BuildCollectionModeMapsPanel(m, modes);
         modes.xmassModePanel = Popup<XMassModeMapsPanel>(m);
         modes.xmassModePanel.modesPanel = modes;
         modes.xmassModePanel.mapsRoot = UI("Maps", modes.xmassModePanel.transform).transform;

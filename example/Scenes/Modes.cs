@@ -3,7 +3,6 @@
 // and game-over panels (scene 2's GameUI) and the endless revive popup (the shop's popups, scene 0).
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Host
@@ -125,7 +124,7 @@ public static partial class Host
         var scroll = AddUI<ScrollRect>("Scroll", go.transform);
         panel.mapsRoot = (RectTransform)UI("Maps", scroll.transform).transform;
         scroll.content = panel.mapsRoot;
-        ModeButton("Return", go.transform, panel.OnReturnButtonClicked);
+        Btn("Return", go.transform, panel.OnReturnButtonClicked);
 
         // the map button template: a hidden scene object outside mapsRoot (InitializeButtons clears mapsRoot)
         var b = UI("MapButton", go.transform, typeof(Image), typeof(Button), typeof(CollectionMapButton)).GetComponent<CollectionMapButton>();
@@ -178,8 +177,8 @@ public static partial class Host
         effect.start = g.startDiamonds; effect.target = g.targetDiamonds; effect.updater = g.diamondsUpdater;
         effect.particlesRoot = UI("Particles", effect.transform).transform;
         for (int i = 0; i < 25; i++) UI("Diamond" + i, effect.particlesRoot, typeof(Image));
-        ModeButton("Restart", t, ui.OnRestartLevelButtonClick);
-        ModeButton("GameModes", t, ui.ReturnToGameModesMenu);
+        Btn("Restart", t, ui.OnRestartLevelButtonClick);
+        Btn("GameModes", t, ui.ReturnToGameModesMenu);
         g.gameObject.SetActive(false);
         ui.gameOverEndless = g;
 
@@ -198,21 +197,12 @@ public static partial class Host
     /// <summary>Scene 0: the endless revive popup on the shop's popups canvas (hidden until EndlessMode opens it).</summary>
     public static EndlessRevivePopup BuildEndlessRevivePopup(Transform parent)
     {
-        var p = AddUI<EndlessRevivePopup>("EndlessRevivePopup", parent);
+        var p = Popup<EndlessRevivePopup>(parent);
         Transform t = p.transform;
-        p.currentBlocksText = AddUI<Text>("Blocks", t); p.maxBlocksText = AddUI<Text>("Best", t);
         p.progressBarFill = AddUI<Image>("CountdownFill", t);
-        p.diamondsCostText = AddUI<Text>("Cost", ModeButton("ReviveForDiamonds", t, p.OnReviveForDiamondsButtonClicked).transform);
-        p.reviveForVideoWidget = ModeButton("ReviveForVideo", t, p.OnReviveForVideoButtonClicked).gameObject;
-        ModeButton("Close", t, p.OnCloseButtonClicked);
-        p.gameObject.SetActive(false);
+        p.diamondsCostText.transform.SetParent(Btn("ReviveForDiamonds", t, p.OnReviveForDiamondsButtonClicked).transform, false);
+        p.reviveForVideoWidget = Btn("ReviveForVideo", t, p.OnReviveForVideoButtonClicked);
+        Btn("Close", t, p.OnCloseButtonClicked);
         return p;
-    }
-
-    static Button ModeButton(string name, Transform parent, UnityAction onClick)
-    {
-        var b = UI(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
-        b.onClick.AddListener(onClick);
-        return b;
     }
 }

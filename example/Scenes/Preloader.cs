@@ -29,6 +29,7 @@ public static partial class Host
         gm.hintPack.hintsCount = 3;
         gm.mapItem = Item<MapUnlock>("MapUnlock", 100);
         gm.svgRendererFixMaterial = Mat("SVGFix");
+        gm.starsModePrefab = StarsModePrefab; gm.endlessModePrefab = EndlessModePrefab;
 
         var sm = Add<SubstanceManager>("SubstanceManager", t);
         foreach (SubstanceType type in System.Enum.GetValues(typeof(SubstanceType)))
@@ -121,7 +122,7 @@ public static partial class Host
         shop.unlockAllCuttersPopup = Popup<UnlockAllCuttersPopup>(pops);
         shop.unlockAllMusicPopup = Popup<UnlockAllMusicPopup>(pops);
         shop.removeAllAdsPopup = Popup<RemoveAllAdsPopup>(pops);
-        shop.endlessRevivePopup = Popup<EndlessRevivePopup>(pops);
+        shop.endlessRevivePopup = BuildEndlessRevivePopup(pops);
         shop.xMasGiftPopup = Popup<XMasGiftPopup>(pops);
         shop.unlockedChicken = Inactive(UI("UnlockedChicken", pops));
         shop.unlockedMusic = Inactive(UI("UnlockedMusic", pops));
