@@ -94,13 +94,15 @@ public static partial class Host
         Btn("RestartButton", u, ui.OnRestartLevelButtonClick);
 
         ui.pausePanel = Inactive(UI("PausePanel", u));
-        Btn("Resume", ui.pausePanel.transform, ui.OnResumeButtonClicked);
-        Btn("Restart", ui.pausePanel.transform, ui.OnRestartLevelButtonClick);
-        Btn("Map", ui.pausePanel.transform, ui.GoToMap);
-        Btn("MainMenu", ui.pausePanel.transform, ui.GoToMainMenu);
+        Transform pauseButtons = UI("ButtonsLayout", ui.pausePanel.transform).transform; // EndlessMode hides ButtonsLayout/Button_Map
+        Btn("Button_Resume", pauseButtons, ui.OnResumeButtonClicked);
+        Btn("Button_Restart", pauseButtons, ui.OnRestartLevelButtonClick);
+        Btn("Button_Map", pauseButtons, ui.GoToMap);
+        Btn("Button_MainMenu", pauseButtons, ui.GoToMainMenu);
 
         ui.levelCompletedScreen = BuildWellDone(u, ui);
         ui.levelFailedScreen = BuildGameOver(u, ui);
+        BuildModesUI(ui, u);
 
         var cutter = Obj("RopeCutter", null, typeof(RopeCutter)).GetComponent<RopeCutter>();
         cutter.initializeOnAwake = true; cutter.doNotDestroyOnLoad = false; // the scene's own: Initialize it on Awake, gone with the scene
@@ -239,6 +241,7 @@ public static partial class Host
             string handle = string.Join("_", parts);
             if (handles.Add(handle)) Resources.Register(folder + handle, Handle(handle));
         }
+        BuildModePrefabs();
     }
 
     /// <summary>A cutter (GameManager.przecinaki): where a chain is cut it plays its Spine cut animation and particles, then goes.</summary>

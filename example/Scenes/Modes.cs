@@ -60,6 +60,7 @@ public static partial class Host
             var m = root.AddComponent<EndlessMode>();
             m.returnToMainMenuMapTarget = MapScreenType.GameModes;
             m.rbd2DGroup = root.AddComponent<Rigidbody2DGroup>();
+            m.groundLevelOffest = 4.5f; // each wave lowers the tower's top to this height over the drop detector (-12): -7.5, in view
             m.frozenBlocksMaterial = new Material(Shader.Find("Custom/FrozenBlocks")) { name = "FrozenBlocks" };
             m.stands.Add(EngineHost.BuildPrefab("EndlessStand", s =>
             {
@@ -71,7 +72,7 @@ public static partial class Host
                 s.AddComponent<SpriteRenderer>().sprite = Art("endless_stand");
             }));
             // two sets of the blocks' bar handles, each leading to the other at the next wave
-            var handles = Resources.LoadAll<DragableObject>("Dragables/Block").Select(EndlessHandle).ToList();
+            var handles = Resources.LoadAll<DragableObject>("Dragables/Block").GroupBy(HandleName).Select(g => EndlessHandle(g.First())).ToList();
             var sets = new[] { "EndlessSet_A", "EndlessSet_B" }.Select(n => { var s = ScriptableObject.CreateInstance<EndlessModeSet>(); s.name = n; s.dragables.AddRange(handles); return s; }).ToList();
             sets[0].connectedSets.Add(sets[1]); sets[1].connectedSets.Add(sets[0]);
             m.sets.AddRange(sets);
@@ -82,12 +83,13 @@ public static partial class Host
     static ObjectUIHandle EndlessHandle(DragableObject block)
     {
         string[] p = block.name.Split('_');
-        p[p.Length - 1] = "UI";
-        var handle = Object.Instantiate(Resources.Load<ObjectUIHandle>("Dragables/" + p[0] + "/" + p[0] + "_" + p[1] + "/" + string.Join("_", p)));
+        var handle = Object.Instantiate(Resources.Load<ObjectUIHandle>("Dragables/" + p[0] + "/" + p[0] + "_" + p[1] + "/" + HandleName(block)));
         handle.name = "Endless_" + block.name;
         handle.dragInstantiate.objectToSpawn = block;
         return handle;
     }
+
+    static string HandleName(DragableObject block) { string[] p = block.name.Split('_'); p[p.Length - 1] = "UI"; return string.Join("_", p); }
 
     static Transform TutorialCanvas(GameObject root, out Canvas canvas)
     {
@@ -117,8 +119,7 @@ public static partial class Host
     /// <summary>Scene 1: the stars maps panel (CollectionModeMapsPanel, hidden), opened from the game-modes panel.</summary>
     public static CollectionModeMapsPanel BuildCollectionModeMapsPanel(Transform parent, MainMenuGameModesPanel modes)
     {
-        var go = UI("CollectionModeMapsPanel", parent);
-        go.SetActive(false);
+        var go = Inactive(UI("CollectionModeMapsPanel", parent));
         var panel = go.AddComponent<CollectionModeMapsPanel>();
         panel.modesPanel = modes;
         var scroll = AddUI<ScrollRect>("Scroll", go.transform);
@@ -147,8 +148,7 @@ public static partial class Host
     /// <summary>Scene 2: GameUI's endless widgets (hidden until EndlessMode shows them), the endless and stars game-over panels.</summary>
     static void BuildModesUI(GameUI ui, Transform u)
     {
-        var root = UI("EndlessWidgets", u);
-        root.SetActive(false);
+        var root = Inactive(UI("EndlessWidgets", u));
         var w = root.AddComponent<EndlessWidgets>();
         w.pointsBar = PointsBar("PointsBar", root.transform);
         w.levelBar = PointsBar("LevelBar", root.transform);
