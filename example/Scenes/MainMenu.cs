@@ -39,6 +39,7 @@ public static partial class Host
         settings.loadingCloudDataIndicator = Inactive(UI("LoadingCloudData", settings.transform));
         settings.loadingCloudDataFailedIndicator = Inactive(UI("LoadingCloudDataFailed", settings.transform));
         Btn("SettingsButton", mm.settings.transform, () => settings.gameObject.SetActive(true));
+        BuildMenuServices(mm, settings);
 
         var maps = AddUI<MapsManager>("Maps", m);
         mm.maps = (RectTransform)maps.transform;
@@ -54,9 +55,7 @@ public static partial class Host
         modes.starsButtonNewIndicator = UI("StarsNew", modes.transform);
         modes.masterUnlockInfo = UI("MasterUnlockInfo", modes.transform);
         modes.xmassUnlockInfo = UI("XMasUnlockInfo", modes.transform);
-        modes.collectionModePanel = Popup<CollectionModeMapsPanel>(m);
-        modes.collectionModePanel.modesPanel = modes;
-        modes.collectionModePanel.mapsRoot = (RectTransform)UI("Maps", modes.collectionModePanel.transform).transform;
+        modes.collectionModePanel = BuildCollectionModeMapsPanel(m, modes);
         modes.xmassModePanel = Popup<XMassModeMapsPanel>(m);
         modes.xmassModePanel.modesPanel = modes;
         modes.xmassModePanel.mapsRoot = UI("Maps", modes.xmassModePanel.transform).transform;

@@ -29,6 +29,7 @@ public static partial class Host
         gm.hintPack.hintsCount = 3;
         gm.mapItem = Item<MapUnlock>("MapUnlock", 100);
         gm.svgRendererFixMaterial = Mat("SVGFix");
+        gm.starsModePrefab = StarsModePrefab; gm.endlessModePrefab = EndlessModePrefab;
 
         var sm = Add<SubstanceManager>("SubstanceManager", t);
         foreach (SubstanceType type in System.Enum.GetValues(typeof(SubstanceType)))
@@ -64,7 +65,7 @@ public static partial class Host
         Add<Purchaser>("Purchaser", t);
 
         var ads = gs.adsManager = Add<AdsManager>("AdsManager", t);
-        ads.providers = new List<AdsManager.ProviderEntry> { Ads<AdsProviderAdMob>(ads, 40, 30, 2, 1), Ads<AdsProviderUnity>(ads, 20, 40, 1, 2), Ads<AdsProviderChartboost>(ads, 30, 20, 0, 0), Ads<AdsProviderApplovin>(ads, 10, 10, 0, 0) };
+        ads.providers = new List<AdsManager.ProviderEntry> { Ads<AdsProviderAdMob>(ads, 40, 30, 2, 1), Ads<AdsProviderUnity>(ads, 0, 40, 1, 2), Ads<AdsProviderChartboost>(ads, 30, 20, 0, 0), Ads<AdsProviderApplovin>(ads, 10, 10, 0, 0) };
         ads.intersitialFallbackProvider = ads.providers[0].provider;
         ads.videoFallbackProvider = ads.providers[1].provider;
 
@@ -89,6 +90,7 @@ public static partial class Host
         loading.overlayIn = Inactive(UI("OverlayIn", loading.transform));
         loading.overlayOut = Inactive(UI("OverlayOut", loading.transform));
         loading.loadingInfo = Inactive(UI("LoadingInfo", loading.transform));
+        BuildShopAndServices(gs);
         return gs;
     }
 
@@ -124,7 +126,7 @@ public static partial class Host
         shop.unlockAllCuttersPopup = Popup<UnlockAllCuttersPopup>(pops);
         shop.unlockAllMusicPopup = Popup<UnlockAllMusicPopup>(pops);
         shop.removeAllAdsPopup = Popup<RemoveAllAdsPopup>(pops);
-        shop.endlessRevivePopup = Popup<EndlessRevivePopup>(pops);
+        shop.endlessRevivePopup = BuildEndlessRevivePopup(pops);
         shop.xMasGiftPopup = Popup<XMasGiftPopup>(pops);
         shop.unlockedChicken = Inactive(UI("UnlockedChicken", pops));
         shop.unlockedMusic = Inactive(UI("UnlockedMusic", pops));

@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads / AdMob (GoogleMobileAds.Api): ads load at once, show at once and close at once;
+// Stand-in for Google Mobile Ads / AdMob (GoogleMobileAds.Api): ads load at once, show at once and close on the next frame;
 // a rewarded video is always watched to the end.
 using System;
 
@@ -48,13 +48,14 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            UnityEngine.EngineHost.NextFrame(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
         }
     }
 
     public class RewardBasedVideoAd
     {
-        public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
+        public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+        internal static void Reset() { Instance = new RewardBasedVideoAd(); }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -77,8 +78,11 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
-            if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            UnityEngine.EngineHost.NextFrame(() =>
+            {
+                if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
+                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            });
         }
     }
 }
