@@ -23,7 +23,6 @@ namespace Spine
             if (name == null || !durations.TryGetValue(name, out duration)) duration = defaultDuration;
         }
 
-        public string Name { get { return name; } }
         public float Duration { get { return duration; } set { duration = value; } }
     }
 
@@ -47,12 +46,6 @@ namespace Spine
             TrackEntry entry = new TrackEntry { animation = new Animation(animationName), TrackIndex = trackIndex, Loop = loop };
             tracks[trackIndex] = entry;
             return entry;
-        }
-
-        // The entry playing on a track, or null.
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            return trackIndex < tracks.Count ? tracks[trackIndex] : null;
         }
     }
 

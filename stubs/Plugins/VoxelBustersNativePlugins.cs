@@ -72,7 +72,6 @@ namespace VoxelBusters.NativePlugins
         public double GetDouble(string key) { string s = Get(key); return s == null ? 0 : double.Parse(s, CultureInfo.InvariantCulture); }
         public void SetDouble(string key, double value) { store[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 
-        public string GetString(string key) { return Get(key); }
         public void SetString(string key, string value) { store[key] = value; }
     }
 
@@ -113,13 +112,6 @@ namespace VoxelBusters.NativePlugins
 
     public class LocalUser
     {
-        public bool IsAuthenticated { get { return false; } }
-
-        // Sign-in is declined.
-        public void Authenticate(Action<bool, string> _onCompletion)
-        {
-            if (_onCompletion != null) _onCompletion(false, GameServices.NotAuthenticated);
-        }
     }
 
     public enum eShareResult { CLOSED }

@@ -25,17 +25,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        // Removes every registration of the same method on the same target.
-        protected void RemoveCall(Delegate call)
-        {
-            calls.RemoveAll(c => c.Equals(call));
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
         // The listeners to call now: a snapshot, so listeners may add or remove listeners while being invoked.
         // Like Unity, a listener whose target is a destroyed UnityEngine.Object is skipped.
         protected List<Delegate> PrepareInvoke()
@@ -54,7 +43,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {
@@ -66,7 +54,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
         public void Invoke(T0 arg0)
         {

@@ -155,8 +155,6 @@ namespace UnityEngine.UI
         [NonSerialized] private Vector2 m_ContentStartPosition;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 
         private bool CanDrag(PointerEventData eventData)
         {

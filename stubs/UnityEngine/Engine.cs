@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
@@ -24,21 +23,9 @@ namespace UnityEngine
             Application.Raise(text, type);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public static class Application
@@ -49,33 +36,20 @@ namespace UnityEngine
         public static string version = "1.0";
         public static RuntimePlatform platform => EngineHost.Platform;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static int targetFrameRate = -1;
         public static string dataPath = "Assets";
-        public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "unity-persistent");
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
     }
-
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-        public static float dpi => 440;
-        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-        public static int sleepTimeout;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
     }
 
     public static class SystemInfo
     {
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
-        public static string deviceModel => Environment.MachineName;
-        public static string deviceUniqueIdentifier => Environment.MachineName;
-        public static int processorCount => Environment.ProcessorCount;
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -85,8 +59,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public float pressure { get; set; }
@@ -110,17 +82,12 @@ namespace UnityEngine
         static Touch[] touchList = new Touch[0];
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
-        public static bool multiTouchEnabled = true;
-        public static bool touchSupported => true;
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
-        public static Touch GetTouch(int index) => touchList[index];
 
         /// <summary>The host presses or releases a key or mouse button (KeyCode.Mouse0 + button).</summary>
         public static void SetKey(KeyCode key, bool pressed)
@@ -157,7 +124,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0) { string v = Get(key, "f"); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
         public static string GetString(string key, string defaultValue = "") => Get(key, "s") ?? defaultValue;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
         public static void Save() { if (filePath != null) File.WriteAllText(filePath, JsonSerializer.Serialize(values)); }
     }
@@ -188,11 +154,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, plain);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            object read = FromJson(json, objectToOverwrite.GetType());
-            foreach (FieldInfo f in Cloner.SerializedFields(read.GetType())) if (!typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(objectToOverwrite, f.GetValue(read));
-        }
     }
 
     public class TextAsset : Object
@@ -201,7 +162,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
         public string text => content;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(content);
         public override string ToString() => content;
     }
 
@@ -219,10 +179,7 @@ namespace UnityEngine
         public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type) => Find(path, type, false).FirstOrDefault();
         public static T[] LoadAll<T>(string path) where T : Object => Find(path, typeof(T), true).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => Find(path, typeof(Object), true).ToArray();
-        public static Object[] LoadAll(string path, Type type) => Find(path, type, true).ToArray();
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static void UnloadAsset(Object asset) { }
 
         static IEnumerable<Object> Find(string path, Type type, bool all)
         {
@@ -248,7 +205,6 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args) { Check(); }
         protected static void Check() { if (Application.platform != RuntimePlatform.Android) throw new Exception("AndroidJavaObject is only available on Android"); }
-        public void Call(string methodName, params object[] args) => Debug.Log("Android call: " + methodName);
         public T Call<T>(string methodName, params object[] args) { Debug.Log("Android call: " + methodName); return default(T); }
         public T GetStatic<T>(string fieldName) { Debug.Log("Android field: " + fieldName); return (T)(object)new AndroidJavaObject("java.lang.Object"); }
         public void Dispose() { }
@@ -260,17 +216,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }

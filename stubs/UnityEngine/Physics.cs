@@ -34,21 +34,9 @@ namespace UnityEngine
         public float inertia = 1;
         bool sleeping;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
-        public Vector2 worldCenterOfMass => transform.TransformPoint(centerOfMass);
-        public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void MoveRotation(Quaternion q) => transform.rotation = q;
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode) { if (bodyType == RigidbodyType2D.Dynamic) velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1); sleeping = false; }
         public void AddTorque(float torque) => AddTorque(torque, ForceMode2D.Force);
         public void AddTorque(float torque, ForceMode2D mode) { if (bodyType == RigidbodyType2D.Dynamic) angularVelocity += torque / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1); sleeping = false; }
-        public void Sleep() { sleeping = true; velocity = Vector2.zero; angularVelocity = 0; }
-        public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
-        public bool IsAwake() => !sleeping;
-        public Collider2D[] Colliders => gameObject.GetComponentsInChildren<Collider2D>().Where(c => c.attachedRigidbody == this).ToArray();
     }
 
     public struct ContactPoint2D
@@ -71,13 +59,7 @@ namespace UnityEngine
         }
         public Collider2D collider { get; }
         public Collider2D otherCollider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public ContactPoint2D[] contacts { get; }
-        public int contactCount => contacts.Length;
-        public ContactPoint2D GetContact(int index) => contacts[index];
         public Vector2 relativeVelocity { get; }
     }
 
@@ -85,8 +67,6 @@ namespace UnityEngine
     {
         public bool useTriggers, useLayerMask;
         public LayerMask layerMask;
-        public ContactFilter2D NoFilter() => new ContactFilter2D { useTriggers = true };
-        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
         internal bool Accepts(Collider2D c) => (useTriggers || !c.isTrigger) && (!useLayerMask || (layerMask.value & (1 << c.gameObject.layer)) != 0);
     }
 
@@ -112,18 +92,11 @@ namespace UnityEngine
         internal bool Queryable => enabled && gameObject.activeInHierarchy;
         public bool OverlapPoint(Vector2 point) { Bounds b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
         public bool IsTouching(Collider2D other) => Physics2D.Overlaps(bounds, other.bounds);
-        public bool IsTouchingLayers(int layerMask = -1) => Physics2D.All().Any(c => c != this && (layerMask & (1 << c.gameObject.layer)) != 0 && IsTouching(c));
         public int OverlapCollider(ContactFilter2D filter, Collider2D[] results)
         {
             int n = 0;
             foreach (Collider2D c in Physics2D.All()) if (c != this && n < results.Length && filter.Accepts(c) && IsTouching(c)) results[n++] = c;
             return n;
-        }
-        public int OverlapCollider(ContactFilter2D filter, List<Collider2D> results)
-        {
-            results.Clear();
-            results.AddRange(Physics2D.All().Where(c => c != this && filter.Accepts(c) && IsTouching(c)));
-            return results.Count;
         }
     }
 
@@ -153,9 +126,6 @@ namespace UnityEngine
     {
         [SerializeField] List<Vector2[]> paths = new List<Vector2[]> { new[] { new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0.5f, -0.5f) } };
         public Vector2[] points { get => paths[0]; set => paths[0] = value; }
-        public int pathCount { get => paths.Count; set { while (paths.Count < value) paths.Add(new Vector2[0]); while (paths.Count > value) paths.RemoveAt(paths.Count - 1); } }
-        public Vector2[] GetPath(int index) => paths[index];
-        public void SetPath(int index, Vector2[] points) => paths[index] = points;
         internal override IEnumerable<Vector2> LocalPoints() => paths.SelectMany(p => p).Select(p => p + offset);
     }
 
@@ -174,7 +144,6 @@ namespace UnityEngine
         public Rigidbody2D connectedBody;
         public bool enableCollision;
         public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
     }
     public class AnchoredJoint2D : Joint2D
     {
@@ -187,8 +156,6 @@ namespace UnityEngine
         public JointAngleLimits2D limits;
         public JointMotor2D motor;
     }
-    public class DistanceJoint2D : AnchoredJoint2D { public float distance = 1; public bool maxDistanceOnly; public bool autoConfigureDistance = true; }
-    public class FixedJoint2D : AnchoredJoint2D { }
 
     public struct RaycastHit2D
     {
@@ -197,8 +164,6 @@ namespace UnityEngine
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -206,19 +171,14 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static bool queriesHitTriggers = true;
-        public static bool queriesStartInColliders = true;
-        public static Vector2 gravity = new Vector2(0, -9.81f);
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         internal static IEnumerable<Collider2D> All() => Object.FindObjectsOfType<Collider2D>().Where(c => c.Queryable);
         static IEnumerable<Collider2D> Candidates(int layerMask) => All().Where(c => (queriesHitTriggers || !c.isTrigger) && (layerMask & (1 << c.gameObject.layer)) != 0);
         internal static bool Overlaps(Bounds a, Bounds b) => a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => RaycastAll(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
@@ -242,13 +202,6 @@ namespace UnityEngine
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, DefaultRaycastLayers);
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask) => Candidates(layerMask).FirstOrDefault(c => c.OverlapPoint(point));
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => Candidates(layerMask).Where(c => c.OverlapPoint(point)).ToArray();
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) => Candidates(layerMask).Where(c => Vector2.Distance(c.bounds.ClosestPoint(point), point) <= radius).ToArray();
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) => OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) => Candidates(layerMask).Where(c => Overlaps(new Bounds(point, size), c.bounds)).ToArray();
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) => OverlapBoxAll(point, size, angle, layerMask).FirstOrDefault();
-        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) { }
     }
 }

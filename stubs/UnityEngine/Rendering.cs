@@ -32,11 +32,8 @@ namespace UnityEngine
         public Color GetColor(string name) => props.TryGetValue(name, out object v) ? (Color)v : Color.white;
         public void SetFloat(string name, float value) => props[name] = value;
         public float GetFloat(string name) => props.TryGetValue(name, out object v) ? (float)v : 0;
-        public void SetInt(string name, int value) => props[name] = (float)value;
         public void SetVector(string name, Vector4 value) => props[name] = value;
-        public Vector4 GetVector(string name) => props.TryGetValue(name, out object v) ? (Vector4)v : Vector4.zero;
         public void SetTexture(string name, Texture value) => props[name] = value;
-        public bool HasProperty(string name) => props.ContainsKey(name);
     }
 
     public class Texture : Object
@@ -59,8 +56,6 @@ namespace UnityEngine
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public bool Resize(int w, int h) { base.width = w; base.height = h; pixels = new Color[w * h]; return true; }
         /// <summary>Reads from the active render texture (what the cameras drew, here its clear colour).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -69,8 +64,6 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++)
                     SetPixel(destX + x, destY + y, rt != null ? rt.GetPixel((int)source.x + x, (int)source.y + y) : Color.black);
         }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
-        public byte[] EncodeToPNG() => pixels.SelectMany(c => { Color32 c32 = c; return new[] { c32.r, c32.g, c32.b, c32.a }; }).ToArray();
     }
 
     public class RenderTexture : Texture
@@ -80,10 +73,6 @@ namespace UnityEngine
         public int depth;
         public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; this.depth = depth; contents = new Texture2D(width, height); }
         internal Color GetPixel(int x, int y) => contents.GetPixel(x, y);
-        public bool Create() => true;
-        public void Release() { }
-        public static RenderTexture GetTemporary(int width, int height, int depth = 0) => new RenderTexture(width, height, depth);
-        public static void ReleaseTemporary(RenderTexture rt) { }
     }
 
     public static class Graphics
@@ -105,18 +94,15 @@ namespace UnityEngine
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
         public Bounds bounds => new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit));
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
             new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
     }
 
-    public class Font : Object { }
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
         public Bounds bounds { get { var b = new Bounds(vertices.FirstOrDefault(), Vector3.zero); foreach (Vector3 v in vertices) b.Encapsulate(v); return b; } }
-        public void RecalculateBounds() { }
     }
 
     public class Renderer : Component
@@ -126,22 +112,10 @@ namespace UnityEngine
         public Material sharedMaterial;
         Material instance;
         public Material material { get => instance ?? (instance = sharedMaterial != null ? new Material(sharedMaterial) : null); set { sharedMaterial = value; instance = null; } }
-        public Material[] materials { get => new[] { material }; set => material = value.FirstOrDefault(); }
-        public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value.FirstOrDefault(); }
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public int sortingLayerID;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);
-        public Bounds bounds
-        {
-            get
-            {
-                Bounds l = LocalBounds; var b = new Bounds(transform.TransformPoint(l.min), Vector3.zero);
-                for (int i = 0; i < 8; i++) b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? l.min.x : l.max.x, (i & 2) == 0 ? l.min.y : l.max.y, (i & 4) == 0 ? l.min.z : l.max.z)));
-                return b;
-            }
-        }
     }
 
     public class SpriteRenderer : Renderer
@@ -151,7 +125,6 @@ namespace UnityEngine
         public bool flipX, flipY;
         public SpriteDrawMode drawMode;
         Vector2 sizeValue = Vector2.one;
-        public Vector2 size { get => drawMode == SpriteDrawMode.Simple && sprite != null ? (Vector2)sprite.bounds.size : sizeValue; set => sizeValue = value; }
         protected override Bounds LocalBounds => sprite != null ? sprite.bounds : new Bounds(Vector3.zero, Vector3.zero);
     }
 
@@ -163,10 +136,6 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Clear() { }
     }
 
     /// <summary>Orthographic camera maths for a 2D game (rotation is not taken into account).</summary>
@@ -201,8 +170,6 @@ namespace UnityEngine
         }
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
         public Vector3 WorldToScreenPoint(Vector3 w) { Vector3 v = WorldToViewportPoint(w); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         /// <summary>Draws nothing but the clear colour into the target texture.</summary>
         public void Render()
         {
@@ -223,14 +190,6 @@ namespace UnityEngine
         public static void ForceUpdateCanvases() { }
     }
 
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
-    }
-
-    public class CanvasRenderer : Component { }
-
     public static class Gizmos
     {
         public static Color color = Color.white;
@@ -238,7 +197,6 @@ namespace UnityEngine
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
     }
 
     public sealed class GUILayoutOption { }
@@ -248,7 +206,6 @@ namespace UnityEngine
         public static GUILayoutOption Height(float height) => new GUILayoutOption();
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static void Label(string text, params GUILayoutOption[] options) { }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -260,37 +217,11 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1;
         public string currentState { get; private set; }
-        public void Play(string stateName) => currentState = stateName;
         public void Play(int stateNameHash, int layer, float normalizedTime) => currentState = stateNameHash.ToString();
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { fullPathHash = (currentState ?? "").GetHashCode() };
-        public void Play(string stateName, int layer, float normalizedTime = 0) => currentState = stateName;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
     }
 
     public struct AnimatorStateInfo { public int fullPathHash { get; internal set; } }
-
-    public class AnimationClip : Object { public float length = 1; public bool legacy = true; }
-
-    /// <summary>The legacy Animation component: a clip plays for its length of game time.</summary>
-    public class Animation : Behaviour
-    {
-        public AnimationClip clip;
-        public bool playAutomatically = true;
-        float endsAt = -1;
-        public bool isPlaying => Time.time < endsAt;
-        public bool Play() { endsAt = Time.time + (clip != null ? clip.length : 0); return clip != null; }
-        public bool Play(string animation) => Play();
-        public void Stop() => endsAt = -1;
-        public void Rewind() { }
-        public void Sample() { }
-    }
 
     public class AudioClip : Object
     {
@@ -309,22 +240,16 @@ namespace UnityEngine
         public float volume = 1, pitch = 1;
         public bool loop, mute, playOnAwake = true;
         float startedAt = -1;
-        public float time { get => startedAt < 0 ? 0 : Time.unscaledTime - startedAt; set => startedAt = Time.unscaledTime - value; }
         public bool isPlaying => startedAt >= 0 && clip != null && (loop || Time.unscaledTime - startedAt < clip.length);
         public void Play() => startedAt = Time.unscaledTime;
         public void Stop() => startedAt = -1;
-        public void Pause() => startedAt = -1;
-        public void UnPause() => Play();
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume = 1;
-        public static bool pause;
     }
 }
 

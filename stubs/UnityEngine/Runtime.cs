@@ -20,14 +20,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float seconds; float until = -1;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-        public override bool keepWaiting { get { if (until < 0) until = Time.realtimeSinceStartup + seconds; return Time.realtimeSinceStartup < until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -64,9 +56,6 @@ namespace UnityEngine
         public static float smoothDeltaTime => delta;
         public static float unscaledTime => unscaledTimeValue;
         public static float unscaledDeltaTime => unscaledDelta;
-        public static float realtimeSinceStartup => realtime;
-        public static float timeSinceLevelLoad => timeValue - SceneManager.loadTime;
-        public static float fixedTime => timeValue;
     }
 
     /// <summary>The host's side of the engine: the example program and the tests register scenes and assets and step frames here.</summary>
@@ -303,18 +292,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToArray())
                 if (c.owner == (object)owner && which(c)) { c.done = true; coroutines.Remove(c); }
-        }
-
-        internal static bool HasCoroutine(MonoBehaviour owner, string methodName) => coroutines.Any(c => c.owner == (object)owner && c.methodName == methodName);
-
-        internal static IEnumerator InvokeLater(MonoBehaviour owner, string methodName, float time, float repeatRate)
-        {
-            if (time > 0) yield return new WaitForSeconds(time); else yield return null;
-            do
-            {
-                if (owner.enabled) Send(owner, methodName);
-                if (repeatRate > 0) yield return new WaitForSeconds(repeatRate);
-            } while (repeatRate > 0);
         }
 
         internal static void ScheduleDestroy(Object obj, float t) => toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));

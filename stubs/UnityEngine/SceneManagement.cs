@@ -25,11 +25,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
-        public bool isLoaded => data != null && data.isLoaded;
         public int handle => data?.handle ?? 0;
-        public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects() { SceneData d = data; return GameObject.live.Where(g => g.transform.parent == null && g.ownScene == d).ToArray(); }
-        public int rootCount => GetRootGameObjects().Length;
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object o) => o is Scene s && s.data == data;
@@ -60,20 +57,14 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => registered.Count;
         public static Scene GetActiveScene() => new Scene(activeScene);
-        public static bool SetActiveScene(Scene scene) { SceneData d = loaded.FirstOrDefault(s => new Scene(s) == scene); if (d == null) return false; activeScene = d; return true; }
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
-        public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == index));
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => pending.Add(() => Load(Find(sceneName), mode));
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => pending.Add(() => Load(sceneBuildIndex, mode));
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(Find(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(Find(sceneName), mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -87,8 +78,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(Try);
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(loaded.FirstOrDefault(s => s.name == sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
         public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(loaded.FirstOrDefault(s => new Scene(s) == scene));
 
         static int Find(string name)
