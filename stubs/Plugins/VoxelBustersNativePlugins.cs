@@ -80,7 +80,6 @@ namespace VoxelBusters.NativePlugins
     {
         public const string NotAuthenticated = "The local player is not authenticated.";
 
-        public readonly LocalUser LocalUser = new LocalUser();
         public readonly List<KeyValuePair<string, double>> reportedProgress = new List<KeyValuePair<string, double>>();
         public readonly List<KeyValuePair<string, long>> reportedScores = new List<KeyValuePair<string, long>>();
         public readonly List<string> shownUIs = new List<string>();
@@ -108,10 +107,6 @@ namespace VoxelBusters.NativePlugins
             shownUIs.Add("leaderboard " + _leaderboardGID);
             if (_onCompletion != null) _onCompletion(NotAuthenticated);
         }
-    }
-
-    public class LocalUser
-    {
     }
 
     public enum eShareResult { CLOSED }

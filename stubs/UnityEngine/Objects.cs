@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
 
@@ -19,7 +18,6 @@ namespace UnityEngine
         internal bool destroyed;
         string objName = "";
         public virtual string name { get => objName; set => objName = value; }
-        public HideFlags hideFlags;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -97,7 +95,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
-        public bool isStatic;
         internal SceneManagement.SceneData sceneData => tr.root.gameObject.ownScene;
         // A component wakes once its object is active in a loaded scene (prefab assets never are).
         internal bool live_ => activeInHierarchy && sceneData != null && sceneData.isLoaded;
@@ -208,7 +205,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, onEnableCalled;
-        public bool useGUILayout = true;
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);

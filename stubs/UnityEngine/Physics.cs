@@ -9,28 +9,14 @@ namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
-
-    public class PhysicsMaterial2D : Object { public float friction = 0.4f, bounciness; }
 
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float angularVelocity;
         public float mass = 1;
-        public float gravityScale = 1;
-        public float drag, angularDrag = 0.05f;
         public bool simulated = true;
-        public bool useAutoMass;
-        public bool freezeRotation;
         public RigidbodyType2D bodyType;
-        public RigidbodyConstraints2D constraints;
-        public RigidbodyInterpolation2D interpolation;
-        public CollisionDetectionMode2D collisionDetectionMode;
-        public PhysicsMaterial2D sharedMaterial;
-        public Vector2 centerOfMass;
         public float inertia = 1;
         bool sleeping;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
@@ -73,10 +59,7 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public bool usedByEffector;
         public Vector2 offset;
-        public PhysicsMaterial2D sharedMaterial;
-        public float density = 1;
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>();
         internal abstract IEnumerable<Vector2> LocalPoints();
         public Bounds bounds
@@ -104,7 +87,6 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
         public float edgeRadius;
-        public bool autoTiling;
         internal override IEnumerable<Vector2> LocalPoints()
         {
             Vector2 h = size / 2 + Vector2.one * edgeRadius;
@@ -132,29 +114,19 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
-        public float edgeRadius;
         internal override IEnumerable<Vector2> LocalPoints() => points.Select(p => p + offset);
     }
-
-    public struct JointAngleLimits2D { public float min { get; set; } public float max { get; set; } }
-    public struct JointMotor2D { public float motorSpeed { get; set; } public float maxMotorTorque { get; set; } }
 
     public class Joint2D : Behaviour
     {
         public Rigidbody2D connectedBody;
-        public bool enableCollision;
-        public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
     }
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor, connectedAnchor;
-        public bool autoConfigureConnectedAnchor = true;
+        public Vector2 connectedAnchor;
     }
     public class HingeJoint2D : AnchoredJoint2D
     {
-        public bool useLimits, useMotor;
-        public JointAngleLimits2D limits;
-        public JointMotor2D motor;
     }
 
     public struct RaycastHit2D

@@ -6,12 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
 
     public class Shader : Object
     {
@@ -24,7 +20,6 @@ namespace UnityEngine
         public Shader shader;
         public Texture mainTexture;
         public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
-        public int renderQueue;
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; props = new Dictionary<string, object>(source.props); name = source.name; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
@@ -40,8 +35,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture
@@ -101,7 +94,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds { get { var b = new Bounds(vertices.FirstOrDefault(), Vector3.zero); foreach (Vector3 v in vertices) b.Encapsulate(v); return b; } }
     }
 
@@ -122,9 +114,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
-        public SpriteDrawMode drawMode;
-        Vector2 sizeValue = Vector2.one;
         protected override Bounds LocalBounds => sprite != null ? sprite.bounds : new Bounds(Vector3.zero, Vector3.zero);
     }
 
@@ -142,15 +131,10 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-        public bool orthographic = true;
         public float orthographicSize = 5;
-        public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float farClipPlane = 1000;
         public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
         public int cullingMask = -1;
-        public float depth;
-        public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
         float aspectValue = -1;
         public float aspect { get => aspectValue > 0 ? aspectValue : (float)pixelWidth / pixelHeight; set => aspectValue = value; }
@@ -184,9 +168,6 @@ namespace UnityEngine
         public Camera worldCamera;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public bool overrideSorting;
-        public float scaleFactor = 1;
-        public float planeDistance = 100;
         public static void ForceUpdateCanvases() { }
     }
 
@@ -208,14 +189,9 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] options) => false;
     }
 
-    public class RuntimeAnimatorController : Object { }
-
     /// <summary>Keeps the parameters and the state asked for; nothing animates.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1;
         public string currentState { get; private set; }
         public void Play(int stateNameHash, int layer, float normalizedTime) => currentState = stateNameHash.ToString();
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { fullPathHash = (currentState ?? "").GetHashCode() };
@@ -237,8 +213,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake = true;
+        public float volume = 1;
+        public bool loop;
         float startedAt = -1;
         public bool isPlaying => startedAt >= 0 && clip != null && (loop || Time.unscaledTime - startedAt < clip.length);
         public void Play() => startedAt = Time.unscaledTime;
@@ -258,6 +234,5 @@ namespace UnityEngine.Rendering
     public class SortingGroup : Behaviour
     {
         public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
 }

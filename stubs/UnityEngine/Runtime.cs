@@ -38,7 +38,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation = true;
-        public int priority;
         public event Action<AsyncOperation> completed;
         internal void Finish() { progress = 1; isDone = true; completed?.Invoke(this); }
     }
