@@ -86,15 +86,12 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
-        public Bounds bounds => new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
             new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
     }
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public Bounds bounds { get { var b = new Bounds(vertices.FirstOrDefault(), Vector3.zero); foreach (Vector3 v in vertices) b.Encapsulate(v); return b; } }
     }
 
     public class Renderer : Component
@@ -107,20 +104,16 @@ namespace UnityEngine
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public int sortingLayerID;
-        protected virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        protected override Bounds LocalBounds => sprite != null ? sprite.bounds : new Bounds(Vector3.zero, Vector3.zero);
     }
 
-    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
     public class MeshRenderer : Renderer
     {
-        protected override Bounds LocalBounds { get { MeshFilter f = GetComponent<MeshFilter>(); Mesh m = f != null ? f.sharedMesh ?? f.mesh : null; return m != null ? m.bounds : base.LocalBounds; } }
     }
 
     public class ParticleSystem : Component

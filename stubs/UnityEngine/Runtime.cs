@@ -44,7 +44,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static float timeValue, delta, unscaledTimeValue, unscaledDelta, realtime;
+        internal static float timeValue, delta, unscaledTimeValue, unscaledDelta;
         internal static bool inFixed;
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
@@ -99,7 +99,7 @@ namespace UnityEngine
         public static void Step(float dt = 1 / 60f)
         {
             Time.frameCount++;
-            Time.realtime += dt; Time.unscaledTimeValue += dt; Time.unscaledDelta = dt;
+            Time.unscaledTimeValue += dt; Time.unscaledDelta = dt;
             Time.delta = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale; Time.timeValue += Time.delta;
             SceneManager.ProcessPending();
             Action[] later = nextFrame.ToArray(); nextFrame.Clear();
@@ -162,7 +162,7 @@ namespace UnityEngine
             foreach (GameObject g in GameObject.live.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             GameObject.live.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); nextFrame.Clear(); Exceptions.Clear();
             SceneManager.Reset(); Resources.registered.Clear(); Input.Reset();
-            Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0; Time.timeValue = Time.unscaledTimeValue = Time.realtime = 0; fixedAccumulator = 0;
+            Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0; Time.timeValue = Time.unscaledTimeValue = 0; fixedAccumulator = 0;
             // the plug-ins' process-wide state: the cloud store, game services, ad SDKs, the store's test switch
             VoxelBusters.NativePlugins.NPBinding.Reset(); GoogleMobileAds.Api.RewardBasedVideoAd.Reset(); ChartboostSDK.Chartboost.Reset(); AppLovin.Reset();
             UnityEngine.Advertisements.Advertisement.Reset(); UnityEngine.Purchasing.UnityPurchasing.approvePurchases = false;
