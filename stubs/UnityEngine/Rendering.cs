@@ -182,7 +182,7 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] options) => false;
     }
 
-    /// <summary>Keeps the parameters and the state asked for; nothing animates.</summary>
+    /// <summary>Keeps the state asked for; nothing animates.</summary>
     public class Animator : Behaviour
     {
         public string currentState { get; private set; }
