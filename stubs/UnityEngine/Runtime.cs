@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the host (example/ or a test) steps frames through EngineHost;
-// it drives the MonoBehaviour messages, coroutines, Invoke, delayed Destroy, scene loading and Time.
+// it drives the MonoBehaviour messages, coroutines, delayed Destroy, scene loading and Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
