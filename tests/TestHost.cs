@@ -22,8 +22,6 @@ public static class TestHost
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             if (t.TypeInitializer != null) Rerun(t.TypeInitializer);
         }
-        var cloud = VoxelBusters.NativePlugins.NPBinding.CloudServices;
-        ((System.Collections.IDictionary)cloud.GetType().GetField("store", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cloud)).Clear();
         Host.Setup(prefsFile ?? Path.GetTempFileName());
     }
 
