@@ -181,6 +181,8 @@ public class PlayLevelTests
         GameUI.findSelf.OnNextLevelButtonClick();
         Play.WaitForLevel("02");
         Assert.True(GameManager.IsLevelUnlocked("02"));
+        Assert.True(GameUI.findSelf.dangerWoodFire.activeSelf); // Fire beside Wood: warned once
+        Assert.Equal(1, PlayerPrefs.GetInt(PrefsPath.dangerFireWood));
 
         GameUI.findSelf.OnSkipButtonClicked();
         EngineHost.Run(0.5f);
