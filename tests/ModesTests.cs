@@ -207,7 +207,7 @@ public class ModesTests
         Assert.Equal(new[] { true, false, false, false, false, false, false }, Shown(seen));
         Assert.Empty(EngineHost.Exceptions);
 
-        GameManager.UnlockLevel("03"); // leaving a level mid-count, TimeManager.Update meets no GameUI for a frame (logged)
+        GameManager.UnlockLevel("03");
         MainMenuLoadingScreen.LoadMap("03");
         Play.WaitForLevel("03");
         var map2 = Object.FindObjectOfType<TutorialMap2>();
@@ -228,5 +228,6 @@ public class ModesTests
         Assert.False(map2.cutChain.activeSelf || stages.stages[2].item.activeSelf);
         Play.Land(block);
         Assert.True(map2.object1Drag.activeSelf && controls.drag.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

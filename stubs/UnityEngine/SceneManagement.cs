@@ -78,7 +78,12 @@ namespace UnityEngine.SceneManagement
             pending.Add(Try);
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(loaded.FirstOrDefault(s => new Scene(s) == scene));
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            if (loaded.Count > 1) return Unload(loaded.FirstOrDefault(s => new Scene(s) == scene));
+            Debug.LogWarning("Unloading the last loaded scene " + scene.name + " is not supported. Please use SceneManager.LoadScene() to switch to another scene.");
+            return null;
+        }
 
         static int Find(string name)
         {
