@@ -8,14 +8,14 @@ public class ModesTests
 {
     static T Mode<T>() where T : GameMode => GameManager.findSelf.currentGameMode as T;
 
-    /// <summary>Main menu -> game modes -> stars panel -> the map's button; waits for the map in StarsMode.</summary>
+    /// <summary>Main menu -> Play -> Stars -> the map's button; waits for the map in StarsMode.</summary>
     static StarsMode OpenStarsMap(string map)
     {
         TestHost.BootToMainMenu();
-        PersistentManager<MenusManager>.findSelf.OnGameModesButtonClicked();
-        PersistentManager<MenusManager>.findSelf.gameModesPanel.OnStarsButtonClicked();
+        TestHost.Tap("PlayButton");
+        TestHost.Tap("Stars");
         EngineHost.Run(0.2f);
-        Object.FindObjectsOfType<CollectionMapButton>().First(b => b.name == map).button.onClick.Invoke();
+        TestHost.Tap(map);
         Play.WaitForLevel(map);
         Assert.True(Host.StepUntil(() => Mode<StarsMode>() != null, 2));
         return Mode<StarsMode>();
@@ -24,8 +24,8 @@ public class ModesTests
     static EndlessMode OpenEndless()
     {
         TestHost.BootToMainMenu();
-        PersistentManager<MenusManager>.findSelf.OnGameModesButtonClicked();
-        PersistentManager<MenusManager>.findSelf.gameModesPanel.OnEndlessButtonClicked();
+        TestHost.Tap("PlayButton");
+        TestHost.Tap("Endless");
         Assert.True(Host.StepUntil(() => Mode<EndlessMode>() != null, 5));
         EngineHost.Run(0.5f);
         top = GameObject.FindGameObjectWithTag("Stand").GetComponent<Collider2D>();

@@ -8,13 +8,20 @@ using Xunit;
 /// <summary>A player's steps in scene "LevelLoader": load a map from the menu, drag a handle, tap, cut, land.</summary>
 public static class Play
 {
-    /// <summary>Boots to the main menu and presses the map's button (MapLevelWidget.OnButtonClicked); waits for the level.</summary>
+    /// <summary>Boots to the main menu and opens the map (OpenMap).</summary>
     public static void LoadMap(string map = "01")
     {
         TestHost.BootToMainMenu();
-        PersistentManager<MenusManager>.findSelf.GoToClassicMaps();
+        OpenMap(map);
+    }
+
+    /// <summary>Taps Play, then Classic in the game-modes panel, then the map's widget (MapLevelWidget); waits for the level.</summary>
+    public static void OpenMap(string map)
+    {
+        TestHost.Tap("PlayButton");
+        TestHost.Tap("Classic");
         EngineHost.Run(0.5f);
-        Object.FindObjectsOfType<MapLevelWidget>().First(w => w.name == map).OnButtonClicked();
+        TestHost.Tap(map, MapsManager.self);
         WaitForLevel(map);
     }
 
@@ -160,6 +167,13 @@ public class PlayLevelTests
         Assert.True(Host.StepUntil(() => GameUI.findSelf.levelFailedScreen.activeSelf, 3));
         Assert.False(GameUI.findSelf.levelCompletedScreen.activeSelf);
         Assert.Equal(2, GameManager.currentLevelTries);
+
+        // the game-over screen's diamond counter opens the out-of-diamonds popup; watch-to-skip goes on to the next map
+        TestHost.Tap("DiamondsOverall", GameUI.findSelf.levelFailedScreen.transform);
+        Assert.True(ShopManager.self.outOfDiamondsPopup.gameObject.activeSelf);
+        TestHost.Tap("Close", ShopManager.self.outOfDiamondsPopup);
+        TestHost.Tap("WatchToSkip");
+        Play.WaitForLevel("02");
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -168,10 +182,13 @@ public class PlayLevelTests
     {
         Play.LoadMap("01");
         GameUI ui = GameUI.findSelf;
-        ui.OnPauseButtonClick();
+        TestHost.Tap("PauseButton");
         Assert.Equal(0, Time.timeScale);
         Assert.True(ui.pausePanel.activeSelf);
-        ui.OnResumeButtonClicked();
+        TestHost.Tap("Shop", ui.pausePanel.transform);
+        Assert.True(ShopManager.self.shopsRoot.activeSelf);
+        TestHost.Tap("Return", ShopManager.self);
+        TestHost.Tap("Button_Resume");
         Assert.Equal(1, Time.timeScale);
 
         ui.OnRestartLevelButtonClick();

@@ -41,7 +41,7 @@ public class ProgressTests
         Start(600);
         var wall = MapsManager.self.regions[1].wall;
         Assert.True(wall.gameObject.activeSelf);
-        wall.OnButtonClicked();
+        TestHost.Tap("Wall");
         Assert.Equal("0/6", Shop.notEnoughStarsPopup.progressText.text);
         Shop.notEnoughStarsPopup.OnBuyButtonClicked();
         Assert.Equal(100, GameManager.GetDiamondsCount());
@@ -53,15 +53,15 @@ public class ProgressTests
     public void MasterModeIsBoughtAndItsButtonLeadsToTheMasterMaps()
     {
         Start(3100);
-        MenusManager.self.OnGameModesButtonClicked();
+        TestHost.Tap("PlayButton");
         var modes = MenusManager.self.gameModesPanel;
-        modes.OnMasterButtonClicked();
+        TestHost.Tap("Master");
         Assert.True(Shop.unlockMasterMode.gameObject.activeSelf);
         Shop.unlockMasterMode.OnUnlockButtonClicked();
         Assert.Equal(100, GameManager.GetDiamondsCount());
         Assert.True(GameManager.IsMasterModeUnlocked());
         Assert.False(modes.masterUnlockInfo.activeSelf);
-        modes.OnMasterButtonClicked();
+        TestHost.Tap("Master");
         EngineHost.Run(1);
         Assert.False(modes.gameObject.activeSelf);
         Assert.True(MenusManager.self.mapWindow.gameObject.activeSelf);
@@ -107,14 +107,14 @@ public class ProgressTests
     public void TheXMasPanelOpensAboveTenStarsAndItsMapsPlayOnClassicRules()
     {
         Start(0);
-        MenusManager.self.OnGameModesButtonClicked();
+        TestHost.Tap("PlayButton");
         var modes = MenusManager.self.gameModesPanel;
         foreach (string map in new[] { "01", "02", "03" }) GameManager.SetLevelStarsRecord(map, 3);
         GameManager.SetLevelStarsRecord("04", 1);
-        modes.OnXMassButtonClicked();
+        TestHost.Tap("XMass");
         Assert.False(modes.xmassModePanel.gameObject.activeSelf);
         GameManager.SetLevelStarsRecord("04", 2);
-        modes.OnXMassButtonClicked();
+        TestHost.Tap("XMass");
         Assert.True(modes.xmassModePanel.gameObject.activeSelf);
         Assert.False(modes.gameObject.activeSelf);
 
@@ -139,7 +139,8 @@ public class ProgressTests
         Shop.unlockLevelPopup.OnBuyButtonClicked();
         Assert.True(Shop.outOfDiamondsPopup.gameObject.activeSelf);
         Assert.False(GameManager.IsLevelUnlocked("02"));
-        MenusManager.self.gameModesPanel.OnMasterButtonClicked();
+        TestHost.Tap("PlayButton");
+        TestHost.Tap("Master");
         Shop.unlockMasterMode.OnUnlockButtonClicked();
         Assert.True(Shop.outOfDiamondsPopup.gameObject.activeSelf);
         Assert.False(GameManager.IsMasterModeUnlocked());

@@ -12,15 +12,12 @@ public class ServicesTests
 {
     static ShopManager Shop => ShopManager.self;
 
-    // Boots, unlocks the map and presses its button in the classic maps.
+    // Boots, unlocks the map and opens it from the classic maps.
     static void LoadMap(string map)
     {
         TestHost.BootToMainMenu();
         GameManager.UnlockLevel(map);
-        PersistentManager<MenusManager>.findSelf.GoToClassicMaps();
-        EngineHost.Run(0.5f);
-        UnityEngine.Object.FindObjectsOfType<MapLevelWidget>().First(w => w.name == map).OnButtonClicked();
-        Play.WaitForLevel(map);
+        Play.OpenMap(map);
     }
 
     // Places every block; steps until the well-done screen has shown its stars (and what comes after them).
@@ -182,7 +179,7 @@ public class ServicesTests
     {
         TestHost.BootToMainMenu();
         EngineHost.Run(3);
-        MenusManager.findSelf.OnDiamondClicked();
+        TestHost.Tap("DiamondsOverall");
         Assert.True(Shop.outOfDiamondsPopup.gameObject.activeSelf);
         int diamonds = GameManager.GetDiamondsCount();
         Shop.outOfDiamondsPopup.OnFreeDiamondsClicked();

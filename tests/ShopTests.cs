@@ -61,10 +61,7 @@ public class ShopTests
         Assert.False(shop.shopsRoot.activeSelf);
 
         GameManager.UnlockLevel("01");
-        PersistentManager<MenusManager>.findSelf.GoToClassicMaps();
-        EngineHost.Run(0.5f);
-        Object.FindObjectsOfType<MapLevelWidget>().First(w => w.name == "01").OnButtonClicked();
-        Play.WaitForLevel("01");
+        Play.OpenMap("01");
         Assert.Same(track.clip, SoundManager.self.musicSource.clip);
         Play.Drag(0);
         Play.Mouse(540, 1200, false, 0.1f);

@@ -53,23 +53,29 @@ public class StartTests
         TestHost.BootToMainMenu();
         MenusManager mm = MenusManager.self;
         MainMenuGameModesPanel modes = mm.gameModesPanel;
-        MainMenu.findSelf.StartGame();
+        TestHost.Tap("PlayButton");
         Assert.True(modes.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("UP1_GAME_MODES_BUTTON_NEW"));
         Assert.Equal(new[] { "O/5", "BEST: O", "O/6", "" }, new[] { modes.classicModeMapsFinished.text, modes.endlessModeMapsFinished.text, modes.starsModeMapsFinished.text, modes.xmassModeMapsFinished.text });
         Assert.True(modes.masterUnlockInfo.activeSelf && modes.xmassUnlockInfo.activeSelf);
-        modes.OnReturnButtonClicked();
+        TestHost.Tap("Return", modes);
+        Assert.False(modes.gameObject.activeSelf);
 
-        mm.GoToClassicMaps();
+        TestHost.Tap("PlayButton");
+        TestHost.Tap("Classic");
         EngineHost.Run(1);
-        Assert.True(mm.mapWindow.gameObject.activeSelf && mm.home.activeSelf && !mm.settings.activeSelf);
+        Assert.True(mm.mapWindow.gameObject.activeSelf && mm.home.activeSelf && !mm.settings.activeSelf && !modes.gameObject.activeSelf);
         Assert.Equal((Vector2)mm.targetMainMenuPosition_In, mm.mainMenu.anchoredPosition);
-        mm.OnHomeButtonClick();
+        TestHost.Tap("HomeButton");
         EngineHost.Run(1);
         Assert.True(mm.settings.activeSelf && !mm.home.activeSelf);
         Assert.Equal((Vector2)mm.targetMainMenuPosition_Out, mm.mainMenu.anchoredPosition);
 
-        // back key: the newest open window closes first; with none open the app goes to the background
+        // back key: the newest open window closes first (the menu's settings too); with none open the app goes to the background
+        TestHost.Tap("SettingsButton");
+        GameObject settings = mm.settings.GetComponentInChildren<SettingsPanel>().gameObject;
+        Press(KeyCode.Escape);
+        Assert.False(settings.activeSelf);
         mm.OnNoAdsButtonClicked();
         ShopManager.ShowPopup_RateThisApp();
         GameObject noAds = ShopManager.self.noAdsPopup.gameObject, rate = ShopManager.self.rateThisAppPopup.gameObject;
@@ -92,7 +98,7 @@ public class StartTests
         GameManager.SetLevelStarsRecord("sm_00", 2);
         GameManager.SetLevelStarsRecord("sm_01", 3); // locked: not counted
         foreach (string map in new[] { "01", "02", "03", "04" }) GameManager.SetLevelStarsRecord(map, 3);
-        MenusManager.self.OnGameModesButtonClicked();
+        TestHost.Tap("GameModesButton");
         MainMenuGameModesPanel modes = MenusManager.self.gameModesPanel;
         Assert.Equal(new[] { "2/5", "BEST: 12", "2/6", "O/1" }, new[] { modes.classicModeMapsFinished.text, modes.endlessModeMapsFinished.text, modes.starsModeMapsFinished.text, modes.xmassModeMapsFinished.text });
         Assert.False(modes.xmassUnlockInfo.activeSelf);

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,5 +46,12 @@ public static class TestHost
         Host.Boot();
         Assert.True(Host.StepUntil(() => Host.ActiveScene == "MainMenu" && MapsManager.findSelf != null, 60));
         UnityEngine.EngineHost.Run(1);
+    }
+
+    /// <summary>A player's tap on the active button of that name (under the given object, if one is given).</summary>
+    public static void Tap(string name, UnityEngine.Component under = null)
+    {
+        Button button = (under != null ? under.GetComponentsInChildren<Button>() : UnityEngine.Object.FindObjectsOfType<Button>()).First(b => b.name == name && b.IsActive());
+        button.OnPointerClick(new PointerEventData(EventSystem.current));
     }
 }

@@ -86,6 +86,7 @@ public static partial class Host
         ui.countdownTimer = countdown; ui.hintWidget = hint.gameObject;
         ui.finishedAllLevelsPopup = Inactive(UI("FinishedAllLevelsPopup", u));
         ui.hintAvialablePopup = Inactive(UI("HintAvailablePopup", u));
+        Btn("Close", ui.hintAvialablePopup.transform, () => ui.hintAvialablePopup.SetActive(false));
         ui.dangerWoodFire = Inactive(UI("DangerWoodFire", u));
         ui.allLevelFinishedXMas = Inactive(UI("AllLevelsFinishedXMas", u));
         ui.editorButton = Btn("EditorButton", u, u.gameObject.AddComponent<GenericScriptsCollection>().LoadEditModeScene);
@@ -99,6 +100,7 @@ public static partial class Host
         Btn("Button_Restart", pauseButtons, ui.OnRestartLevelButtonClick);
         Btn("Button_Map", pauseButtons, ui.GoToMap);
         Btn("Button_MainMenu", pauseButtons, ui.GoToMainMenu);
+        Btn("Shop", pauseButtons, () => ui.OnShopButtonClicked(ui.pausePanel));
 
         ui.levelCompletedScreen = BuildWellDone(u, ui);
         ui.levelFailedScreen = BuildGameOver(u, ui);
@@ -141,6 +143,7 @@ public static partial class Host
         w.newStarsText = AddUI<Text>("NewStars", t); w.newDiamondsText = AddUI<Text>("NewDiamonds", t);
         w.diamondsUpdater = AddUI<DiamondsTextUpdater>("Diamonds", t);
         w.diamondsUpdater.text = AddUI<Text>("Count", w.diamondsUpdater.transform);
+        Tap(w.diamondsUpdater.gameObject, ui.OpenOpenDiamondsShop);
         w.polaroid = AddUI<Polaroid>("Polaroid", t);
         w.polaroid.img = AddUI<RawImage>("Photo", w.polaroid.transform);
         BuildPolaroid(w.polaroid);
@@ -174,8 +177,10 @@ public static partial class Host
         g.background = AddUI<SVGImage>("Background", t);
         g.levelNameText = AddUI<Text>("LevelName", t); g.timeText = AddUI<Text>("Time", t);
         g.diamondsOverall = AddUI<Text>("DiamondsOverall", t); g.starsOverall = AddUI<Text>("StarsOverall", t);
+        Tap(g.diamondsOverall.gameObject, ui.OpenOpenDiamondsShop);
         Btn("Restart", t, ui.OnRestartLevelButtonClick);
         Btn("Skip", t, ui.OnSkipButtonClicked);
+        Btn("WatchToSkip", t, ui.OnWatchToSkipButtonClick);
         Btn("Map", t, ui.GoToMap);
         screen.SetActive(false);
         return screen;

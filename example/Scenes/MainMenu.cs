@@ -29,7 +29,7 @@ public static partial class Host
         mm.buyAllLevelsButton = Btn("BuyAllLevelsButton", menu.transform, mm.OnBuyAllLevelsButtonClicked);
         mm.gameModesNew = UI("GameModesNew", menu.transform);
         mm.starsOverall = UI("StarsOverall", m);
-        mm.diamondsOverall = UI("DiamondsOverall", m);
+        mm.diamondsOverall = Btn("DiamondsOverall", m, mm.OnDiamondClicked);
         mm.home = Inactive(Btn("HomeButton", m, mm.OnHomeButtonClick));
         mm.settings = UI("Settings", m);
         var settings = Popup<SettingsPanel>(mm.settings.transform);
@@ -52,6 +52,8 @@ public static partial class Host
         maps.regionsEndless = new[] { Region(maps.scrollerEndless, "Master", false, "mm_01") };
 
         var modes = mm.gameModesPanel = Popup<MainMenuGameModesPanel>(m);
+        TapButtons(modes, ("Classic", modes.OnClassicButtonClicked), ("Master", modes.OnMasterButtonClicked), ("Stars", modes.OnStarsButtonClicked),
+            ("XMass", modes.OnXMassButtonClicked), ("Endless", modes.OnEndlessButtonClicked), ("Return", modes.OnReturnButtonClicked));
         modes.starsButtonNewIndicator = UI("StarsNew", modes.transform);
         modes.masterUnlockInfo = UI("MasterUnlockInfo", modes.transform);
         modes.xmassUnlockInfo = UI("XMasUnlockInfo", modes.transform);
@@ -85,6 +87,7 @@ public static partial class Host
         if (walled)
         {
             r.wall = AddUI<MapWall>("Wall", r.transform);
+            Tap(r.wall.gameObject, r.wall.OnButtonClicked);
             r.wall.starsToUnlock = AddUI<Text>("StarsToUnlock", r.wall.transform);
             r.wall.board = UI("Board", r.wall.transform);
         }

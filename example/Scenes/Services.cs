@@ -54,7 +54,7 @@ public static partial class Host
         var leaderboards = UI("LeaderboardsButton", mm.mainMenu, typeof(LeaderboardsButton)).GetComponent<LeaderboardsButton>();
         Tap(leaderboards.gameObject, leaderboards.ShowLeaderboards);
         TapButtons(s, ("Music", s.ToggleMusic), ("Sfx", s.ToggleSFX), ("Screenshot", s.ToggleScreenshot), ("RestorePurchases", s.RestorePurchases),
-            ("ResetProgress", s.OnResetProgressButtonClicked), ("LoadFromCloud", s.OnLoadFromCloudButtonClicked), ("Close", () => s.gameObject.SetActive(false)));
+            ("ResetProgress", s.OnResetProgressButtonClicked), ("LoadFromCloud", s.OnLoadFromCloudButtonClicked), ("Close", s.Close));
     }
 
     /// <summary>The polaroid's tap (share) and its watermarks: the game's logo bottom left, the store badge top right.</summary>

@@ -43,6 +43,7 @@ public class SettingsPanel : ManagedWindow {
     }
 
     public override void Close() {
+        if (GameUI.findSelf == null) { base.Close(); return; }
         GameUI.findSelf.OnResumeButtonClicked();
     }
 
