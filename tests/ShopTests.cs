@@ -52,6 +52,7 @@ public class ShopTests
         Assert.False(cutters.gameObject.activeSelf);
         Swipe(900, 300);
         MusicItem track = gm.musicItems[1];
+        Assert.Equal(track.shopName, music.currentItemNameText.text);
         Assert.Same(track.clip, SoundManager.self.musicPreviewSource.clip);
         music.unlockButton.OnClicked();
         shop.buyItemPopup.OnBuyItemClicked();

@@ -42,6 +42,7 @@ public class ShopMusic : Shop {
 
 	void SetActiveMusicItem(MusicItem item, bool playMusicPreview = true) {
 		activeMusicItem = item;
+		SetCurrentItemName(item.shopName);
 		currentIndicator.SetCurrentItem(GameManager.findSelf.musicItems.IndexOf(item) + 1);
 		if (GameManager.IsItemUnlocked(item.shopID)) {
 			if (GameManager.IsItemSelected(item.shopID)) {
