@@ -173,6 +173,7 @@ public class ServicesTests
         RunUntil(ads.removeAllAdsPopupInterval);
         Assert.True(ads.ShowInterstitial(null, null));
         Assert.True(Shop.removeAllAdsPopup.gameObject.activeSelf);
+        Assert.Equal("$0.99", Shop.removeAllAdsPopup.priceText.text);
         GameManager.UnlockNoAds();
         Assert.False(ads.ShowInterstitial(null, null));
     }

@@ -242,6 +242,7 @@ public class Purchaser : PersistentManager<Purchaser>
 			{			
 				unlockAllprice += product.metadata.localizedPrice;
 				ShopManager.findSelf.noAdsPopup.SetPrice (product.metadata.localizedPriceString);
+				ShopManager.findSelf.removeAllAdsPopup.SetPriceText (product.metadata.localizedPriceString);
 			}
 		}
 
