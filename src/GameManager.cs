@@ -984,6 +984,7 @@ public class GameManager : PersistentManager<GameManager>
     {
         int hints = GetHintsCount();
         SetHintsCount(hints + count);
+        CloudManager.SaveHintsCount();
     }
 
     public static int GetGameLaunchedTimesCount()

@@ -100,6 +100,7 @@ public class ProgressTests
         Shop.buyItemPopup.OnBuyItemClicked();
         Assert.Equal(500 - GameManager.self.hintPack.shopDiamondsCost, GameManager.GetDiamondsCount());
         Assert.Equal(GameManager.self.hintPack.hintsCount, GameManager.GetHintsCount());
+        Assert.Equal(GameManager.self.hintPack.hintsCount, VoxelBusters.NativePlugins.NPBinding.CloudServices.GetLong("PHC"));
         Assert.Empty(EngineHost.Exceptions);
     }
 
