@@ -70,7 +70,7 @@ public class MainMenuGameModesPanel : MonoBehaviour {
 
         String xmsModeStarsCount = string.Empty;
 
-        xmassUnlockInfo.SetActive((GameManager.GetTotalStarsCount() < 10));
+        xmassUnlockInfo.SetActive((GameManager.GetTotalStarsCount() <= 10));
 
         if(GameManager.GetTotalStarsCount() > 10) {
             xmsModeStarsCount = (GameManager.GetTotalFinishedLevelsCount_XMass())

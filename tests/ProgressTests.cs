@@ -108,10 +108,11 @@ public class ProgressTests
     public void TheXMasPanelOpensAboveTenStarsAndItsMapsPlayOnClassicRules()
     {
         Start(0);
-        MenusManager.self.OnGameModesButtonClicked();
-        var modes = MenusManager.self.gameModesPanel;
         foreach (string map in new[] { "01", "02", "03" }) GameManager.SetLevelStarsRecord(map, 3);
         GameManager.SetLevelStarsRecord("04", 1);
+        MenusManager.self.OnGameModesButtonClicked();
+        var modes = MenusManager.self.gameModesPanel;
+        Assert.True(modes.xmassUnlockInfo.activeSelf); // at 10 stars: locked, and the note says so
         modes.OnXMassButtonClicked();
         Assert.False(modes.xmassModePanel.gameObject.activeSelf);
         GameManager.SetLevelStarsRecord("04", 2);
