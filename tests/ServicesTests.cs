@@ -348,7 +348,7 @@ public class ServicesTests
         polaroid.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         ShareSheet sheet = NPBinding.Sharing.shared.Single();
         Assert.Equal(polaroid.description, sheet.Text);
-        Assert.Equal(Color.white, sheet.Image.GetPixel(2, photo.height - 6));
-        Assert.NotEqual(Color.white, photo.GetPixel(2, photo.height - 6));
+        Assert.Equal(Color.white, sheet.Image.GetPixel(2, 2)); // the logo, bottom left (rows count from the bottom)
+        Assert.NotEqual(Color.white, photo.GetPixel(2, 2));
     }
 }

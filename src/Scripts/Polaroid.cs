@@ -36,7 +36,7 @@ public class Polaroid : MonoBehaviour
 
 			if (entry.position == WatermarkLocation.BottomLeft) {
 				offset_x = (int)entry.offset.x;
-				offset_y = dstTexture.height - texture.height - (int)entry.offset.y;
+				offset_y = (int)entry.offset.y;
 			}
 
 			if (entry.position == WatermarkLocation.TopRight) {
