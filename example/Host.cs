@@ -18,13 +18,15 @@ public static partial class Host
         }
     }
 
-    /// <summary>A fresh engine: the Resources folder, the prefs file (kept between runs), the scenes and the prefabs.</summary>
-    public static void Setup(string prefsFile)
+    /// <summary>A fresh engine: the Resources folder, the prefs file and the cloud file (by default beside it, with the
+    /// extension .cloud; both kept between runs), the scenes and the prefabs.</summary>
+    public static void Setup(string prefsFile, string cloudFile = null)
     {
         EngineHost.Reset();
         Application.dataPath = Path.Combine(RepoRoot, "src", "Assets");
         Resources.RootFolder = Path.Combine(Application.dataPath, "Resources");
         PlayerPrefs.FilePath = prefsFile;
+        VoxelBusters.NativePlugins.NPBinding.CloudServices.FilePath = cloudFile ?? Path.ChangeExtension(prefsFile, ".cloud");
         BuildPrefabs();
         BuildEditorPrefabs();
         EngineHost.RegisterScene(0, "Preloader", BuildPreloader);

@@ -13,9 +13,9 @@ public class ServicesTests
     static ShopManager Shop => ShopManager.self;
 
     // Boots, unlocks the map and presses its button in the classic maps.
-    static void LoadMap(string map)
+    static void LoadMap(string map, string cloudFile = null)
     {
-        TestHost.BootToMainMenu();
+        TestHost.BootToMainMenu(null, cloudFile);
         GameManager.UnlockLevel(map);
         PersistentManager<MenusManager>.findSelf.GoToClassicMaps();
         EngineHost.Run(0.5f);
@@ -299,6 +299,29 @@ public class ServicesTests
         Assert.True(Host.StepUntil(() => GameSystems.self != systems && MapsManager.findSelf != null, 10));
         Assert.Equal(900, GameManager.GetDiamondsCount());
         Assert.True(GameManager.IsLevelUnlocked("04"));
+    }
+
+    [Fact]
+    public void ALaunchOnFreshPrefsLoadsAnEarlierLaunchsProgressFromItsCloudFile()
+    {
+        string cloudFile = System.IO.Path.GetTempFileName();
+        LoadMap("01", cloudFile);
+        Win();
+        GameManager gm = GameManager.findSelf;
+        GameManager.AddDiamonds(1000);
+        Assert.True(gm.przecinaki[1].Purchase() && gm.musicItems[1].Purchase());
+        var saved = (GameManager.GetDiamondsCount(), GameManager.GetTotalStarsCount());
+        Assert.Contains("\"IU_0365820457\":\"True\"", System.IO.File.ReadAllText(cloudFile)); // the saw's key, as in every launch
+
+        TestHost.BootToMainMenu(null, cloudFile);
+        Settings.transform.parent.Find("SettingsButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        GameSystems systems = GameSystems.self;
+        Settings.transform.Find("LoadFromCloud").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Host.StepUntil(() => GameSystems.self != systems && MapsManager.findSelf != null, 10));
+        EngineHost.Run(1);
+        gm = GameManager.findSelf;
+        Assert.Equal(saved, (GameManager.GetDiamondsCount(), GameManager.GetTotalStarsCount()));
+        Assert.True(GameManager.IsLevelUnlocked("02") && GameManager.IsItemUnlocked(gm.przecinaki[1].shopID) && GameManager.IsItemUnlocked(gm.musicItems[1].shopID));
     }
 
     [Fact]

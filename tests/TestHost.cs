@@ -11,8 +11,8 @@ using Xunit;
 public static class TestHost
 {
     /// <summary>A fresh engine, as a new process on a new device: the game's static fields at their initial values,
-    /// an empty cloud store, a new prefs file.</summary>
-    public static void Fresh(string prefsFile = null)
+    /// a new prefs file and an empty cloud file beside it (or the files given).</summary>
+    public static void Fresh(string prefsFile = null, string cloudFile = null)
     {
         var types = typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && !t.Name.StartsWith("<")).ToList();
         types.AddRange(types.SelectMany(t => Bases(t)).Where(t => t.IsGenericType && !t.ContainsGenericParameters).Distinct().ToList());
@@ -22,7 +22,7 @@ public static class TestHost
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             if (t.TypeInitializer != null) Rerun(t.TypeInitializer);
         }
-        Host.Setup(prefsFile ?? Path.GetTempFileName());
+        Host.Setup(prefsFile ?? Path.GetTempFileName(), cloudFile);
     }
 
     // Runs a static constructor again (ConstructorInfo.Invoke does not once the type is initialised).
@@ -38,9 +38,9 @@ public static class TestHost
     static System.Collections.Generic.IEnumerable<Type> Bases(Type t) { for (t = t.BaseType; t != null; t = t.BaseType) yield return t; }
 
     /// <summary>Boots scene 0 and steps until the main menu is loaded and initialised.</summary>
-    public static void BootToMainMenu(string prefsFile = null)
+    public static void BootToMainMenu(string prefsFile = null, string cloudFile = null)
     {
-        Fresh(prefsFile);
+        Fresh(prefsFile, cloudFile);
         Host.Boot();
         Assert.True(Host.StepUntil(() => Host.ActiveScene == "MainMenu" && MapsManager.findSelf != null, 60));
         UnityEngine.EngineHost.Run(1);

@@ -1,8 +1,11 @@
 // Stand-in for Voxel Busters' Cross Platform Native Plugins (VoxelBusters.NativePlugins):
-// NPBinding.CloudServices as a local key-value store, and GameServices / Sharing as for a signed-out local player.
+// NPBinding.CloudServices as a key-value store kept in a file (set by the host), and GameServices / Sharing as for a
+// signed-out local player.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Text.Json;
 using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
@@ -13,7 +16,7 @@ namespace VoxelBusters.NativePlugins
         public static GameServices GameServices { get; private set; } = new GameServices();
         public static Sharing Sharing { get; private set; } = new Sharing();
 
-        // A fresh process (EngineHost.Reset): an empty cloud store with no listeners, nothing reported or shared.
+        // A fresh process (EngineHost.Reset): no cloud file yet (an empty store), no listeners, nothing reported or shared.
         internal static void Reset()
         {
             CloudServices = new CloudServices(); GameServices = new GameServices(); Sharing = new Sharing();
@@ -23,7 +26,8 @@ namespace VoxelBusters.NativePlugins
 
     public enum eCloudDataStoreValueChangeReason { SERVER, INITIAL_SYNC, QUOTA_VIOLATION, STORE_ACCOUNT }
 
-    // The cloud key-value store, kept in memory for the life of the process. Values are held as invariant strings.
+    // The cloud key-value store, kept in a file (FilePath, set by the host) that outlasts the process and is written on
+    // every change. Values are held as invariant strings.
     public class CloudServices
     {
         public delegate void KeyValueStoreDidSynchronise(bool _success);
@@ -33,7 +37,18 @@ namespace VoxelBusters.NativePlugins
         public static event KeyValueStoreDidChangeExternally KeyValueStoreDidChangeExternallyEvent;
         internal static void ClearListeners() { KeyValueStoreDidSynchroniseEvent = null; KeyValueStoreDidChangeExternallyEvent = null; }
 
-        readonly Dictionary<string, string> store = new Dictionary<string, string>();
+        Dictionary<string, string> store = new Dictionary<string, string>();
+        string filePath;
+        public string FilePath
+        {
+            get => filePath;
+            set
+            {
+                filePath = value;
+                store = value != null && File.Exists(value) && new FileInfo(value).Length > 0 ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(value)) : new Dictionary<string, string>();
+            }
+        }
+        void Set(string key, string value) { store[key] = value; if (filePath != null) File.WriteAllText(filePath, JsonSerializer.Serialize(store)); }
         bool initialSyncPending;
 
         // The first Synchronise after this reports the whole store as changed (INITIAL_SYNC), as the cloud does.
@@ -52,7 +67,7 @@ namespace VoxelBusters.NativePlugins
         // For the host: a value written by another device, reported as a SERVER change.
         public void ChangeExternally(string key, object value)
         {
-            store[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
+            Set(key, Convert.ToString(value, CultureInfo.InvariantCulture));
             RaiseChanged(eCloudDataStoreValueChangeReason.SERVER, new string[] { key });
         }
 
@@ -64,15 +79,15 @@ namespace VoxelBusters.NativePlugins
         string Get(string key) { string s; return store.TryGetValue(key, out s) ? s : null; }
 
         public bool GetBool(string key) { string s = Get(key); return s != null && bool.Parse(s); }
-        public void SetBool(string key, bool value) { store[key] = value.ToString(); }
+        public void SetBool(string key, bool value) { Set(key, value.ToString()); }
 
         public long GetLong(string key) { string s = Get(key); return s == null ? 0 : long.Parse(s, CultureInfo.InvariantCulture); }
-        public void SetLong(string key, long value) { store[key] = value.ToString(CultureInfo.InvariantCulture); }
+        public void SetLong(string key, long value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 
         public double GetDouble(string key) { string s = Get(key); return s == null ? 0 : double.Parse(s, CultureInfo.InvariantCulture); }
-        public void SetDouble(string key, double value) { store[key] = value.ToString("R", CultureInfo.InvariantCulture); }
+        public void SetDouble(string key, double value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 
-        public void SetString(string key, string value) { store[key] = value; }
+        public void SetString(string key, string value) { Set(key, value); }
     }
 
     // Game Center / Play Games with no signed-in player: each call is recorded, then answered with a not-signed-in error.

@@ -162,7 +162,7 @@ public class CloudManager : PersistentManager<CloudManager> {
 	}
 
 	string FormattedHashCode(object obj){
-		return obj.GetHashCode ().ToString ("0000000000");
+		return System.Linq.Enumerable.Aggregate (obj.ToString (), 0, (h, c) => h * 31 + c).ToString ("0000000000"); // Mono's string hash, the same in every launch
 	}
 
 	void ReadShopsDataFromCloud(List<string> keysFilter = null){
