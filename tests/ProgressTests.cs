@@ -100,6 +100,7 @@ public class ProgressTests
         Shop.buyItemPopup.OnBuyItemClicked();
         Assert.Equal(500 - GameManager.self.hintPack.shopDiamondsCost, GameManager.GetDiamondsCount());
         Assert.Equal(GameManager.self.hintPack.hintsCount, GameManager.GetHintsCount());
+        Assert.Equal(GameManager.self.hintPack.hintsCount, VoxelBusters.NativePlugins.NPBinding.CloudServices.GetLong("PHC"));
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -107,10 +108,11 @@ public class ProgressTests
     public void TheXMasPanelOpensAboveTenStarsAndItsMapsPlayOnClassicRules()
     {
         Start(0);
-        TestHost.Tap("PlayButton");
-        var modes = MenusManager.self.gameModesPanel;
         foreach (string map in new[] { "01", "02", "03" }) GameManager.SetLevelStarsRecord(map, 3);
         GameManager.SetLevelStarsRecord("04", 1);
+        TestHost.Tap("PlayButton");
+        var modes = MenusManager.self.gameModesPanel;
+        Assert.True(modes.xmassUnlockInfo.activeSelf); // at 10 stars: locked, and the note says so
         TestHost.Tap("XMass");
         Assert.False(modes.xmassModePanel.gameObject.activeSelf);
         GameManager.SetLevelStarsRecord("04", 2);
@@ -120,8 +122,7 @@ public class ProgressTests
 
         var reported = VoxelBusters.NativePlugins.NPBinding.GameServices.reportedProgress;
         int achievements = reported.Count(p => p.Key == "<ACHIEVEMENT_ID_XMASS>");
-        var button = modes.xmassModePanel.mapsRoot.GetComponentsInChildren<CollectionMapButton>().Single(b => b.name == "xms_01");
-        button.button.onClick.Invoke();
+        TestHost.Tap("xms_01");
         Play.WaitForLevel("xms_01");
         Assert.Null(GameManager.self.currentGameMode);
         for (int i = 0; i < Play.Handles.Length; i++) Play.Place(i);

@@ -13,9 +13,9 @@ public class ServicesTests
     static ShopManager Shop => ShopManager.self;
 
     // Boots, unlocks the map and opens it from the classic maps.
-    static void LoadMap(string map)
+    static void LoadMap(string map, string cloudFile = null)
     {
-        TestHost.BootToMainMenu();
+        TestHost.BootToMainMenu(null, cloudFile);
         GameManager.UnlockLevel(map);
         Play.OpenMap(map);
     }
@@ -170,6 +170,7 @@ public class ServicesTests
         RunUntil(ads.removeAllAdsPopupInterval);
         Assert.True(ads.ShowInterstitial(null, null));
         Assert.True(Shop.removeAllAdsPopup.gameObject.activeSelf);
+        Assert.Equal("$0.99", Shop.removeAllAdsPopup.priceText.text);
         GameManager.UnlockNoAds();
         Assert.False(ads.ShowInterstitial(null, null));
     }
@@ -298,6 +299,29 @@ public class ServicesTests
     }
 
     [Fact]
+    public void ALaunchOnFreshPrefsLoadsAnEarlierLaunchsProgressFromItsCloudFile()
+    {
+        string cloudFile = System.IO.Path.GetTempFileName();
+        LoadMap("01", cloudFile);
+        Win();
+        GameManager gm = GameManager.findSelf;
+        GameManager.AddDiamonds(1000);
+        Assert.True(gm.przecinaki[1].Purchase() && gm.musicItems[1].Purchase());
+        var saved = (GameManager.GetDiamondsCount(), GameManager.GetTotalStarsCount());
+        Assert.Contains("\"IU_0365820457\":\"True\"", System.IO.File.ReadAllText(cloudFile)); // the saw's key, as in every launch
+
+        TestHost.BootToMainMenu(null, cloudFile);
+        TestHost.Tap("SettingsButton");
+        GameSystems systems = GameSystems.self;
+        TestHost.Tap("LoadFromCloud");
+        Assert.True(Host.StepUntil(() => GameSystems.self != systems && MapsManager.findSelf != null, 10));
+        EngineHost.Run(1);
+        gm = GameManager.findSelf;
+        Assert.Equal(saved, (GameManager.GetDiamondsCount(), GameManager.GetTotalStarsCount()));
+        Assert.True(GameManager.IsLevelUnlocked("02") && GameManager.IsItemUnlocked(gm.przecinaki[1].shopID) && GameManager.IsItemUnlocked(gm.musicItems[1].shopID));
+    }
+
+    [Fact]
     public void CloudChangesMergeIntoThePrefsByTheBetterValue()
     {
         TestHost.BootToMainMenu();
@@ -344,7 +368,7 @@ public class ServicesTests
         polaroid.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         ShareSheet sheet = NPBinding.Sharing.shared.Single();
         Assert.Equal(polaroid.description, sheet.Text);
-        Assert.Equal(Color.white, sheet.Image.GetPixel(2, photo.height - 6));
-        Assert.NotEqual(Color.white, photo.GetPixel(2, photo.height - 6));
+        Assert.Equal(Color.white, sheet.Image.GetPixel(2, 2)); // the logo, bottom left (rows count from the bottom)
+        Assert.NotEqual(Color.white, photo.GetPixel(2, 2));
     }
 }
