@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, the event system, its event data,
-// the drag/click handler interfaces and EventTrigger. Nothing raycasts or dispatches pointer events by
-// itself: a caller (or test) calls the handlers (EventTrigger.OnBeginDrag, ScrollRect.OnDrag, ...) directly.
+// the pointer-down/click/drag handler interfaces and EventTrigger. Nothing raycasts or dispatches pointer events by
+// itself: a caller (or test) calls the handlers (EventTrigger.OnPointerDown, ScrollRect.OnDrag, ...) directly.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -16,6 +16,7 @@ namespace UnityEngine.EventSystems
     }
 
     public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
@@ -110,7 +111,7 @@ namespace UnityEngine.EventSystems
     }
 
     // Calls the callbacks of its entries whose eventID matches the event received.
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData> { }
@@ -139,6 +140,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
         public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
         public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }

@@ -1,6 +1,7 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent with run-time listeners.
-// Listeners added with AddListener are not serialized, so Instantiate gives a copy with none (as in Unity,
-// where only the Inspector's persistent calls are copied; those do not exist here).
+// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent with run-time listeners and the Inspector's
+// persistent calls (a target's method given an Object argument), added by UnityEditor.Events.UnityEventTools.
+// Listeners added with AddListener are not serialized, so Instantiate gives a copy with none; the persistent calls are,
+// so a copy keeps them, their target and argument remapped to the copy's own objects (as in Unity).
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] private List<Delegate> m_Calls;
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         private List<Delegate> calls
         {
@@ -37,6 +39,21 @@ namespace UnityEngine.Events
             }
             return run;
         }
+
+        // The persistent calls, run before the listeners as in Unity (a destroyed target is skipped).
+        protected void InvokePersistentCalls()
+        {
+            foreach (PersistentCall p in m_PersistentCalls)
+                if (p.target != null) p.target.GetType().GetMethod(p.methodName).Invoke(p.target, new object[] { p.argument });
+        }
+    }
+
+    [Serializable]
+    internal class PersistentCall
+    {
+        public UnityEngine.Object target;
+        public string methodName;
+        public UnityEngine.Object argument;
     }
 
     [Serializable]
@@ -46,6 +63,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (Delegate d in PrepareInvoke()) ((UnityAction)d)();
         }
     }
@@ -57,7 +75,22 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistentCalls();
             foreach (Delegate d in PrepareInvoke()) ((UnityAction<T0>)d)(arg0);
+        }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    // What the Inspector does when a method taking an Object is picked for an event, with the argument set.
+    public static class UnityEventTools
+    {
+        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object
+        {
+            unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (UnityEngine.Object)call.Target, methodName = call.Method.Name, argument = argument });
         }
     }
 }
