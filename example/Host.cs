@@ -23,6 +23,7 @@ public static partial class Host
     {
         EngineHost.Reset();
         Application.dataPath = Path.Combine(RepoRoot, "src", "Assets");
+        Directory.SetCurrentDirectory(Path.Combine(RepoRoot, "src")); // the project folder, Unity's current directory
         Resources.RootFolder = Path.Combine(Application.dataPath, "Resources");
         PlayerPrefs.FilePath = prefsFile;
         BuildPrefabs();

@@ -30,13 +30,14 @@ public class LevelEditorTests
     static void Click(GameObject button) => button.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
     static void Press(KeyCode key) { Input.SetKey(key, true); EngineHost.Step(); Input.SetKey(key, false); EngineHost.Step(); }
 
-    /// <summary>Presses the bar, drags a handle's block out to world (x, y) and lets it go there.</summary>
-    static GameObject Drag(LevelEditorUIHandle handle, float x, float y)
+    /// <summary>Presses a bar handle or a star button, drags its object out to world (x, y) and lets it go there.</summary>
+    static GameObject Drag(Component from, float x, float y)
     {
         Input.mousePosition = new Vector3(540, 50);
         Input.SetKey(KeyCode.Mouse0, true);
         EngineHost.Step();
-        handle.GetComponent<EventTrigger>().OnBeginDrag(new PointerEventData(EventSystem.current));
+        from.GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current));
+        from.GetComponent<EventTrigger>().OnBeginDrag(new PointerEventData(EventSystem.current));
         Input.mousePosition = new Vector3(540 + x * 100, 960 + y * 100);
         EngineHost.Run(0.1f);
         Input.SetKey(KeyCode.Mouse0, false);
@@ -59,7 +60,7 @@ public class LevelEditorTests
         Press(KeyCode.Mouse1);
         Press(KeyCode.R); Press(KeyCode.E); Press(KeyCode.E);
         Press(KeyCode.H);
-        LevelEditorGroupsManager.self.SetSelectedGroup(LevelEditorGroupsManager.self.container.Cast<Transform>().First(t => t.name == "Stand").gameObject);
+        Click(GameObject.Find("Stand"));
         EngineHost.Step();
         Drag(Handle("Stand_01_L"), 0, -7);
         Press(KeyCode.Alpha7);
@@ -67,19 +68,27 @@ public class LevelEditorTests
         GameObject removed = Drag(Handle("Stand_01_L"), 0, 2);
         Press(KeyCode.Delete);
         Assert.True(removed == null);
+        Click(GameObject.Find("Block"));
+        EngineHost.Step();
+        Drag(Handle("Block_02_M"), -2, -4);
+        Click(GameObject.Find("Collectables"));
+        Drag(GameObject.Find("Star").transform, 2, 0);
         Click(GameObject.Find("Grounds"));
-        Object.FindObjectOfType<LevelEditorGrounds>().SwitchGround(GameObject.Find("GroundLevel_Woda"));
+        Click(GameObject.Find("GroundLevel_Woda"));
 
         LevelEditor.self.currentLevel.name = "editor_test";
         Click(GameObject.Find("Play"));
         JSONLevel saved = JSONLevel.LoadFromFile(Path.Combine(dir, "Assets", "Resources", "JSONLevels", "editor_test.json"));
-        LevelObjectEntry b = Assert.Single(saved.dragableObjectEntries), s = Assert.Single(saved.standEntries);
+        Assert.Equal(new[] { "Block_01_S_G", "Block_02_M_G" }, saved.dragableObjectEntries.Select(e => e.name));
+        LevelObjectEntry b = saved.dragableObjectEntries[0], s = Assert.Single(saved.standEntries);
         Assert.Equal(("Block_01_S_G", 45f, true, false), (b.name, Mathf.Round(b.rotation.z), b.flipX, b.flipY));
         Assert.Equal(("Stand_01_L_MET", false, true), (s.name, s.flipX, s.flipY));
+        LevelObjectEntry star = Assert.Single(saved.collectableEntries);
+        Assert.True(star.name == "Star" && star.position == new Vector3(2, 0, 0));
         Assert.Equal("GroundLevel_Woda", saved.ground.name);
 
         Assert.True(Host.StepUntil(() => Host.ActiveScene == "LevelLoader" && LevelManager.findSelf?.loadedLevel == "editor_test", 5));
-        Assert.Single(GameUI.findSelf.objectsBar.objectsRoot.GetComponentsInChildren<ObjectUIHandle>(true));
+        Assert.Equal(2, GameUI.findSelf.objectsBar.objectsRoot.GetComponentsInChildren<ObjectUIHandle>(true).Length);
         Assert.Equal("Stand_01_L_MET", Object.FindObjectOfType<Stand>().name);
 
         Click(GameUI.findSelf.editorButton);

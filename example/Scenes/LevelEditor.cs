@@ -2,7 +2,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -32,11 +34,13 @@ public static partial class Host
             }
     }
 
-    // A button template the editor clones (its first child holds the label).
-    static GameObject ButtonTemplate(string name, Transform parent)
+    // A button template the editor clones (its first child holds the label); its click, wired in the Inspector, passes
+    // the button itself to the handler, so a clone's passes the clone.
+    static GameObject ButtonTemplate(string name, Transform parent, UnityAction<GameObject> click)
     {
         var b = Inactive(UI(name, parent, typeof(Image), typeof(Button)));
         AddUI<Text>("Text", b.transform);
+        UnityEventTools.AddObjectPersistentListener(b.GetComponent<Button>().onClick, click, b);
         return b;
     }
 
@@ -91,7 +95,7 @@ public static partial class Host
         var groups = AddUI<LevelEditorGroupsManager>("Groups", canvas);
         groups.activeGroupManager = bar;
         groups.container = UI("Buttons", groups.transform).transform;
-        groups.buttonTemplate = ButtonTemplate("GroupButton", groups.transform);
+        groups.buttonTemplate = ButtonTemplate("GroupButton", groups.transform, groups.SetSelectedGroup);
         foreach (var g in Resources.LoadAll<DragableObject>("Dragables/").GroupBy(d => ObjectsNameParser.GetObjectGroup(d)))
             groups.groups.Add(new DragablesGroup { name = g.Key, dragables = g.ToList(), uiHandles = Resources.LoadAll<ObjectUIHandle>("Dragables/" + g.Key + "/").ToList() });
         editor.groupsManager = groups;
@@ -99,7 +103,7 @@ public static partial class Host
 
         var grounds = AddUI<LevelEditorGrounds>("GroundsPanel", canvas);
         grounds.groundsRoot = UI("Buttons", grounds.transform).transform;
-        grounds.groundButtonTemplate = ButtonTemplate("GroundButton", grounds.transform).GetComponent<Button>();
+        grounds.groundButtonTemplate = ButtonTemplate("GroundButton", grounds.transform, grounds.SwitchGround).GetComponent<Button>();
         grounds.obstaclesRoot = UI("Obstacles", canvas).transform;
         editor.pily = grounds.gameObject;
         editor.activeObjects = grounds.obstaclesRoot.gameObject;

@@ -15,6 +15,7 @@ public static partial class Host
     {
         Resources.Register("Collectables/Star", EngineHost.BuildPrefab("Star", root =>
         {
+            root.tag = "Collectable";
             root.AddComponent<CircleCollider2D>().isTrigger = true;
             var star = root.AddComponent<CollectableItemStar>();
             star.model = Add<SpriteRenderer>("Model", root.transform);
