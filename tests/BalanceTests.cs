@@ -1,7 +1,8 @@
 // Job 22: scene 5's spawner button, the dragable block it spawns and the rotation widget around it.
+using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class BalanceTests
@@ -11,10 +12,9 @@ public class BalanceTests
     static DragableRigidbody LoadAndSpawn()
     {
         TestHost.Fresh();
-        SceneManager.LoadScene("Balance");
-        EngineHost.Run(0.1f);
-        Fingers((0, TouchPhase.Began, SpawnAt)); // the press on the spawner button, whose pointer-down calls StartDragging
-        Object.FindObjectOfType<UIButtonSpawner>().StartDragging();
+        Assert.Equal(0, Program.Main(new[] { "Balance", Path.GetTempFileName() })); // the README's command
+        Fingers((0, TouchPhase.Began, SpawnAt)); // the press on the spawner button
+        Object.FindObjectOfType<UIButtonSpawner>().GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current));
         Lift(SpawnAt);
         return Object.FindObjectOfType<DragableRigidbody>();
     }

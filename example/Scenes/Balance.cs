@@ -1,5 +1,6 @@
 // Scene 5: the Balance scripts' rigid-body drag (UIButtonSpawner, DragableRigidbody, the rotation widget).
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Host
@@ -10,6 +11,7 @@ public static partial class Host
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 0, -10);
         Add<Inputs>("Inputs");
+        Obj("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule));
         var touches = Add<TouchesManager>("TouchesManager");
         touches.initializeOnAwake = true; touches.doNotDestroyOnLoad = false;
         var cutter = Add<RopeCutter>("RopeCutter");
@@ -54,8 +56,11 @@ public static partial class Host
         var slider = AddUI<Slider>("RotationSlider", canvas.transform);
         slider.minValue = -180; slider.maxValue = 180;
         slider.onValueChanged.AddListener(slider.gameObject.AddComponent<RotationSlider>().OnValueChangedInternal);
-        var spawner = UI("Spawner", canvas.transform, typeof(Image), typeof(UIButtonSpawner)).GetComponent<UIButtonSpawner>();
+        var spawner = UI("Spawner", canvas.transform, typeof(Image), typeof(EventTrigger), typeof(UIButtonSpawner)).GetComponent<UIButtonSpawner>();
         spawner.objectToSpawn = block;
         spawner.rotationWidget = rw;
+        var down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown }; // a block is dragged out of the button
+        down.callback.AddListener(_ => spawner.StartDragging());
+        spawner.GetComponent<EventTrigger>().triggers.Add(down);
     }
 }
