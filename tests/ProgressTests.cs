@@ -83,6 +83,8 @@ public class ProgressTests
         Shop.skipLevelUnlockWorldPopup.OnBuyButtonClicked();
         Assert.Equal(500, GameManager.GetDiamondsCount());
         Play.WaitForLevel("04");
+        TestHost.Tap("Close", GameUI.self.hintAvialablePopup.transform); // the first map with a hint says so once
+        Assert.False(GameUI.self.hintAvialablePopup.activeSelf);
 
         var hint = GameUI.self.hintWidget.GetComponent<Hint>();
         Assert.Equal("1", hint.countText.text);
@@ -91,7 +93,7 @@ public class ProgressTests
         Assert.True(LevelManager.self.hintContent.gameObject.activeSelf);
         Assert.False(hint.gameObject.activeSelf);
 
-        GameUI.self.OnRestartLevelButtonClick();
+        TestHost.Tap("Close", LevelManager.self.hintContent); // closing the solution restarts the level
         Assert.True(Host.StepUntil(() => GameUI.self.hintWidget != hint.gameObject));
         Play.WaitForLevel("04");
         GameUI.self.hintWidget.GetComponent<Hint>().OnHintButtonClicked();

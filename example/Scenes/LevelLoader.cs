@@ -221,6 +221,7 @@ public static partial class Host
             h.canvas = root.GetComponent<Canvas>();
             h.itemsContainer = Obj("Items", root.transform).transform;
             h.background = Obj("Background", root.transform, typeof(SpriteRenderer)).transform;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(UI("Close", root.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick, h.OnCloseButtonClicked);
         }).GetComponent<HintContent>();
 
         piece = EngineHost.BuildPrefab("DestructionPiece", root =>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent with run-time listeners and the Inspector's
-// persistent calls (a target's method given an Object argument), added by UnityEditor.Events.UnityEventTools.
+// persistent calls (a target's method, with no argument or an Object one), added by UnityEditor.Events.UnityEventTools.
 // Listeners added with AddListener are not serialized, so Instantiate gives a copy with none; the persistent calls are,
 // so a copy keeps them, their target and argument remapped to the copy's own objects (as in Unity).
 using System;
@@ -44,7 +44,11 @@ namespace UnityEngine.Events
         protected void InvokePersistentCalls()
         {
             foreach (PersistentCall p in m_PersistentCalls)
-                if (p.target != null) p.target.GetType().GetMethod(p.methodName).Invoke(p.target, new object[] { p.argument });
+            {
+                if (p.target == null) continue;
+                System.Reflection.MethodInfo method = p.target.GetType().GetMethod(p.methodName);
+                method.Invoke(p.target, method.GetParameters().Length == 0 ? null : new object[] { p.argument });
+            }
         }
     }
 
@@ -85,9 +89,14 @@ namespace UnityEditor.Events
 {
     using UnityEngine.Events;
 
-    // What the Inspector does when a method taking an Object is picked for an event, with the argument set.
+    // What the Inspector does when a method (with no argument, or taking an Object, the argument set) is picked for an event.
     public static class UnityEventTools
     {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
+        {
+            unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (UnityEngine.Object)call.Target, methodName = call.Method.Name });
+        }
+
         public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object
         {
             unityEvent.m_PersistentCalls.Add(new PersistentCall { target = (UnityEngine.Object)call.Target, methodName = call.Method.Name, argument = argument });
