@@ -83,6 +83,7 @@ public class PlayerController : PersistentManager<PlayerController>
         dragable.maxPosX = Camera.main.transform.position.x + halfWidth;
 
         dragable.OnDragFinished += OnDragFinished;
+        dragable.OnMoveInitialized += OnMoveInitialized;
         dragable.BeginDrag(Vector3.zero);
 
         //hang it on the chain
@@ -93,6 +94,13 @@ public class PlayerController : PersistentManager<PlayerController>
 
         swipeRotator.objectToRotate = dragable.transform;
         swipeRotator.referencePoint = dragable.chainPinpoint;
+        GameUI.self.rotationSlider.objectToRotate = dragable.transform;
+    }
+
+    //a touch that moves the block does not turn it: the swipe rotator lets go of the block until the touch ends
+    void OnMoveInitialized(DragableObject dragable)
+    {
+        swipeRotator.objectToRotate = null;
     }
 
     void LateUpdate()
@@ -100,6 +108,11 @@ public class PlayerController : PersistentManager<PlayerController>
         if (currentDragable)
         {
             rope.SetRopeEndPoint(currentDragable.chainPinpoint.position);
+
+            if (!currentDragable.moveBegan && !currentDragable.dragging)
+            {
+                swipeRotator.objectToRotate = currentDragable.transform;
+            }
         }
     }
 
@@ -126,6 +139,7 @@ public class PlayerController : PersistentManager<PlayerController>
         DragableObject dragable = currentDragable;
         currentDragable = null;
         swipeRotator.objectToRotate = null;
+        GameUI.self.rotationSlider.objectToRotate = null;
         dragable.OnDragFinished -= OnDragFinished;
 
         cutRope.Cut(position, direction);
@@ -177,6 +191,7 @@ public class PlayerController : PersistentManager<PlayerController>
         {
             currentDragable = null;
             swipeRotator.objectToRotate = null;
+            GameUI.self.rotationSlider.objectToRotate = null;
             rope.DisableRenderer();
         }
 

@@ -133,6 +133,29 @@ public class PlayLevelTests
     }
 
     [Fact]
+    public void TheSliderAndSwipesTurnTheHangingBlockATouchOnItOnlyMovesIt()
+    {
+        Play.LoadMap("01");
+        DragableObject block = Play.Drag(0);
+        Play.Mouse(540, 1200, false, 0.1f);
+        GameUI.findSelf.rotationSlider.GetComponent<UnityEngine.UI.Slider>().value = 30;
+        Assert.Equal(330, block.transform.eulerAngles.z, 1);
+        // a touch on the block moves it and leaves its angle; a swipe elsewhere turns it
+        Play.Mouse(540, 1200, true);
+        for (int x = 545; x <= 840; x += 5) Play.Mouse(x, 1200);
+        Play.Mouse(840, 1200, false, 0.1f);
+        Assert.Equal(330, block.transform.eulerAngles.z, 1);
+        Assert.InRange(block.transform.position.x, 2.5f, 3); // 3 under the touch, less the drag threshold
+        Play.Mouse(900, 500, true);
+        for (int y = 520; y <= 700; y += 20) Play.Mouse(900, y);
+        Play.Mouse(900, 700, false, 0.1f);
+        Assert.NotEqual(330, block.transform.eulerAngles.z, 0);
+        Play.ReleaseAndCut();
+        Assert.Null(GameUI.findSelf.rotationSlider.objectToRotate);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void ConfirmingEveryBlockWinsTheStarsAndDiamondsGameManagerComputed()
     {
         Play.LoadMap("01");
