@@ -566,7 +566,14 @@ public class GameManager : PersistentManager<GameManager>
     void OnObjectReturned(DragableObject dragable)
     {
         if (itemsConfirmed.Remove(dragable))
+        {
             GameUI.self.progressBar.SetValue(((float)itemsConfirmed.Count / GameUI.self.objectsBar.GetObjectsCount() * 100.0f), false);
+
+            //the countdown stops, as when an item drops
+            StopAllCoroutines();
+            StartCoroutine(TimeInGameUpdater());
+            GameUI.findSelf.countdownTimer.gameObject.SetActive(false);
+        }
     }
 
     DragableObject lastConfirmedObject;

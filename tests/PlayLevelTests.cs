@@ -68,9 +68,10 @@ public static class Play
         EngineHost.Run(0.5f);
     }
 
-    public static DragableObject Place(int i)
+    public static DragableObject Place(int i, float holdSeconds = 0)
     {
         DragableObject block = Drag(i);
+        EngineHost.Run(holdSeconds);
         ReleaseAndCut();
         Land(block);
         return block;
@@ -161,15 +162,39 @@ public class PlayLevelTests
         Play.LoadMap("01");
         int diamonds = GameManager.GetDiamondsCount();
         for (int i = 0; i < Play.Handles.Length; i++) Play.Place(i);
+        // a rewind during the countdown, at once or once the clock shows, leaves the level unfinished
+        var clock = GameUI.findSelf.countdownTimer.gameObject;
+        for (int i = 0; i < 2; i++)
+        {
+            if (i == 1) Assert.True(Host.StepUntil(() => clock.activeSelf, 5));
+            GameUI.findSelf.OnRewindButtonClicked();
+            EngineHost.Run(5);
+            Assert.False(clock.activeSelf || GameManager.IsLevelFinished("01"));
+            Play.Place(1);
+        }
         var screen = GameUI.findSelf.levelCompletedScreen.GetComponent<GameFinishedScreen_WellDone>();
         Assert.True(Host.StepUntil(() => screen.gameObject.activeSelf && screen.stars.All(s => s.transform.GetChild(1).gameObject.activeSelf), 20));
         EngineHost.Run(0.5f);
+        float record = PersistentManager<TimeManager>.findSelf.timeElapsed;
+        Assert.True(record > 0 && screen.newRecordTime.activeSelf);
+        Assert.Equal(record, GameManager.GetLevelTimeRecord("01"));
         Assert.Equal("+1O", screen.newDiamondsText.text);
         Assert.Equal(diamonds + 10, GameManager.GetDiamondsCount());
         Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
         Assert.True(GameManager.IsLevelFinished("01"));
         Assert.True(GameManager.IsLevelUnlocked("02"));
         Assert.False(GameUI.findSelf.levelFailedScreen.activeSelf);
+
+        // a slower win keeps the record
+        GameUI.findSelf.OnRestartLevelButtonClick();
+        Assert.True(Host.StepUntil(() => !screen));
+        Play.WaitForLevel("01");
+        Play.Place(0, 1);
+        Play.Place(1);
+        screen = GameUI.findSelf.levelCompletedScreen.GetComponent<GameFinishedScreen_WellDone>();
+        Assert.True(Host.StepUntil(() => screen.gameObject.activeSelf, 20));
+        Assert.False(screen.newRecordTime.activeSelf);
+        Assert.Equal(record, GameManager.GetLevelTimeRecord("01"));
         Assert.Empty(EngineHost.Exceptions);
     }
 

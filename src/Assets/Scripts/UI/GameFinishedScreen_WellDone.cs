@@ -70,7 +70,7 @@ public class GameFinishedScreen_WellDone : GameFinishedScreen {
         float timeRecord = time;
         timeRecord = GameManager.GetLevelTimeRecord(PersistentManager<LevelManager>.self.loadedLevel);
         newRecordTime.SetActive (false);
-        if (time <= timeRecord) {
+        if (timeRecord == 0 || time <= timeRecord) {
             newRecordTime.SetActive (true);
             GameManager.SetLevelTimeRecord (PersistentManager<LevelManager>.self.loadedLevel, time);
         }
