@@ -204,7 +204,10 @@ public class ModesTests
         Cut();
         Assert.Equal(new[] { false, false, false, true, false, false, false }, Shown(seen));
         Play.Land(block);
-        Assert.Equal(new[] { true, false, false, false, false, false, false }, Shown(seen));
+        Assert.Equal(new[] { false, false, false, false, false, false, false }, Shown(seen));
+        Assert.Equal(new[] { true, true, false }, Shown(map1.triangleDrag, map1.dummyTriangle, map1.dummyBox));
+        Play.Place(1);
+        Assert.DoesNotContain(true, Shown(map1.boxDrag, map1.triangleDrag, map1.dummyBox, map1.dummyTriangle, hints1.drag));
         Assert.Empty(EngineHost.Exceptions);
 
         GameManager.UnlockLevel("03");
@@ -227,7 +230,9 @@ public class ModesTests
         Cut();
         Assert.False(map2.cutChain.activeSelf || stages.stages[2].item.activeSelf);
         Play.Land(block);
-        Assert.True(map2.object1Drag.activeSelf && controls.drag.activeSelf);
+        Assert.Equal(new[] { false, true, true, true, true }, Shown(map2.object1Drag, map2.object2Drag, map2.object2Dummy, hints2.drag, controls.drag));
+        Play.Place(1);
+        Assert.DoesNotContain(true, Shown(map2.object1Drag, map2.object2Drag, map2.object1Dummy, map2.object2Dummy, hints2.drag, controls.drag));
         Assert.Empty(EngineHost.Exceptions);
     }
 }

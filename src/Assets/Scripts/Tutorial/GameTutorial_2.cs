@@ -75,7 +75,7 @@ public class GameTutorial_2 : MonoBehaviour {
 		rotate.SetActive(false);
 		
 		doubleTap.SetActive(false);
-		
+		currentObjectIndex++;
 		if (currentObjectIndex == 1) {
 			ShowDragAndDrop(1);
 		}
