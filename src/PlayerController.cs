@@ -92,12 +92,12 @@ public class PlayerController : PersistentManager<PlayerController>
         rope.EnableRenderer();
         rope.SetRopeEndPoint(dragable.chainPinpoint.position);
 
-        swipeRotator.objectToRotate = dragable.transform;
         swipeRotator.referencePoint = dragable.chainPinpoint;
+        GameUI.self.rotationSlider.Reset();
         GameUI.self.rotationSlider.objectToRotate = dragable.transform;
     }
 
-    //a touch that moves the block does not turn it: the swipe rotator lets go of the block until the touch ends
+    //a touch that moves the block does not turn it: the swipe rotator has the block only while no touch moves or drags it
     void OnMoveInitialized(DragableObject dragable)
     {
         swipeRotator.objectToRotate = null;
@@ -109,10 +109,7 @@ public class PlayerController : PersistentManager<PlayerController>
         {
             rope.SetRopeEndPoint(currentDragable.chainPinpoint.position);
 
-            if (!currentDragable.moveBegan && !currentDragable.dragging)
-            {
-                swipeRotator.objectToRotate = currentDragable.transform;
-            }
+            swipeRotator.objectToRotate = currentDragable.moveBegan || currentDragable.dragging ? null : currentDragable.transform;
         }
     }
 

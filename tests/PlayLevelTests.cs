@@ -158,6 +158,10 @@ public class PlayLevelTests
         for (int y = 520; y <= 700; y += 20) Play.Mouse(900, y);
         Play.Mouse(900, 700, false, 0.1f);
         Assert.NotEqual(330, block.transform.eulerAngles.z, 0);
+        // a block dragged out of the bar while another hangs does not turn either
+        DragableObject next = Play.Drag(1);
+        Assert.Equal(0, next.transform.eulerAngles.z, 1);
+        Assert.Equal(0, GameUI.findSelf.rotationSlider.GetComponent<UnityEngine.UI.Slider>().value); // the slider starts again at 0 for it
         Play.ReleaseAndCut();
         Assert.Null(GameUI.findSelf.rotationSlider.objectToRotate);
         Assert.Empty(EngineHost.Exceptions);
