@@ -27,7 +27,7 @@ public class SwipeRotator : MonoBehaviour {
     public bool rotating { get { return startedRotation; } }
 
     private void OnTouchBegan(Touch touch) {
-        if(objectToRotate != null && Inputs.touchCount < 3 && objectToRotate != null) {
+        if(objectToRotate != null && Inputs.touchCount < 3 && referencePoint != null) {
             objectStartingAngle = objectToRotate.rotation.eulerAngles.z;
 
             direction = (Vector2)Camera.main.ScreenToWorldPoint(touch.position)

@@ -51,7 +51,7 @@ public class TimeManager : PersistentManager<TimeManager> {
                 break;
             }
         }
-        return retVal;
+        return Mathf.Min(retVal, timeForStars.Length);
     }
 
     private void Update() {

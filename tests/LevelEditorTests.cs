@@ -118,6 +118,24 @@ public class LevelEditorTests
     }
 
     [Fact]
+    public void OnATallScreenLoadingALevelAgainLeavesTheCameraWhereItWas()
+    {
+        StartEditor();
+        string path = "Assets/Resources/JSONLevels/tall.json";
+        new JSONLevel { name = "tall", cameraSize = 12, ground = new LevelObjectEntry { name = "GroundLevel_Trawa" } }.SaveToFile(path);
+        System.Reflection.PropertyInfo width = typeof(Screen).GetProperty("width"), height = typeof(Screen).GetProperty("height");
+        width.SetValue(null, 1125); height.SetValue(null, 2436); // ScreenManager.IsIPhoneXAspect
+        try
+        {
+            LevelEditor.self.LoadLevel(path);
+            Vector3 placed = Camera.main.transform.position;
+            LevelEditor.self.LoadLevel(path);
+            Assert.Equal(placed, Camera.main.transform.position);
+        }
+        finally { width.SetValue(null, 1080); height.SetValue(null, 1920); }
+    }
+
+    [Fact]
     public void SubstancesCycleOnRightClickAndNumberKeys()
     {
         StartEditor();

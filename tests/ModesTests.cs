@@ -180,6 +180,21 @@ public class ModesTests
         Assert.Equal(diamonds + 1, GameManager.GetDiamondsCount());
     }
 
+    [Fact]
+    public void EachWaveLowersTheWholeTowerAlikeAtAHighFrameRate()
+    {
+        EndlessMode mode = OpenEndless();
+        var tower = (System.Collections.Generic.HashSet<Transform>)typeof(EndlessMode).GetField("activeObjects", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mode);
+        Time.fixedDeltaTime = 0.03f; // 240 frames a second over 33 physics steps: the tower's move ends after the freeze
+        for (int wave = 1; wave <= 2; wave++)
+        {
+            for (int i = 0; i < 3; i++) Stack();
+            var before = tower.ToDictionary(t => t, t => t.position.y);
+            EngineHost.Run(2.5f, 1 / 240f);
+            Assert.Single(before.Where(b => b.Key).Select(b => System.Math.Round(b.Key.position.y - b.Value, 3)).Distinct());
+        }
+    }
+
     static bool[] Shown(params GameObject[] hints) => hints.Select(h => h.activeSelf).ToArray();
 
     static void Cut()

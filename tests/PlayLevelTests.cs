@@ -292,7 +292,7 @@ public class PlayLevelTests
         var time = PersistentManager<TimeManager>.findSelf;
         FieldInfo elapsed = typeof(TimeManager).GetField("curTime", BindingFlags.NonPublic | BindingFlags.Instance);
         int Stars(float t) { elapsed.SetValue(time, t); return time.GetCurrentStarsCount(); }
-        Assert.Equal(new[] { 4, 3, 2, 1 }, new[] { 10f, 30f, 50f, 70f }.Select(Stars));
+        Assert.Equal(new[] { 3, 3, 2, 1 }, new[] { 10f, 30f, 50f, 70f }.Select(Stars));
 
         MethodInfo resolve = typeof(GameManager).GetMethod("ResolveStars", BindingFlags.NonPublic | BindingFlags.Instance);
         string Resolve(float t)

@@ -93,6 +93,7 @@ public class ColorToCube : MonoBehaviour
 
                     if (!piece)
                     {
+                        Destroy(image);
                         return;
                     }
 
@@ -119,6 +120,7 @@ public class ColorToCube : MonoBehaviour
                 }
             }
         }
+        Destroy(image);
     }
     #endregion
 }

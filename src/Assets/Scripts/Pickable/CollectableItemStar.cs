@@ -32,7 +32,7 @@ public class CollectableItemStar : CollectableItem
         if (tagMask.Contains(trigger.tag) && !overlappers.Contains(trigger))
         {
             overlappers.Add(trigger);
-            model.sprite = stateOverlapping;
+            model.sprite = collected ? stateCollected : stateOverlapping;
         }
     }
 
@@ -41,7 +41,7 @@ public class CollectableItemStar : CollectableItem
         if (tagMask.Contains(trigger.tag) && overlappers.Contains(trigger))
         {
             overlappers.Remove(trigger);
-            if(overlappers.Count == 0)
+            if(overlappers.Count == 0 && !collected)
             {
                 model.sprite = stateDefault;
             }

@@ -128,11 +128,11 @@ public class CameraRescaler : MonoBehaviour
 
         Bounds bounds = group.GetBounds();
         bds = bounds;
+        float time = 0;
+        float maxTime = 1;
         while(!isAboveBounds) {
             float myY = gameObject.transform.position.y;
-            isAboveBounds = myY > bounds.max.y;
-            float time = 0;
-            float maxTime = 1;
+            isAboveBounds = myY >= bounds.max.y;
             if(!isAboveBounds) {
                 Vector3 target = bounds.max;
                 Vector3 start = cam.transform.position;
@@ -174,7 +174,7 @@ public class CameraRescaler : MonoBehaviour
             //Project the trackedObj onto the screen at current zoom
             Vector3 trackedObj = cam.ScreenToWorldPoint(targetPoint);
 
-            Vector3 delta = trackedObj - objectToTrack.position;
+            Vector3 delta = trackedObj - trackedObjPosition;
 
             delta.z = 0;
             delta.x = 0;

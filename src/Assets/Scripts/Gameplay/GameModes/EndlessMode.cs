@@ -475,9 +475,10 @@ public class EndlessMode : GameMode {
 
         if (moveObjects)
         {
-            StartCoroutine(Translate(animationDuration, delta, activeObjects));
+            var translate = StartCoroutine(Translate(animationDuration, delta, activeObjects));
 
             yield return StartCoroutine(FreezeAndChangeColors(animationDuration, confirmedDragables));
+            yield return translate;
             ClearNotVisibleObjects();
         }
 

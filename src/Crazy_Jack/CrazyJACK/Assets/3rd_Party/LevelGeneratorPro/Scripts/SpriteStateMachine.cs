@@ -20,7 +20,8 @@ public class SpriteStateMachine : MonoBehaviour {
         }
 
         sr.color = targetColor;
-        spriteRenderer.enabled = false;
+        spriteRenderer.sprite = sr.sprite;
+        Destroy(sr.gameObject);
     }
 
 
