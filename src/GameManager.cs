@@ -1525,7 +1525,7 @@ public class GameManager : PersistentManager<GameManager>
     {
         if (currentGameMode != null)
         {
-            DestroyImmediate(currentGameMode);
+            DestroyImmediate(currentGameMode.gameObject);
         }
 
         currentGameMode = Instantiate(mode);

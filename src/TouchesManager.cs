@@ -18,9 +18,10 @@ public class TouchesManager : PersistentManager<TouchesManager> {
         }
 
         if((Time.unscaledTime - tapTimings[touch.fingerId] <= doubleTapTimer) || touch.tapCount >= 2) {
-            touch.tapCount = 0;
+            tapTimings.Remove(touch.fingerId);
             if(OnDoubleTap != null)
                 OnDoubleTap(touch);
+            return;
         }
         tapTimings[touch.fingerId] = Time.unscaledTime;
     }

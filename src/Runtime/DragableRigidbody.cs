@@ -304,7 +304,7 @@ public class DragableRigidbody : Dragable
 				canPlaySound = true;
 			}
 
-			if (spriteRenderer)
+			if (spriteRenderer && overlappingObjectsCount == 0)
 			{
 				spriteRenderer.color = baseColor;
 			}

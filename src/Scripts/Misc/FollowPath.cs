@@ -32,8 +32,8 @@ public class FollowPath : MonoBehaviour
 		Vector2 newPosition = Vector2.MoveTowards(thisTransform.position, desired, travelDistance);
 
 		float maxDistance = 0;
-		if (currentIndex > 0) {
-			maxDistance = Vector2.Distance(pathRoot.GetChild(currentIndex - 1).position, desired);
+		if (pathRoot.childCount > 1) {
+			maxDistance = Vector2.Distance(pathRoot.GetChild((currentIndex + pathRoot.childCount - 1) % pathRoot.childCount).position, desired);
 		}
 
 		float currentDistance = Vector2.Distance(newPosition, desired);

@@ -56,7 +56,7 @@ public class Chain : Rope
 
 	public override void SetRendererSortingOrder(int order)
 	{
-		sortingGroup.sortingOrder = 1;
+		sortingGroup.sortingOrder = order;
 	}
 
 	public void SetChainColor(Color col) 

@@ -8,6 +8,7 @@ public class ChainJointsController : MonoBehaviour
 	private Rigidbody2D[] rigidbodies;
 	private HingeJoint2D[] hinges;
 	public float cutOffForce = 1f;
+	private GameObject hookGO;
 
 	private void OnEnable() {
 		hinges = transform.GetComponentsInChildren<HingeJoint2D>();
@@ -77,6 +78,7 @@ public class ChainJointsController : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		StartCoroutine(FadeOutList(topList));
 		yield return new WaitForSeconds(2f);
+		Destroy(hookGO);
 		Destroy(this.gameObject);
 	}
 
@@ -117,7 +119,7 @@ public class ChainJointsController : MonoBehaviour
 
 		ReverseConnections(nearestJointIndex);
 
-		GameObject hookGO = new GameObject();
+		hookGO = new GameObject();
 		hookGO.transform.parent = connectedBody.transform;
 		hookGO.transform.localPosition = Vector3.zero;
 		var rigidbody = hookGO.AddComponent<Rigidbody2D>();

@@ -427,6 +427,10 @@ public class LevelEditor : PersistentManager<LevelEditor>
                 GetDragableSize(x.gameObject) == size
                 && GetDragableType(x.gameObject) == nextType
                 && IsSameType(currentDrag.gameObject, x.gameObject));
+            if (match == null)
+            {
+                return;
+            }
             currentDragable = CreateNewDragable(match, rot, currentPos).gameObject;
             Destroy(currentDrag);
 

@@ -12,7 +12,7 @@ public static class GenericExtensions
     {
         for (var i = 0; i < list.Count; i++)
         {
-            var sIndex = Random.Range(0, list.Count);
+            var sIndex = Random.Range(i, list.Count);
             var objCache = list[i];
 
             list[i] = list[sIndex];

@@ -65,8 +65,8 @@ public class Rigidbody2DGroup : MonoBehaviour {
     public float GetMaxAngularVelocity() {
         float max = 0;
         foreach(var entry in entries.Values) {
-            if(entry.rbd.angularVelocity > max) {
-                max = entry.rbd.angularVelocity;
+            if(Mathf.Abs(entry.rbd.angularVelocity) > max) {
+                max = Mathf.Abs(entry.rbd.angularVelocity);
             }
         }
         return max;

@@ -211,6 +211,7 @@ public class EndlessMode : GameMode {
         failed = false;
         StopAllCoroutines();
         StartCoroutine(NextWaveCoordinator(true,true));
+        StartCoroutine(HandDragHintHandler());
         PersistentManager<TimeManager>.self.ResumeCounting();
     }
 
@@ -522,7 +523,7 @@ public class EndlessMode : GameMode {
 
         if (confirmedDragables.Count >= GetDragablesCountForWave(currentWave))
         {
-            if(GameManager.GetEndlessModeTopWave() < (currentWave))
+            if(GameManager.GetEndlessModeTopWave() < (currentWave+1))
             {
                 GameManager.SetEndlessModeTopWave(currentWave+1);
             }

@@ -19,7 +19,9 @@ public class NiszczarkiSineWave : MonoBehaviour
 
     void InitializeDefaultPositions()
     {
+        ApplyDefaultPositions();
         defaultPositions.Clear();
+        childPositions.Clear();
 
         for (int i = 0; i < transform.childCount; i++)
         {
