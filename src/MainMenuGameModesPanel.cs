@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 using UnityEngine;
 using Spine.Unity;
@@ -27,12 +28,12 @@ public class MainMenuGameModesPanel : MonoBehaviour {
         float total_minutes = seconds / 60f;
         string timeStr = string.Empty;
         if(total_minutes < 1.0f) {
-            string[] splittedTime = seconds.ToString("0.00").Replace('0','O').Split(new char[] { '.' });
+            string[] splittedTime = seconds.ToString("0.00", CultureInfo.InvariantCulture).Replace('0','O').Split(new char[] { '.' });
             timeStr = splittedTime[0];
             timeStr += ":" + splittedTime[1].Substring(0,2);
             return timeStr;
         }
-        float fractionalMinutes = seconds - (float)System.Math.Truncate(seconds);
+        float fractionalMinutes = total_minutes - (float)System.Math.Truncate(total_minutes);
         timeStr = (System.Math.Truncate(total_minutes) + "m " + (fractionalMinutes * 60f).ToString("00") + "s").Replace('0','O');
         return timeStr;
     }

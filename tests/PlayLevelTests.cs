@@ -1,4 +1,5 @@
 // Playing a classic level (jobs 3-7) and the rules it rests on. Play holds the player's steps, for other tests to reuse.
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -307,5 +308,39 @@ public class PlayLevelTests
         Assert.Equal("1,1,2 record:False stars:0 diamonds:4", Resolve(10));
         Assert.Equal("1,1 record:False stars:-1 diamonds:2", Resolve(50));
         Assert.Equal(3, GameManager.GetLevelStarsRecord("01"));
+    }
+
+    [Fact]
+    public void TheLevelTimeShowsUnderACommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play.LoadMap("01");
+            Play.Drag(0); // the first block starts the clock
+            EngineHost.Run(1.2f);
+            TimeWidget widget = GameUI.findSelf.timeWidget;
+            Assert.Equal("1", widget.preText.text);
+            Assert.Equal(2, widget.postText.text.Length);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void AVisibilityCheckerOnTheMapsHidesTheImagesOutsideItsViewSpritesOrNot()
+    {
+        TestHost.BootToMainMenu();
+        TestHost.Tap("PlayButton");
+        TestHost.Tap("Classic");
+        EngineHost.Run(1);
+        MapsManager maps = MapsManager.self;
+        var checker = maps.scroller.gameObject.AddComponent<ImageVisibilityChecker>();
+        checker.overlapper = (RectTransform)MenusManager.self.mapWindow.transform;
+        EngineHost.Run(0.1f);
+        Assert.True(maps.regions[0].FindMapWidget("01").wings[0].enabled);
+        Assert.False(maps.regions[1].FindMapWidget("05").wings[0].enabled);
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

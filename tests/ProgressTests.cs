@@ -172,4 +172,14 @@ public class ProgressTests
         GameManager.self.UnlockValidWorlds();
         Assert.True(GameManager.IsWorldUnlocked("World02") && GameManager.IsLevelUnlocked("04"));
     }
+
+    [Fact]
+    public void FocusingAMasterMapScrollsTheMasterMaps()
+    {
+        Start(0);
+        MapsManager maps = MapsManager.self;
+        maps.scrollerEndless.SetScroll(-200);
+        maps.FocusOnMap("mm_01");
+        Assert.Equal(0, ((RectTransform)maps.scrollerEndless.transform).anchoredPosition.y, 1);
+    }
 }

@@ -69,4 +69,26 @@ public class ShopTests
         for (int i = 0; i < 2; i++) { Play.Mouse(100, 300, true); Play.Mouse(100, 300, false); }
         Assert.Equal(saw.name + "(Clone)", Object.FindObjectOfType<Przecinak>().name);
     }
+
+    [Fact]
+    public void TheSwiperShownAgainKeepsItsPageAndTheShopOpenedAgainStartsAtTheFirst()
+    {
+        TestHost.BootToMainMenu();
+        string[] names = GameManager.findSelf.przecinaki.Select(c => c.shopName).ToArray();
+        PersistentManager<MainMenu>.findSelf.OnShopButtonClicked();
+        ShopCutters cutters = ShopManager.self.shopCutters;
+        Swipe(900, 300);
+        cutters.swiper.gameObject.SetActive(false);
+        cutters.swiper.gameObject.SetActive(true);
+        Swipe(900, 300);
+        Assert.Equal(names[2], cutters.currentItemNameText.text);
+        Assert.Equal(-2 * cutters.swiper.pageWidth, cutters.tablesRoot.anchoredPosition.x, 1);
+
+        ShopManager.self.OnReturnButtonClicked();
+        PersistentManager<MainMenu>.findSelf.OnShopButtonClicked();
+        Assert.Equal(names[0], cutters.currentItemNameText.text);
+        Swipe(900, 300);
+        Assert.Equal(names[1], cutters.currentItemNameText.text);
+        Assert.Equal(-cutters.swiper.pageWidth, cutters.tablesRoot.anchoredPosition.x, 1);
+    }
 }

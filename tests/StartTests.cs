@@ -1,7 +1,12 @@
 // Jobs 1 and 2: the start (scene 0 to the main menu) and the main menu with its game-modes panel and the back key.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class StartTests
@@ -102,5 +107,104 @@ public class StartTests
         MainMenuGameModesPanel modes = MenusManager.self.gameModesPanel;
         Assert.Equal(new[] { "2/5", "BEST: 12", "2/6", "O/1" }, new[] { modes.classicModeMapsFinished.text, modes.endlessModeMapsFinished.text, modes.starsModeMapsFinished.text, modes.xmassModeMapsFinished.text });
         Assert.False(modes.xmassUnlockInfo.activeSelf);
+    }
+
+    [Fact]
+    public void TheGameModesPanelWritesMinutesAndSecondsUnderACommaCulture()
+    {
+        TestHost.BootToMainMenu();
+        MainMenuGameModesPanel modes = MenusManager.self.gameModesPanel;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("1m 3Os", modes.GetTimeString(90));
+            Assert.Equal("42:5O", modes.GetTimeString(42.5f));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void ALevelsMapButtonShowsTheMapsAtOnceEvenOverASlide()
+    {
+        Play.LoadMap("01");
+        GameUI.findSelf.GoToMap();
+        Assert.True(Host.StepUntil(() => GameManager.IsMainMenuLoaded() && MenusManager.findSelf != null, 10));
+        EngineHost.Run(1);
+        MenusManager mm = MenusManager.findSelf;
+        Assert.True(mm.mapWindow.gameObject.activeSelf && mm.home.activeSelf);
+        Assert.Equal((Vector2)mm.targetMainMenuPosition_In, mm.mainMenu.anchoredPosition);
+        TestHost.Tap("HomeButton");
+        mm.SlideToMapInstant(); // as MainMenu.OnEnable does while the home slide runs
+        EngineHost.Run(1);
+        Assert.Equal((Vector2)mm.targetMainMenuPosition_In, mm.mainMenu.anchoredPosition);
+        Assert.Equal((Vector2)mm.targetMapsPosition_In, mm.maps.anchoredPosition);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AButtonShownAgainClicksOnceAndATimedButtonHiddenDuringItsWaitWorksAgain()
+    {
+        TestHost.BootToMainMenu();
+        Transform menu = MenusManager.self.mainMenu;
+        GameObject animated = Host.Btn("Animated", menu, () => { });
+        animated.AddComponent<ButtonClickAnimations>();
+        for (int i = 0; i < 4; i++) { animated.SetActive(false); animated.SetActive(true); }
+        var sounds = (Dictionary<string, SoundEntry>)typeof(SoundManager).GetField("sounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SoundManager.self);
+        Random.InitState(3);
+        animated.GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current));
+        Assert.Single(sounds, s => s.Key.StartsWith("01_click") && s.Value.isOnCooldown);
+
+        int clicks = 0;
+        ButtonTimedDisabler timed = null;
+        GameObject button = Host.Btn("Timed", menu, () => timed.OnButtonClick());
+        timed = button.AddComponent<ButtonTimedDisabler>();
+        timed.onClickEvent = new UnityEvent();
+        timed.onClickEvent.AddListener(() => clicks++);
+        TestHost.Tap("Timed");
+        TestHost.Tap("Timed");
+        Assert.Equal(1, clicks);
+        button.SetActive(false);
+        EngineHost.Run(timed.timeOut + 1);
+        button.SetActive(true);
+        TestHost.Tap("Timed");
+        Assert.Equal(2, clicks);
+    }
+
+    [Fact]
+    public void AnimationsMoveByTheirAnchorsStopWhenToldAndFadeAgainWhenShownAgain()
+    {
+        TestHost.BootToMainMenu();
+        Transform menu = MenusManager.self.mainMenu;
+        GameObject moved = Host.UI("Moved", menu);
+        moved.SetActive(false);
+        var rt = (RectTransform)moved.transform;
+        rt.anchorMin = rt.anchorMax = Vector2.zero;
+        rt.anchoredPosition = new Vector2(10, 20);
+        var move = moved.AddComponent<AnimationTranslate>();
+        move.loop = false;
+        moved.SetActive(true);
+        EngineHost.Run(1.5f);
+        Assert.Equal(new Vector2(10, 220), rt.anchoredPosition);
+        move.Play();
+        EngineHost.Run(0.3f);
+        move.Stop();
+        Vector2 stopped = rt.anchoredPosition;
+        EngineHost.Run(1);
+        Assert.Equal(stopped, rt.anchoredPosition);
+
+        GameObject faded = Host.UI("Faded", menu, typeof(Image));
+        faded.SetActive(false);
+        var fade = faded.AddComponent<AnimationFade>();
+        fade.img = faded.GetComponent<Image>();
+        fade.loop = false;
+        fade.duration = 1;
+        faded.SetActive(true);
+        EngineHost.Run(1.5f);
+        Assert.Equal(Color.clear, fade.img.color);
+        faded.SetActive(false);
+        faded.SetActive(true);
+        EngineHost.Run(0.5f);
+        Assert.InRange(fade.img.color.a, 0.3f, 0.7f);
     }
 }

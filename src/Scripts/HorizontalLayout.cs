@@ -80,13 +80,13 @@ public class HorizontalLayout : MonoBehaviour
         if (activeChildren.Count > 0)
         {
             var first = activeChildren[0];
-            float previousPos = -((olLength + spacingAddition) / 2f) + first.sizeDelta.x / 2f;
+            float previousPos = -((olLength + spacingAddition) / 2f) + Mathf.Abs(first.sizeDelta.x * first.localScale.x) / 2f;
             first.anchoredPosition = new Vector2(previousPos, first.anchoredPosition.y);
 			for(int i = 1; i<activeChildren.Count;i++)
 			{
-				previousPos += (spacing + first.sizeDelta.x / 2f);
+				previousPos += (spacing + Mathf.Abs(first.sizeDelta.x * first.localScale.x) / 2f);
 				first = activeChildren[i];
-				previousPos += first.sizeDelta.x / 2f;
+				previousPos += Mathf.Abs(first.sizeDelta.x * first.localScale.x) / 2f;
 				first.anchoredPosition = new Vector2(previousPos, first.anchoredPosition.y);
 			}
         }

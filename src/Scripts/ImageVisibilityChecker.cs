@@ -11,7 +11,7 @@ public class ImageVisibilityChecker : MonoBehaviour
     {
         var l = new List<Image>();
         GetComponentsInChildren<Image>(l);
-        l.RemoveAll(x => x.sprite.rect.size.magnitude > ignoreThreshold);
+        l.RemoveAll(x => x.sprite != null && x.sprite.rect.size.magnitude > ignoreThreshold);
         images = l.ToArray();
     }
     void GetMinMaxY(Vector3[] corners, out float min, out float max)

@@ -16,9 +16,13 @@ public class AnimationFade : GenericAnimation
 	private Color baseColor = Color.white;
 	public Color targetColor = Color.clear;
 
-	protected override void OnEnable()
+	void Awake()
 	{
 		baseColor = img.color;
+	}
+
+	protected override void OnEnable()
+	{
 		base.OnEnable();
 	}
 

@@ -152,8 +152,8 @@ public class GameOverEndlessPanel : GameFinishedScreen
 		newDiamondsText.text = "+" + diamonds.ToString().Replace('0', 'O');
 
 		SoundManager.PlayRandomSoundVariation("08_stars_counter", 1, 2, false);
-		diamondsCollectionEffect.totalDiamonds = diamonds % 25;
-		diamondsCollectionEffect.PlayAnimation(diamonds % 25);
+		diamondsCollectionEffect.totalDiamonds = diamonds;
+		diamondsCollectionEffect.PlayAnimation(Mathf.Min(diamonds, 25));
 		yield return StartCoroutine(CountDiamonds(diamonds, 1.0f));
 
 		StartCoroutine(TextFader(1f, newDiamondsText));

@@ -69,7 +69,7 @@ public class TouchSwiper : MonoBehaviour
 
 	private void OnEnable()
 	{
-		currentPage = 0;
+		currentPage = Mathf.RoundToInt( -((RectTransform)transform).anchoredPosition.x / pageWidth );
 		fingerID = -1;
 		TouchesManager.OnTouchBegan += OnTouchBegan;
 		TouchesManager.OnTouchEnded += OnTouchEnded;

@@ -64,8 +64,8 @@ public class ColorPalette : MonoBehaviour {
 		var col = index % cols;
 		var row = index / cols;
 
-		float xUV = 1f/(cols-1);
-		float yUV = 1f/(rows-1);
+		float xUV = 1f/cols;
+		float yUV = 1f/rows;
 		return new Vector2((col + 0.5f) * xUV, (row + 0.5f) * yUV);
 	}
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 public class TimeWidget : MonoBehaviour
@@ -13,7 +14,7 @@ public class TimeWidget : MonoBehaviour
     public bool autoUpdateStarsCount = true;
     public void SetValue(float seconds)
     {
-        string[] strTimeParts = seconds.ToString("0.00").Split('.');
+        string[] strTimeParts = seconds.ToString("0.00", CultureInfo.InvariantCulture).Split('.');
         preText.text = strTimeParts[0].Replace('0', 'O');
         postText.text = strTimeParts[1].Substring(0, 2).Replace('0', 'O');
     }

@@ -25,10 +25,9 @@ public class ButtonClickAnimations : MonoBehaviour
             eventTrigger = gameObject.AddComponent<EventTrigger>();
         }
 
-        InitializeEventTriggers();
-
         if (!initialized)
         {
+            InitializeEventTriggers();
             startScale = transform.localScale;
             initialized = true;
         }
@@ -37,10 +36,11 @@ public class ButtonClickAnimations : MonoBehaviour
     private IEnumerator Scale(Vector3 targetScale, float duration)
     {
         float time = 0;
+        Vector3 fromScale = transform.localScale;
         while (time < duration)
         {
             time = Mathf.MoveTowards(time, duration, Time.unscaledDeltaTime);
-            transform.localScale = Vector3.Lerp(startScale, targetScale, time/duration);
+            transform.localScale = Vector3.Lerp(fromScale, targetScale, time/duration);
             yield return null;
         }
     }

@@ -45,6 +45,8 @@ public class Scroller : MonoBehaviour {
     }
 
     public void SetScroll(float value) {
+        if (scrollingRoutine != null)
+            StopCoroutine (scrollingRoutine);
         currentDrag = Mathf.Clamp (value, -maxDrag, 0);
         ((RectTransform)transform).anchoredPosition = new Vector2(0, currentDrag);
     }

@@ -15,8 +15,8 @@ public class ImageGIF : MonoBehaviour {
  
 	IEnumerator Animate(){
 		while(true){
-			targetGraphic.SetNativeSize();
 			targetGraphic.sprite= frames[currentFrame];
+			targetGraphic.SetNativeSize();
 			yield return new WaitForSeconds(1f/frameRate);
 			currentFrame = (currentFrame +1)%frames.Length;
 		}

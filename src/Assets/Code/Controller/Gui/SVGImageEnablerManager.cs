@@ -28,6 +28,7 @@ public class SVGImageEnablerManager : MonoBehaviour {
 
 	void Update(){
 		var cameraRect = GetMainCameraRect ();
+		enablers.RemoveAll (x => !x);
 
 		for (int i = 0; i < enablers.Count; i++) {
 			var enabler = enablers [i];

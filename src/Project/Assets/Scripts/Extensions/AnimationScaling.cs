@@ -8,8 +8,11 @@ public class AnimationScaling : GenericAnimation {
 	public float duration = 2f;
 	public Vector3 targetScale = new Vector3(1.5f, 1.5f, 1);
 
-	protected override void OnEnable() {
+	void Awake() {
 		baseScale = transform.localScale;
+	}
+
+	protected override void OnEnable() {
 		base.OnEnable();
 	}
 

@@ -8,8 +8,11 @@ public class AnimationTranslate : GenericAnimation {
 	public float duration = 1f;
 	public Vector2 targetPosition = new Vector3(0, 200);
 
-	protected override void OnEnable() {
+	void Awake() {
 		basePosition = (transform as RectTransform).anchoredPosition;
+	}
+
+	protected override void OnEnable() {
 		base.OnEnable();
 	}
 
@@ -17,7 +20,7 @@ public class AnimationTranslate : GenericAnimation {
 		float time = 0;
 		while (time < duration) {
 			time = Mathf.MoveTowards(time, duration, Time.deltaTime);
-			(transform as RectTransform).localPosition = Vector3.Lerp(basePosition, (basePosition + targetPosition), time / duration);
+			(transform as RectTransform).anchoredPosition = Vector3.Lerp(basePosition, (basePosition + targetPosition), time / duration);
 			yield return null;
 		}
 	}

@@ -22,4 +22,8 @@ public class ButtonTimedDisabler : MonoBehaviour {
 			onClickEvent.Invoke();
 		}
 	}
+
+	private void OnDisable() {
+		ready = true;
+	}
 }

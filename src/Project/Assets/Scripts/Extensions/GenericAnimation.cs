@@ -9,19 +9,22 @@ public class GenericAnimation : MonoBehaviour {
 	public bool loop = true;
 
 	protected Coroutine animationRoutine; 
+	private Coroutine nestedRoutine;
 	
 	public void Play(float normalizedTime = 0) { 
-		if(animationRoutine != null) StopCoroutine(animationRoutine);
+		Stop();
 		animationRoutine = StartCoroutine(AnimationCoordinator(normalizedTime));
 	}
 
 	public void Stop() { 
 		if(animationRoutine != null) StopCoroutine(animationRoutine);
+		if(nestedRoutine != null) StopCoroutine(nestedRoutine);
 	}
 
 	private IEnumerator AnimationCoordinator(float normalizedTime = 0) {
 		while(true) {
-			yield return StartCoroutine(Animation(normalizedTime));
+			nestedRoutine = StartCoroutine(Animation(normalizedTime));
+			yield return nestedRoutine;
 			normalizedTime = 0;
 			if(!loop) yield break;
 			yield return null;

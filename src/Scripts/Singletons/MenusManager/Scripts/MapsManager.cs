@@ -45,7 +45,7 @@ public class MapsManager : PersistentManager<MapsManager>
 
                 if (widget)
                 {
-                    scroller.ScrollToTransform(widget.transform);
+                    scrollerEndless.ScrollToTransform(widget.transform);
                     widget.PlayFocusAnimation();
                     return;
                 }

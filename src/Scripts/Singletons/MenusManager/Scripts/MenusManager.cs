@@ -68,13 +68,15 @@ public class MenusManager : PersistentManager<MenusManager>
 
     public void SlideToMapInstant()
     {
+        if (sliderRoutine != null)
+            StopCoroutine(sliderRoutine);
         sliderRoutine = null;
 
         settings.SetActive(false);
         home.SetActive(true);
 
-        maps.position = targetMapsPosition_In;
-        mainMenu.position = targetMainMenuPosition_In;
+        maps.anchoredPosition = targetMapsPosition_In * slidePositionMultiplier;
+        mainMenu.anchoredPosition = targetMainMenuPosition_In * slidePositionMultiplier;
 
         mapWindow.gameObject.SetActive(true);
     }
