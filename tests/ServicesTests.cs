@@ -176,6 +176,60 @@ public class ServicesTests
     }
 
     [Fact]
+    public void OnIOSUnityAdsStartWithTheAppStoreGameIdAndAWatchedVideoAlsoReportsItsClose()
+    {
+        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+        try
+        {
+            TestHost.BootToMainMenu();
+            EngineHost.Run(3);
+            AdsManager ads = AdsManager.findSelf;
+            var unity = Assert.IsType<AdsProviderUnity>(ads.videoActiveProvider);
+            Assert.Equal(unity.appStoreGameID, UnityEngine.Advertisements.Advertisement.gameId);
+            int watched = 0, closed = 0;
+            Assert.True(ads.ShowVideo(() => watched++, () => closed++));
+            EngineHost.Step();
+            Assert.Equal((1, 1), (watched, closed));
+        }
+        finally { EngineHost.Platform = RuntimePlatform.Android; }
+    }
+
+    [Fact]
+    public void AdMobShowsAFreshInterstitialAfterEachOneCloses()
+    {
+        TestHost.BootToMainMenu();
+        EngineHost.Run(3);
+        AdsManager ads = AdsManager.findSelf;
+        AdsProvider adMob = ads.intersitialActiveProvider;
+        Assert.IsType<AdsProviderAdMob>(adMob);
+        for (int i = 0; i < 3; i++)
+        {
+            ads.intersitialActiveProvider = adMob;
+            Assert.True(ads.ShowInterstitial(null, null));
+            EngineHost.Step();
+        }
+    }
+
+    [Fact]
+    public void TheRateButtonOpensTheStoreOfTheDevicesPlatform()
+    {
+        TestHost.BootToMainMenu();
+        ShopManager.ShowPopup_RateThisApp();
+        RateThisAppPopup rate = Shop.rateThisAppPopup;
+        var opened = new List<string>();
+        Application.LogCallback log = (text, trace, type) => { if (text.StartsWith("Application.OpenURL: ")) opened.Add(text.Substring(21)); };
+        Application.logMessageReceived += log;
+        try
+        {
+            TestHost.Tap("Rate", rate);
+            EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+            TestHost.Tap("Rate", rate);
+        }
+        finally { EngineHost.Platform = RuntimePlatform.Android; Application.logMessageReceived -= log; }
+        Assert.Equal(new[] { rate.androidUrl, rate.iosUrl }, opened);
+    }
+
+    [Fact]
     public void TheFreeDiamondsVideoAdds100Diamonds()
     {
         TestHost.BootToMainMenu();
@@ -340,6 +394,12 @@ public class ServicesTests
         cloud.ChangeExternally("MMU", true);
         Assert.Equal((800, 3, 12.5f, 5), (GameManager.GetDiamondsCount(), GameManager.GetLevelStarsRecord("01"), GameManager.GetLevelTimeRecord("01"), GameManager.GetHintsCount()));
         Assert.True(GameManager.IsMasterModeUnlocked());
+        GameManager.SetEndlessModeTopBlocks(12);
+        GameManager.SetEndlessModeTime(50);
+        cloud.SetLong("ETP", 5);
+        cloud.SetDouble("ETT", 10);
+        CloudManager.LoadPlayerData(null); // a sync: the cloud's lower endless best leaves the local one
+        Assert.Equal((12, 50f), (GameManager.GetEndlessModeTopBlocks(), GameManager.GetEndlessModeTopTime()));
     }
 
     [Fact]

@@ -68,6 +68,8 @@ public static partial class Host
         ads.providers = new List<AdsManager.ProviderEntry> { Ads<AdsProviderAdMob>(ads, 40, 30, 2, 1), Ads<AdsProviderUnity>(ads, 0, 40, 1, 2), Ads<AdsProviderChartboost>(ads, 30, 20, 0, 0), Ads<AdsProviderApplovin>(ads, 10, 10, 0, 0) };
         ads.intersitialFallbackProvider = ads.providers[0].provider;
         ads.videoFallbackProvider = ads.providers[1].provider;
+        var unityAds = (AdsProviderUnity)ads.providers[1].provider;
+        (unityAds.appStoreGameID, unityAds.playStoreGameID) = ("1000001", "1000002");
 
         Add<CloudManager>("CloudManager", t);
         var gifts = Add<GiftsManager>("GiftsManager", t);

@@ -9,7 +9,8 @@ public static partial class Host
     /// <summary>Adds a Button to a UI object, its click wired to the handler as the inspector's OnClick would be.</summary>
     static GameObject Tap(GameObject go, UnityAction click)
     {
-        (go.GetComponent<Button>() ?? go.AddComponent<Button>()).onClick.AddListener(click);
+        Button button = go.GetComponent<Button>(); // Unity's null check, not ??: a missing component may come back as a fake null
+        (button != null ? button : go.AddComponent<Button>()).onClick.AddListener(click);
         return go;
     }
 

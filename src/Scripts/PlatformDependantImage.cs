@@ -8,7 +8,7 @@ public class PlatformDependantImage : MonoBehaviour
 	public Sprite android;
 
 	private void OnEnable() {
-		targetImage.sprite = android;
+		targetImage.sprite = Application.platform == RuntimePlatform.IPhonePlayer ? iOS : android;
 		targetImage.SetNativeSize();
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Google Mobile Ads / AdMob (GoogleMobileAds.Api): ads load at once, show at once and close on the next frame;
-// a rewarded video is always watched to the end.
+// an interstitial ad object is used once (a shown one fails to load again); a rewarded video is always watched to the end.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -32,12 +32,17 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        bool loaded;
+        bool loaded, shown;
 
         public InterstitialAd(string adUnitId) { }
 
         public void LoadAd(AdRequest request)
         {
+            if (shown)
+            {
+                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Cannot reuse an interstitial ad" });
+                return;
+            }
             loaded = true;
             if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
         }
@@ -48,8 +53,11 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            shown = true;
             UnityEngine.EngineHost.NextFrame(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
         }
+
+        public void Destroy() { loaded = false; }
     }
 
     public class RewardBasedVideoAd

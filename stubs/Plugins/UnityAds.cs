@@ -14,9 +14,10 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isInitialized { get; private set; }
+        public static string gameId { get; private set; }
 
-        internal static void Reset() { isInitialized = false; }
-        public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
+        internal static void Reset() { isInitialized = false; gameId = null; }
+        public static void Initialize(string gameId, bool testMode) { isInitialized = true; Advertisement.gameId = gameId; }
 
         public static bool IsReady(string placementId) { return isInitialized; }
 

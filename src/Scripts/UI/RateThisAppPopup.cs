@@ -8,7 +8,7 @@ public class RateThisAppPopup : ManagedWindow
 
 	public void OnRateButtonClicked()
 	{
-		Application.OpenURL(androidUrl);
+		Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? iosUrl : androidUrl);
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(PrefsPath.appRated, 1);
 	}
 }

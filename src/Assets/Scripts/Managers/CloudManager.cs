@@ -150,12 +150,11 @@ public class CloudManager : PersistentManager<CloudManager> {
             {
                 GameManager.SetEndlessModeTopBlocks((int)NPBinding.CloudServices.GetLong(endlessTopPoints));
             }
+        }
 
-
-            if (keysFilter == null || keysFilter.Contains(endlessTopTime))
-            {
-                GameManager.SetEndlessModeTime((float)NPBinding.CloudServices.GetDouble(endlessTopTime));
-            }
+        if ((keysFilter == null || keysFilter.Contains(endlessTopTime)) && NPBinding.CloudServices.GetDouble(endlessTopTime) > GameManager.GetEndlessModeTopTime())
+        {
+            GameManager.SetEndlessModeTime((float)NPBinding.CloudServices.GetDouble(endlessTopTime));
         }
 
         GameManager.MarkRecalculateStars();

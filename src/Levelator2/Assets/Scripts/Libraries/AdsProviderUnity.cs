@@ -7,7 +7,7 @@ public class AdsProviderUnity : AdsProvider {
 	public string appStoreGameID;
 	public string playStoreGameID;
 	void OnEnable(){
-		Advertisement.Initialize (playStoreGameID, false);
+		Advertisement.Initialize (Application.platform == RuntimePlatform.IPhonePlayer ? appStoreGameID : playStoreGameID, false);
 	}
 
 	public override void CacheInterstitial ()
@@ -30,6 +30,7 @@ public class AdsProviderUnity : AdsProvider {
 			CallOnVideoClosed ();
 		} else {
 			CallOnVideoEligible ();
+			CallOnVideoClosed ();
 		}
 	}
 

@@ -50,11 +50,13 @@ public class AdsManager : PersistentManager<AdsManager>
         public WeightSpan intersitialWeightSpan;
         public WeightSpan videoWeightSpan;
 
-        public float intersitialWeight { get { return android.intersitialWeight; } }
-        public float videoWeight { get { return android.videoWeight; } }
+        ProviderEntryPlatformConfiguration platform { get { return Application.platform == RuntimePlatform.IPhonePlayer ? iOS : android; } }
 
-        public int intersitialPriority { get { return android.intersitialPriority; } }
-        public int videoPriority { get { return android.videoPriority; } }
+        public float intersitialWeight { get { return platform.intersitialWeight; } }
+        public float videoWeight { get { return platform.videoWeight; } }
+
+        public int intersitialPriority { get { return platform.intersitialPriority; } }
+        public int videoPriority { get { return platform.videoPriority; } }
     }
 
     #endregion
@@ -470,13 +472,14 @@ public class AdsManager : PersistentManager<AdsManager>
                 }
                 else
                 {
-                    SoundManager.SetGlobalVolume(1f);
+                    SoundManager.SetGlobalVolume(0f);
 
                     waitingForVideo = true;
                     if(videoUnlocker != null)
                     {
                         StopCoroutine(videoUnlocker);
                     }
+                    videoUnlocker = StartCoroutine(DelayedVideoUnlocker(timeBetweenVideoUses));
                     return true;
                 }
             }

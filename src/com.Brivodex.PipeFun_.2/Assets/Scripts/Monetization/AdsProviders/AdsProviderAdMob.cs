@@ -31,7 +31,7 @@ public class AdsProviderAdMob : AdsProvider
 
     private void Start()
 	{
-        MobileAds.Initialize(appIDAndroid);
+        MobileAds.Initialize(Application.platform == RuntimePlatform.IPhonePlayer ? appIDiOS : appIDAndroid);
 
         InitializeInterstitialAdInstance();
         InitializeRewardedAdInstance();
@@ -83,6 +83,8 @@ public class AdsProviderAdMob : AdsProvider
 
     void InterstitialAd_OnAdClosed(object sender, EventArgs e)
     {
+        interstitialAd.Destroy(); // an interstitial shows once: the next one is a new ad object
+        InitializeInterstitialAdInstance();
         InvokeIfNotNull(OnInterstitialClosed);
     }
 
