@@ -173,17 +173,17 @@ public class AdsManager : PersistentManager<AdsManager>
 
     void InitializeWeightSpans()
     {
-        var total = 0f;
-        var total2 = 0f;
+        var intersitialTotal = 0f;
+        var videoTotal = 0f;
 
         for (int i = 0; i < providers.Count; i++)
         {
             var provider = providers[i];
-            provider.intersitialWeightSpan = new WeightSpan(total, total + provider.intersitialWeight);
-            total += provider.intersitialWeight;
+            provider.intersitialWeightSpan = new WeightSpan(intersitialTotal, intersitialTotal + provider.intersitialWeight);
+            intersitialTotal += provider.intersitialWeight;
 
-            provider.videoWeightSpan = new WeightSpan(total2, total2 + provider.videoWeight);
-            total2 += provider.videoWeight;
+            provider.videoWeightSpan = new WeightSpan(videoTotal, videoTotal + provider.videoWeight);
+            videoTotal += provider.videoWeight;
         }
     }
 
