@@ -33,13 +33,13 @@ public class LevelEditorGrounds : MonoBehaviour
         }
     }
 
-    public void SwitchGround(GameObject obj)
+    public void SwitchGround(GameObject groundButton)
     {
         var lastGround = GameObject.FindGameObjectWithTag("GROUND_LEVEL");
         DestroyImmediate(lastGround);
 
-        var newGround = Instantiate(groundTemplates[obj.name]);
-        newGround.name = obj.name;
+        var newGround = Instantiate(groundTemplates[groundButton.name]);
+        newGround.name = groundButton.name;
     }
 
     void AddGroundButton(GameObject objectToCreate)
