@@ -106,9 +106,9 @@ public class LevelManager : PersistentManager<LevelManager>
 	}
 
 	public static string GetLastUnlockedMap() {
-		for(int i = PersistentManager<LevelManager>.findSelf.gameWorlds.Count - 1; i >= 0; i--) {
-			for(int j = PersistentManager<LevelManager>.findSelf.gameWorlds[i].maps.Count - 1; j >= 0; j--) {
-				string mapName = PersistentManager<LevelManager>.findSelf.gameWorlds[i].maps[j];
+		for(int i = findSelf.gameWorlds.Count - 1; i >= 0; i--) {
+			for(int j = findSelf.gameWorlds[i].maps.Count - 1; j >= 0; j--) {
+				string mapName = findSelf.gameWorlds[i].maps[j];
 				if(GameManager.IsLevelUnlocked(mapName)) {
 					return mapName;
 				}
@@ -258,7 +258,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		dragableClone.svgRenderer.sortingLayerName = "TopMost";
 		dragableClone.svgRenderer.sortingOrder = 30001;
 
-		Material mat = Instantiate(PersistentManager<SubstanceManager>.self.customBlocksMaterialSprite) as Material;
+		Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialSprite) as Material;
 		mat.SetVector("colorPaletteUV", colorUVs);
 		dragableClone.svgRenderer.transparentMaterial = mat;
 
@@ -400,7 +400,7 @@ public class LevelManager : PersistentManager<LevelManager>
 			
 			}
 		}
-		PersistentManager<GameManager>.findSelf.UpdateGroundDetectorReference();
+		GameManager.findSelf.UpdateGroundDetectorReference();
 
 		lastLoadedLevel = levelName;
 		currentLevelRestartCount = 0;
@@ -530,7 +530,7 @@ public class LevelManager : PersistentManager<LevelManager>
 
 				//STARS MODE MAP
 				if (levelToLoad.StartsWith("sm_")) {
-					PersistentManager<GameManager>.self.LoadStarsModeMap(levelToLoad);
+					GameManager.self.LoadStarsModeMap(levelToLoad);
 				} else {
 					SceneManager.LoadScene("LevelLoader");
 				}
@@ -633,7 +633,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		} else {
 			currentLevelRestartCount = 0;
 		}
-		PersistentManager<GameManager>.self.RestartCurrentLevel();
+		GameManager.self.RestartCurrentLevel();
 	}
 
 	private void OnEnable() {

@@ -39,9 +39,9 @@ public class ObjectUIHandle : MonoBehaviour
     public void Initialize()
     {
         // block colour from the palette, shown on the handle's model
-        myCustomBlockColor = PersistentManager<SubstanceManager>.self.customBlocksColorPalette.GetNextRandomColor();
+        myCustomBlockColor = SubstanceManager.self.customBlocksColorPalette.GetNextRandomColor();
 
-        Material mat = Instantiate(PersistentManager<SubstanceManager>.self.customBlocksMaterialUI) as Material;
+        Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialUI) as Material;
         mat.SetVector("colorPaletteUV", myCustomBlockColor);
         svgModel.material = mat;
 

@@ -26,8 +26,8 @@ public class XMassModeMapsPanel : MonoBehaviour
             SoundManager.PlayRandomSoundVariation("01_click", 1, 3);
             if (loading) return;
             loading = true;
-            PersistentManager<LevelManager>.self.AssignNewRandomSeed();
-            PersistentManager<GameManager>.findSelf.ResetLevelTries();
+            LevelManager.self.AssignNewRandomSeed();
+            GameManager.findSelf.ResetLevelTries();
             MainMenuLoadingScreen.LoadMap(mapName, 2);
         }
         else

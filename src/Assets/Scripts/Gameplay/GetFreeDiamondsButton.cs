@@ -7,9 +7,9 @@ public class GetFreeDiamondsButton : MonoBehaviour {
 
     private void Update()
     {
-        if(PersistentManager<AdsManager>.findSelf)
+        if(AdsManager.findSelf)
         {
-            var time = PersistentManager<AdsManager>.findSelf.GetTimeUntilVideoAvialable();
+            var time = AdsManager.findSelf.GetTimeUntilVideoAvialable();
 
             if (time <= 0.0f)
             {

@@ -212,7 +212,7 @@ public class EndlessMode : GameMode {
         StopAllCoroutines();
         StartCoroutine(NextWaveCoordinator(true,true));
         StartCoroutine(HandDragHintHandler());
-        PersistentManager<TimeManager>.self.ResumeCounting();
+        TimeManager.self.ResumeCounting();
     }
 
     bool failed = false;
@@ -233,7 +233,7 @@ public class EndlessMode : GameMode {
         {
             waitingForReviveResult = true;
             usedRevive = true;
-            PersistentManager<ShopManager>.findSelf.endlessRevivePopup.Open(currentPoints, GameManager.GetEndlessModeTopBlocks(), (bool x) => {
+            ShopManager.findSelf.endlessRevivePopup.Open(currentPoints, GameManager.GetEndlessModeTopBlocks(), (bool x) => {
                 waitingForReviveResult = false;
                 reviveResult = x;
             });
@@ -259,10 +259,10 @@ public class EndlessMode : GameMode {
 
             Analytics.CustomEvent("GAME_OVER", new Dictionary<string, object>() {
                 { "levelID", "ENDLESS_"+currentWave },
-                { "time", PersistentManager<TimeManager>.findSelf.timeElapsed }
+                { "time", TimeManager.findSelf.timeElapsed }
             });
 
-            GameUI.findSelf.gameOverEndless.Open(PersistentManager<TimeManager>.findSelf.timeElapsed, currentPoints, bestBefore, addDiamonds,"LvL "+currentWave, bestBefore < currentPoints);
+            GameUI.findSelf.gameOverEndless.Open(TimeManager.findSelf.timeElapsed, currentPoints, bestBefore, addDiamonds,"LvL "+currentWave, bestBefore < currentPoints);
         }
     }
 
@@ -277,8 +277,8 @@ public class EndlessMode : GameMode {
         activeObjects.Remove(item.transform);
         rbd2DGroup.Remove(item.GetComponent<Rigidbody2D>());
 
-        PersistentManager<SocialManager>.findSelf.SubmitLeaderboardScore_Endless();
-        PersistentManager<TimeManager>.self.StopCounting();
+        SocialManager.findSelf.SubmitLeaderboardScore_Endless();
+        TimeManager.self.StopCounting();
         StartCoroutine(GameOverCoordinator());
     }
 
@@ -509,8 +509,8 @@ public class EndlessMode : GameMode {
         if(GameManager.GetEndlessModeTopBlocks() < currentPoints)
         {
             GameManager.SetEndlessModeTopBlocks(currentPoints);
-            GameManager.SetEndlessModeTime(PersistentManager<TimeManager>.findSelf.timeElapsed);
-            PersistentManager<SocialManager>.findSelf.SubmitLeaderboardScore_Endless();
+            GameManager.SetEndlessModeTime(TimeManager.findSelf.timeElapsed);
+            SocialManager.findSelf.SubmitLeaderboardScore_Endless();
         }
 
         confirmedBlocksThisWave++;

@@ -56,7 +56,7 @@ public class StarsMode : GameMode
     {
         print("initializing stars mode");
 
-        var jsonEntry = PersistentManager<LevelManager>.findSelf.jsonlevels.Find((x) => x.name == LevelManager.levelToLoad);
+        var jsonEntry = LevelManager.findSelf.jsonlevels.Find((x) => x.name == LevelManager.levelToLoad);
 
         collectables.Clear();
 
@@ -91,10 +91,10 @@ public class StarsMode : GameMode
     {
         if (stars > 0)
         {
-            var currentLevelIndex = PersistentManager<LevelManager>.findSelf.jsonlevels.FindIndex((x) => x.name == LevelManager.levelToLoad);
+            var currentLevelIndex = LevelManager.findSelf.jsonlevels.FindIndex((x) => x.name == LevelManager.levelToLoad);
 
             // first levels - in module
-            var startLevelIndex = PersistentManager<LevelManager>.findSelf.jsonlevels.FindIndex((x) => x.name == "sm_01");
+            var startLevelIndex = LevelManager.findSelf.jsonlevels.FindIndex((x) => x.name == "sm_01");
             currentLevelIndex = Mathf.Clamp(currentLevelIndex - startLevelIndex, 1, int.MaxValue);
 
             var multiplier = Mathf.Pow(currentLevelIndex, 0.33333334f);

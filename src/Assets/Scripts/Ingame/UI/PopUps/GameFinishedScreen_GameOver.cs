@@ -31,7 +31,7 @@ public class GameFinishedScreen_GameOver : GameFinishedScreen
 
     private void InitializeLevelName()
     {
-        this.levelNameText.text = PersistentManager<LevelManager>.findSelf.parsedLevelName;
+        this.levelNameText.text = LevelManager.findSelf.parsedLevelName;
     }
 
     private IEnumerator BackgroundFadeIn()
@@ -72,7 +72,7 @@ public class GameFinishedScreen_GameOver : GameFinishedScreen
 
         SoundManager.PlayRandomSoundVariation("09_game_over", 5, 5, false);
 
-        string[] splitted =  PersistentManager<TimeManager>.self.timeElapsed.
+        string[] splitted =  TimeManager.self.timeElapsed.
                                                             ToString("0.00", CultureInfo.InvariantCulture).
                                                             Split('.');
 
