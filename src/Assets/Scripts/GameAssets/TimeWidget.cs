@@ -31,12 +31,12 @@ public class TimeWidget : MonoBehaviour
     {
         if (autoUpdateStarsCount)
         {
-            var i = TimeManager.findSelf.GetCurrentStarsCount();
-            if (lastStarsCount != i)
+            var starsCount = TimeManager.findSelf.GetCurrentStarsCount();
+            if (lastStarsCount != starsCount)
             {
-                lastStarsCount = i;
+                lastStarsCount = starsCount;
                 SoundManager.Play("12_disappear_star", 0.5f, true);
-                SetStarsCount(i);
+                SetStarsCount(starsCount);
             }
         }
     }

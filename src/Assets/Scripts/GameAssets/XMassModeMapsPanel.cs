@@ -38,23 +38,23 @@ public class XMassModeMapsPanel : MonoBehaviour
     }
     CollectionMapButton CreateButtonForLevel(JSONLevel level, Vector2 anchoredPosition, int index, CollectionMapButton.Side connectionSide = CollectionMapButton.Side.None)
     {
-        CollectionMapButton b = Instantiate(mapButtonPrefab, mapsRoot, false);
-        b.gameObject.SetActive(true);
-        b.name = level.name;
+        CollectionMapButton button = Instantiate(mapButtonPrefab, mapsRoot, false);
+        button.gameObject.SetActive(true);
+        button.name = level.name;
         bool unlocked = GameManager.IsLevelUnlocked(level.name);
-        b.SetActive(unlocked);
-        string[] s = level.name.Split('_');
-        b.SetMapName((s.Length > 1) ? (index + 1).ToString().Replace('0', 'O') : s[0]);
-        b.SetClickCallback(() => OnMapButtonClicked(level.name));
+        button.SetActive(unlocked);
+        string[] nameParts = level.name.Split('_');
+        button.SetMapName((nameParts.Length > 1) ? (index + 1).ToString().Replace('0', 'O') : nameParts[0]);
+        button.SetClickCallback(() => OnMapButtonClicked(level.name));
         if (unlocked)
         {
-            b.SetStarsCount(GameManager.GetLevelStarsRecord(level.name));
-            b.SetBackground(index);
+            button.SetStarsCount(GameManager.GetLevelStarsRecord(level.name));
+            button.SetBackground(index);
         }
         if (GameManager.IsLevelFinished(level.name))
-            b.SetConnectionActive(connectionSide);
-        b.rectTransform.anchoredPosition = anchoredPosition;
-        return b;
+            button.SetConnectionActive(connectionSide);
+        button.rectTransform.anchoredPosition = anchoredPosition;
+        return button;
     }
     void InitializeButtons()
     {
@@ -64,22 +64,22 @@ public class XMassModeMapsPanel : MonoBehaviour
         var lastUnfinishedLevel = maps.FindLast(x => GameManager.IsLevelUnlocked(x.name) && !GameManager.IsLevelFinished(x.name));
         for (int i = 0; i < maps.Count; i++)
         {
-            int index = i % rowSize;
-            int index2 = i / rowSize;
+            int column = i % rowSize;
+            int row = i / rowSize;
             Vector2 position = startPos;
             CollectionMapButton.Side connectionSide = CollectionMapButton.Side.None;
-            if (index2 % 2 == 0)
+            if (row % 2 == 0)
             {
-                position += new Vector2(index * (spacing.x + buttonSize.x), -index2 * (spacing.y + buttonSize.y));
-                if (index < rowSize - 1)
+                position += new Vector2(column * (spacing.x + buttonSize.x), -row * (spacing.y + buttonSize.y));
+                if (column < rowSize - 1)
                     connectionSide = CollectionMapButton.Side.Right;
                 else
                     connectionSide = CollectionMapButton.Side.Bottom;
             }
             else
             {
-                position += new Vector2((rowSize - 1 - index) * (spacing.x + buttonSize.x), -index2 * (spacing.y + buttonSize.y));
-                if (index < rowSize - 1)
+                position += new Vector2((rowSize - 1 - column) * (spacing.x + buttonSize.x), -row * (spacing.y + buttonSize.y));
+                if (column < rowSize - 1)
                     connectionSide = CollectionMapButton.Side.Left;
                 else
                     connectionSide = CollectionMapButton.Side.Bottom;
