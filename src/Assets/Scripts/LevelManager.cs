@@ -409,17 +409,17 @@ public class LevelManager : PersistentManager<LevelManager>
 
 	void LoadTutorial1() {
 		string path = "Special/Tutorial1";
-		GameObject obj = Resources.Load<GameObject>(path);
-		if(obj) { 
-			Instantiate(obj);
+		GameObject tutorialPrefab = Resources.Load<GameObject>(path);
+		if(tutorialPrefab) { 
+			Instantiate(tutorialPrefab);
 		}
 	}
 
 	void LoadTutorial2() {
 		string path = "Special/Tutorial2";
-		GameObject obj = Resources.Load<GameObject>(path);
-		if(obj) {
-			Instantiate(obj);
+		GameObject tutorialPrefab = Resources.Load<GameObject>(path);
+		if(tutorialPrefab) {
+			Instantiate(tutorialPrefab);
 		}
 	}
 

@@ -78,10 +78,10 @@ public class RopeCutter : PersistentManager<RopeCutter>
 
 	private void CutRope()
 	{
-		bool temp = Physics2D.queriesHitTriggers;
+		bool previousQueriesHitTriggers = Physics2D.queriesHitTriggers;
 		Physics2D.queriesHitTriggers = true;
 		var hits = Physics2D.RaycastAll(startPos, endPos - startPos, Vector2.Distance(startPos, endPos));
-		Physics2D.queriesHitTriggers = temp;
+		Physics2D.queriesHitTriggers = previousQueriesHitTriggers;
 		foreach (var hit in hits)
 		{
 			if (hit.collider.tag == "Rope")

@@ -129,17 +129,17 @@ public class CloudManager : PersistentManager<CloudManager> {
 			}
 
             if (keysFilter == null || keysFilter.Contains(levelTimeRecordKey + level.name)) {
-                double n = NPBinding.CloudServices.GetDouble (levelTimeRecordKey + level.name);
-                if (n != 0 && n < GameManager.GetLevelTimeRecord (level.name)) {
-                    GameManager.SetLevelTimeRecord (level.name, (float)n);
+                double cloudTimeRecord = NPBinding.CloudServices.GetDouble (levelTimeRecordKey + level.name);
+                if (cloudTimeRecord != 0 && cloudTimeRecord < GameManager.GetLevelTimeRecord (level.name)) {
+                    GameManager.SetLevelTimeRecord (level.name, (float)cloudTimeRecord);
                 }
             }
 
             if (keysFilter == null || keysFilter.Contains(levelStarsRecordKey + level.name)) {
-                long n = NPBinding.CloudServices.GetLong(levelStarsRecordKey + level.name);
-                if (n > GameManager.GetLevelStarsRecord(level.name))
+                long cloudStarsRecord = NPBinding.CloudServices.GetLong(levelStarsRecordKey + level.name);
+                if (cloudStarsRecord > GameManager.GetLevelStarsRecord(level.name))
                 {
-                    GameManager.SetLevelStarsRecord(level.name, (int)n);
+                    GameManager.SetLevelStarsRecord(level.name, (int)cloudStarsRecord);
                 }
             }
 		}
