@@ -174,7 +174,7 @@ public class LevelManager : PersistentManager<LevelManager>
 			DragableObjectEntry[] dragableObjects = level.GetDragableObjects();
 			foreach(DragableObjectEntry dragableObj in dragableObjects) {
 				if(dragableObj.uiHandle != null) {
-					ObjectUIHandle handle = Instantiate(dragableObj.uiHandle) as ObjectUIHandle;
+					ObjectUIHandle handle = Instantiate(dragableObj.uiHandle);
 					handle.substance = dragableObj.substance;
 					handle.GetComponent<UIOnDragInstantiateDragableObject>().InitializeColors();
 					handle.createObjectScale = dragableObj.GetRealScale();
@@ -209,7 +209,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		string dragableHandleName = string.Join("_", breakupName); ;
 
 		string path = "Dragables/" + breakupName[0] + "/" + breakupName[0] + "_" + breakupName[1] + "/" + dragableHandleName;
-		ObjectUIHandle uiHandle = Instantiate(Resources.Load<ObjectUIHandle>(path)) as ObjectUIHandle;
+		ObjectUIHandle uiHandle = Instantiate(Resources.Load<ObjectUIHandle>(path));
 		uiHandle.name = dragableHandleName;
 
 		return uiHandle;
@@ -219,7 +219,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		string path = "Collectables/" + collectablePrefabName;
 		CollectableItem cItem = Resources.Load<CollectableItem>(path);
 		if (cItem != null) {
-			cItem = Instantiate(cItem) as CollectableItem;
+			cItem = Instantiate(cItem);
 			cItem.name = collectablePrefabName;
 		}
 		
@@ -233,7 +233,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		string path = "Dragables/" + breakupName[0] + "/" + breakupName[0] + "_" + breakupName[1] + "/" + dragableName;
 		DragableObject dragable = Resources.Load<DragableObject>(path);
 		if(instance) {
-			dragable = Instantiate(dragable) as DragableObject;
+			dragable = Instantiate(dragable);
 			dragable.name = dragableName;
 		}
 		
@@ -241,7 +241,7 @@ public class LevelManager : PersistentManager<LevelManager>
 	}
 
 	void AddDragableToHint(DragableObject dragable, Vector3 position, Vector3 scale, Vector3 rotation, Vector4 colorUVs) {
-		DragableObject dragableClone = Instantiate(dragable) as DragableObject;
+		DragableObject dragableClone = Instantiate(dragable);
 		hintContent.AddToContainer(dragableClone.transform);
 		dragableClone.transform.position = position;
 		dragableClone.transform.localScale = scale;
@@ -258,7 +258,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		dragableClone.svgRenderer.sortingLayerName = "TopMost";
 		dragableClone.svgRenderer.sortingOrder = 30001;
 
-		Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialSprite) as Material;
+		Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialSprite);
 		mat.SetVector("colorPaletteUV", colorUVs);
 		dragableClone.svgRenderer.transparentMaterial = mat;
 
@@ -278,7 +278,7 @@ public class LevelManager : PersistentManager<LevelManager>
 
 
 		//SHOW HINT
-		hintContent = Instantiate(hintTemplatePrefab) as HintContent;
+		hintContent = Instantiate(hintTemplatePrefab);
 		hintContent.SetSize(new Vector2(Camera.main.orthographicSize * 2f * Camera.main.aspect, Camera.main.orthographicSize * 2f), Camera.main.transform.position);
 
 		HashSet<SubstanceType> substances = new HashSet<SubstanceType>();
@@ -390,7 +390,7 @@ public class LevelManager : PersistentManager<LevelManager>
 
 			//LOAD NEW GROUND
 			GameObject groundLevelPrefab = loadedWorld.groundLevels[Random.Range(0, loadedWorld.groundLevels.Length)];
-			GameObject instantiatedGroundLevel = Instantiate(groundLevelPrefab) as GameObject;
+			GameObject instantiatedGroundLevel = Instantiate(groundLevelPrefab);
 
 			//HIDE OR SHOW OCCLUDER
 			List<string> noOccluderGroundNames = new List<string>(new string[] { "GroundLevel_Woda", "GroundLevel_Pily" });

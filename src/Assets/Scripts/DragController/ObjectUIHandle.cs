@@ -41,7 +41,7 @@ public class ObjectUIHandle : MonoBehaviour
         // block colour from the palette, shown on the handle's model
         myCustomBlockColor = SubstanceManager.self.customBlocksColorPalette.GetNextRandomColor();
 
-        Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialUI) as Material;
+        Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialUI);
         mat.SetVector("colorPaletteUV", myCustomBlockColor);
         svgModel.material = mat;
 

@@ -222,7 +222,7 @@ public class EndlessMode : GameMode {
 
     int GetCurrentDiamondsPrize()
     {
-        return (int)(currentPoints / 3);
+        return currentPoints / 3;
     }
      
     IEnumerator GameOverCoordinator()
