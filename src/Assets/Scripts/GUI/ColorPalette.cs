@@ -16,14 +16,14 @@ public class ColorPalette : MonoBehaviour {
 	Queue<int> distinctColorQueue = new Queue<int>();
 
 	void RecreateColorQueue() {
-		List<int> temp = new List<int>();
+		List<int> queuedIndexes = new List<int>();
 
 		int toGenerate = rowsBackground * colsBackground;
 
 		while(toGenerate > 0) {
 			var tempColorRandomIndex = UnityEngine.Random.Range(0, rowsBackground * colsBackground);
-			if(!temp.Contains(tempColorRandomIndex)) {
-				temp.Add(tempColorRandomIndex);
+			if(!queuedIndexes.Contains(tempColorRandomIndex)) {
+				queuedIndexes.Add(tempColorRandomIndex);
 				distinctColorQueue.Enqueue(tempColorRandomIndex);
 				toGenerate--;
 			}
