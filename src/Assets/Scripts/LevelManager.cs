@@ -106,9 +106,9 @@ public class LevelManager : PersistentManager<LevelManager>
 	}
 
 	public static string GetLastUnlockedMap() {
-		for(int i = PersistentManager<LevelManager>.findSelf.gameWorlds.Count - 1; i >= 0; i--) {
-			for(int j = PersistentManager<LevelManager>.findSelf.gameWorlds[i].maps.Count - 1; j >= 0; j--) {
-				string mapName = PersistentManager<LevelManager>.findSelf.gameWorlds[i].maps[j];
+		for(int i = findSelf.gameWorlds.Count - 1; i >= 0; i--) {
+			for(int j = findSelf.gameWorlds[i].maps.Count - 1; j >= 0; j--) {
+				string mapName = findSelf.gameWorlds[i].maps[j];
 				if(GameManager.IsLevelUnlocked(mapName)) {
 					return mapName;
 				}
@@ -174,7 +174,7 @@ public class LevelManager : PersistentManager<LevelManager>
 			DragableObjectEntry[] dragableObjects = level.GetDragableObjects();
 			foreach(DragableObjectEntry dragableObj in dragableObjects) {
 				if(dragableObj.uiHandle != null) {
-					ObjectUIHandle handle = Instantiate(dragableObj.uiHandle) as ObjectUIHandle;
+					ObjectUIHandle handle = Instantiate(dragableObj.uiHandle);
 					handle.substance = dragableObj.substance;
 					handle.GetComponent<UIOnDragInstantiateDragableObject>().InitializeColors();
 					handle.createObjectScale = dragableObj.GetRealScale();
@@ -209,7 +209,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		string dragableHandleName = string.Join("_", breakupName); ;
 
 		string path = "Dragables/" + breakupName[0] + "/" + breakupName[0] + "_" + breakupName[1] + "/" + dragableHandleName;
-		ObjectUIHandle uiHandle = Instantiate(Resources.Load<ObjectUIHandle>(path)) as ObjectUIHandle;
+		ObjectUIHandle uiHandle = Instantiate(Resources.Load<ObjectUIHandle>(path));
 		uiHandle.name = dragableHandleName;
 
 		return uiHandle;
@@ -219,7 +219,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		string path = "Collectables/" + collectablePrefabName;
 		CollectableItem cItem = Resources.Load<CollectableItem>(path);
 		if (cItem != null) {
-			cItem = Instantiate(cItem) as CollectableItem;
+			cItem = Instantiate(cItem);
 			cItem.name = collectablePrefabName;
 		}
 		
@@ -233,7 +233,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		string path = "Dragables/" + breakupName[0] + "/" + breakupName[0] + "_" + breakupName[1] + "/" + dragableName;
 		DragableObject dragable = Resources.Load<DragableObject>(path);
 		if(instance) {
-			dragable = Instantiate(dragable) as DragableObject;
+			dragable = Instantiate(dragable);
 			dragable.name = dragableName;
 		}
 		
@@ -241,7 +241,7 @@ public class LevelManager : PersistentManager<LevelManager>
 	}
 
 	void AddDragableToHint(DragableObject dragable, Vector3 position, Vector3 scale, Vector3 rotation, Vector4 colorUVs) {
-		DragableObject dragableClone = Instantiate(dragable) as DragableObject;
+		DragableObject dragableClone = Instantiate(dragable);
 		hintContent.AddToContainer(dragableClone.transform);
 		dragableClone.transform.position = position;
 		dragableClone.transform.localScale = scale;
@@ -258,7 +258,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		dragableClone.svgRenderer.sortingLayerName = "TopMost";
 		dragableClone.svgRenderer.sortingOrder = 30001;
 
-		Material mat = Instantiate(PersistentManager<SubstanceManager>.self.customBlocksMaterialSprite) as Material;
+		Material mat = Instantiate(SubstanceManager.self.customBlocksMaterialSprite);
 		mat.SetVector("colorPaletteUV", colorUVs);
 		dragableClone.svgRenderer.transparentMaterial = mat;
 
@@ -278,7 +278,7 @@ public class LevelManager : PersistentManager<LevelManager>
 
 
 		//SHOW HINT
-		hintContent = Instantiate(hintTemplatePrefab) as HintContent;
+		hintContent = Instantiate(hintTemplatePrefab);
 		hintContent.SetSize(new Vector2(Camera.main.orthographicSize * 2f * Camera.main.aspect, Camera.main.orthographicSize * 2f), Camera.main.transform.position);
 
 		HashSet<SubstanceType> substances = new HashSet<SubstanceType>();
@@ -390,7 +390,7 @@ public class LevelManager : PersistentManager<LevelManager>
 
 			//LOAD NEW GROUND
 			GameObject groundLevelPrefab = loadedWorld.groundLevels[Random.Range(0, loadedWorld.groundLevels.Length)];
-			GameObject instantiatedGroundLevel = Instantiate(groundLevelPrefab) as GameObject;
+			GameObject instantiatedGroundLevel = Instantiate(groundLevelPrefab);
 
 			//HIDE OR SHOW OCCLUDER
 			List<string> noOccluderGroundNames = new List<string>(new string[] { "GroundLevel_Woda", "GroundLevel_Pily" });
@@ -400,7 +400,7 @@ public class LevelManager : PersistentManager<LevelManager>
 			
 			}
 		}
-		PersistentManager<GameManager>.findSelf.UpdateGroundDetectorReference();
+		GameManager.findSelf.UpdateGroundDetectorReference();
 
 		lastLoadedLevel = levelName;
 		currentLevelRestartCount = 0;
@@ -409,17 +409,17 @@ public class LevelManager : PersistentManager<LevelManager>
 
 	void LoadTutorial1() {
 		string path = "Special/Tutorial1";
-		GameObject obj = Resources.Load<GameObject>(path);
-		if(obj) { 
-			Instantiate(obj);
+		GameObject tutorialPrefab = Resources.Load<GameObject>(path);
+		if(tutorialPrefab) { 
+			Instantiate(tutorialPrefab);
 		}
 	}
 
 	void LoadTutorial2() {
 		string path = "Special/Tutorial2";
-		GameObject obj = Resources.Load<GameObject>(path);
-		if(obj) {
-			Instantiate(obj);
+		GameObject tutorialPrefab = Resources.Load<GameObject>(path);
+		if(tutorialPrefab) {
+			Instantiate(tutorialPrefab);
 		}
 	}
 
@@ -530,7 +530,7 @@ public class LevelManager : PersistentManager<LevelManager>
 
 				//STARS MODE MAP
 				if (levelToLoad.StartsWith("sm_")) {
-					PersistentManager<GameManager>.self.LoadStarsModeMap(levelToLoad);
+					GameManager.self.LoadStarsModeMap(levelToLoad);
 				} else {
 					SceneManager.LoadScene("LevelLoader");
 				}
@@ -633,7 +633,7 @@ public class LevelManager : PersistentManager<LevelManager>
 		} else {
 			currentLevelRestartCount = 0;
 		}
-		PersistentManager<GameManager>.self.RestartCurrentLevel();
+		GameManager.self.RestartCurrentLevel();
 	}
 
 	private void OnEnable() {
