@@ -103,40 +103,40 @@ public class GameUI : MonoBehaviour
 
     public void OnNextLevelButtonClick()
     {
-        if (PersistentManager<GameManager>.findSelf.currentGameMode == null || PersistentManager<GameManager>.findSelf.currentGameMode.GetType()!=typeof(StarsMode))
+        if (GameManager.findSelf.currentGameMode == null || GameManager.findSelf.currentGameMode.GetType()!=typeof(StarsMode))
         {
-            GameWorld lastGameWorld = PersistentManager<LevelManager>.findSelf.gameWorlds[PersistentManager<LevelManager>.findSelf.gameWorlds.Count - 1];
+            GameWorld lastGameWorld = LevelManager.findSelf.gameWorlds[LevelManager.findSelf.gameWorlds.Count - 1];
             string last = lastGameWorld.maps[lastGameWorld.maps.Count - 1];
-            if (PersistentManager<LevelManager>.self.loadedLevel.StartsWith("xms_"))
+            if (LevelManager.self.loadedLevel.StartsWith("xms_"))
             {
-                List<JSONLevel> xmassMaps = PersistentManager<LevelManager>.findSelf.GetAllXMassMaps();
+                List<JSONLevel> xmassMaps = LevelManager.findSelf.GetAllXMassMaps();
 
-                if (xmassMaps[xmassMaps.Count - 1].name == PersistentManager<LevelManager>.self.loadedLevel)
+                if (xmassMaps[xmassMaps.Count - 1].name == LevelManager.self.loadedLevel)
                 {
                     allLevelFinishedXMas.gameObject.SetActive(true);
                     return;
                 }
             }
-            if (last == PersistentManager<LevelManager>.self.loadedLevel)
+            if (last == LevelManager.self.loadedLevel)
             {
                 ShowFinishedAllLevelsPopup();
             }
             else
             {
-                PersistentManager<LevelManager>.self.LoadNextLevel();
+                LevelManager.self.LoadNextLevel();
             }
         }
         else
         {
-            List<JSONLevel> collectable = PersistentManager<LevelManager>.findSelf.GetAllCollectableMaps();
-            int index = collectable.FindIndex(x => x.name == PersistentManager<LevelManager>.self.loadedLevel);
+            List<JSONLevel> collectable = LevelManager.findSelf.GetAllCollectableMaps();
+            int index = collectable.FindIndex(x => x.name == LevelManager.self.loadedLevel);
 
             if (collectable.Count > 0)
             {
                 if (index < collectable.Count - 1)
                 {
-                    PersistentManager<GameManager>.findSelf.ResetLevelTries();
-                    PersistentManager<GameManager>.findSelf.LoadStarsModeMap(collectable[index + 1].name);
+                    GameManager.findSelf.ResetLevelTries();
+                    GameManager.findSelf.LoadStarsModeMap(collectable[index + 1].name);
                 }
                 else
                 {
@@ -150,19 +150,19 @@ public class GameUI : MonoBehaviour
 
     public void OnSkipButtonClicked()
     {
-        PersistentManager<LevelManager>.self.SkipCurrentLevel();
+        LevelManager.self.SkipCurrentLevel();
     }
 
     public void SpawnSelectedPrzecinak(Vector2 position)
     {
-        Przecinak przecinak = Instantiate(PersistentManager<GameManager>.findSelf.przecinaki[GameManager.GetSelectedCutterIndex()]);
+        Przecinak przecinak = Instantiate(GameManager.findSelf.przecinaki[GameManager.GetSelectedCutterIndex()]);
         przecinak.transform.SetParent(topMostCanvas.transform, false);
         przecinak.transform.position = position;
     }
 
     public void SpawnRandomCutter(Vector2 position)
     {
-        Przecinak cutter = Instantiate(PersistentManager<GameManager>.findSelf.GetRandomSelectedCutter());
+        Przecinak cutter = Instantiate(GameManager.findSelf.GetRandomSelectedCutter());
         cutter.transform.SetParent(topMostCanvas.transform, false);
         cutter.transform.position = position;
     }
@@ -186,7 +186,7 @@ public class GameUI : MonoBehaviour
 
         isLoading = true;
         LevelManager.isRestarting = true;
-        PersistentManager<GameManager>.findSelf.RestartCurrentLevel();
+        GameManager.findSelf.RestartCurrentLevel();
     }
 
     private IEnumerator Invoker(float delay, Action action)
@@ -211,7 +211,7 @@ public class GameUI : MonoBehaviour
 
     private void LoadMainMenu()
     {
-        PersistentManager<GameManager>.self.SetPauseState(false);
+        GameManager.self.SetPauseState(false);
         LevelManager.levelToLoad = "1";
         SceneManager.LoadScene(0);
     }
@@ -234,9 +234,9 @@ public class GameUI : MonoBehaviour
             return;
         }
 
-        if (PersistentManager<GameManager>.findSelf.currentGameMode!=null)
+        if (GameManager.findSelf.currentGameMode!=null)
         {
-            MainMenu.SetTargetMapToOpenAfterLoad(PersistentManager<GameManager>.findSelf.currentGameMode.returnToMainMenuMapTarget);
+            MainMenu.SetTargetMapToOpenAfterLoad(GameManager.findSelf.currentGameMode.returnToMainMenuMapTarget);
         }
         else if (LevelManager.levelToLoad.StartsWith("xms_"))
         {
@@ -256,7 +256,7 @@ public class GameUI : MonoBehaviour
 
     public void OnPauseButtonClick()
     {
-        PersistentManager<GameManager>.self.SetPauseState(true);
+        GameManager.self.SetPauseState(true);
         pausePanel.SetActive(true);
     }
 
@@ -275,19 +275,19 @@ public class GameUI : MonoBehaviour
 
     public void OnShopButtonClicked(GameObject opener)
     {
-        PersistentManager<ShopManager>.self.Open();
+        ShopManager.self.Open();
     }
 
     public void OnResumeButtonClicked()
     {
-        PersistentManager<GameManager>.self.SetPauseState(false);
+        GameManager.self.SetPauseState(false);
         pausePanel.SetActive(false);
     }
 
     IEnumerator Start()
     {
         yield return null;
-        SetLevelNameText(PersistentManager<LevelManager>.findSelf.parsedLevelName);
+        SetLevelNameText(LevelManager.findSelf.parsedLevelName);
     }
 
     public void SetLevelNameText(string text)
@@ -297,12 +297,12 @@ public class GameUI : MonoBehaviour
 
     public void OnRewindButtonClicked()
     {
-        PersistentManager<PlayerController>.findSelf.RewindLastMove();
+        PlayerController.findSelf.RewindLastMove();
     }
 
     public void OpenOpenDiamondsShop()
     {
-        PersistentManager<ShopManager>.findSelf.OpenDiamondsShop();
+        ShopManager.findSelf.OpenDiamondsShop();
     }
 
     public void ShowFinishedAllLevelsPopup()
