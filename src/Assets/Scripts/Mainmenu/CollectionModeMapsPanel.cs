@@ -40,10 +40,10 @@ public class CollectionModeMapsPanel : MonoBehaviour
 
             loading = true;
 
-            PersistentManager<LevelManager>.self.AssignNewRandomSeed();
-            PersistentManager<GameManager>.findSelf.ResetLevelTries();
+            LevelManager.self.AssignNewRandomSeed();
+            GameManager.findSelf.ResetLevelTries();
 
-            PersistentManager<GameManager>.findSelf.LoadStarsModeMap(mapName);
+            GameManager.findSelf.LoadStarsModeMap(mapName);
         }
         else
         {
@@ -108,7 +108,7 @@ public class CollectionModeMapsPanel : MonoBehaviour
     {
         ClearTransform(mapsRoot);
 
-        List<JSONLevel> allMaps = PersistentManager<LevelManager>.findSelf.GetAllCollectableMaps();
+        List<JSONLevel> allMaps = LevelManager.findSelf.GetAllCollectableMaps();
         int columnsCount = 3;
 
         for (int i = 0; i < allMaps.Count; i++)

@@ -66,18 +66,18 @@ public class GameFinishedScreen_WellDone : GameFinishedScreen {
     }
 
     float InitializeTimeCounter() {
-        float time = PersistentManager<TimeManager>.self.timeElapsed;
+        float time = TimeManager.self.timeElapsed;
         float timeRecord = time;
-        timeRecord = GameManager.GetLevelTimeRecord(PersistentManager<LevelManager>.self.loadedLevel);
+        timeRecord = GameManager.GetLevelTimeRecord(LevelManager.self.loadedLevel);
         newRecordTime.SetActive (false);
         if (timeRecord == 0 || time <= timeRecord) {
             newRecordTime.SetActive (true);
-            GameManager.SetLevelTimeRecord (PersistentManager<LevelManager>.self.loadedLevel, time);
+            GameManager.SetLevelTimeRecord (LevelManager.self.loadedLevel, time);
         }
         return time;
     }
     void InitializeLevelName() {
-        levelNameText.text = PersistentManager<LevelManager>.findSelf.parsedLevelName;
+        levelNameText.text = LevelManager.findSelf.parsedLevelName;
     }
     public void SetPolaroidPhoto(Texture2D photo) {
         polaroid.SetPhoto (photo);
@@ -231,7 +231,7 @@ public class GameFinishedScreen_WellDone : GameFinishedScreen {
         InitializeLevelName ();
         StartCoroutine (BackgroundFadeIn ());
         yield return null;
-        if (PersistentManager<AdsManager>.findSelf && PersistentManager<AdsManager>.findSelf.ShowInterstitial(OnAdClosed, AdsManager.INTERSITIAL_LOCATION_WELLDONE)) {
+        if (AdsManager.findSelf && AdsManager.findSelf.ShowInterstitial(OnAdClosed, AdsManager.INTERSITIAL_LOCATION_WELLDONE)) {
             yield return StartCoroutine (WaitForAdClose ());
             popupsShown++;
         }
@@ -241,9 +241,9 @@ public class GameFinishedScreen_WellDone : GameFinishedScreen {
         yield return StartCoroutine(StarsCounter (diamondsData, isNewRecord, newDiamonds, newStars));
 
         if (popupsShown == 0)
-            yield return PersistentManager<GiftsManager>.findSelf.EvaluateGifts();
+            yield return GiftsManager.findSelf.EvaluateGifts();
 
-        popupsShown += PersistentManager<GiftsManager>.findSelf.GetLastGiftPopupsCount();
+        popupsShown += GiftsManager.findSelf.GetLastGiftPopupsCount();
 
         if (popupsShown == 0 && Time.time - lastOpenTime > rateThisAppPopupInterval) {
             lastOpenTime = Time.time;

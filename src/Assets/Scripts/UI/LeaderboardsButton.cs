@@ -3,6 +3,6 @@ using UnityEngine;
 public class LeaderboardsButton : MonoBehaviour {
 	
 	public void ShowLeaderboards() {
-		PersistentManager<SocialManager>.findSelf.ShowLeaderboards ();
+		SocialManager.findSelf.ShowLeaderboards ();
 	}
 }

@@ -12,24 +12,24 @@ public class MainMenu : PersistentManager<MainMenu> {
     }
 
     public void StartGame() {
-        PersistentManager<MenusManager>.findSelf.OnPlayButtonClicked ();
+        MenusManager.findSelf.OnPlayButtonClicked ();
     }
 
 	public void OnShopButtonClicked() {
-		PersistentManager<MenusManager>.findSelf.OpenShop ();
+		MenusManager.findSelf.OpenShop ();
 	}
 
     void OnEnable() {
         LevelManager.runningFromEditor = false;
         if (returnToMap) {
             if (targetMapType == MapScreenType.Classic)
-                PersistentManager<MenusManager>.findSelf.SlideToMapInstant ();
+                MenusManager.findSelf.SlideToMapInstant ();
             else if (targetMapType == MapScreenType.XMass)
-                PersistentManager<MenusManager>.findSelf.OpenXMassMapPanel ();
+                MenusManager.findSelf.OpenXMassMapPanel ();
             else if (targetMapType == MapScreenType.Stars)
-                PersistentManager<MenusManager>.findSelf.OpenStarsMapPanel ();
+                MenusManager.findSelf.OpenStarsMapPanel ();
             else if (targetMapType == MapScreenType.GameModes)
-                PersistentManager<MenusManager>.findSelf.gameModesPanel.gameObject.SetActive(true);
+                MenusManager.findSelf.gameModesPanel.gameObject.SetActive(true);
         }
     }
 }

@@ -93,7 +93,7 @@ public class SettingsPanel : ManagedWindow {
             }
         }
         DestroyImmediate (GameSystems.self.gameObject);
-        DestroyImmediate (PersistentManager<MainMenuLoadingScreen>.self.gameObject);
+        DestroyImmediate (MainMenuLoadingScreen.self.gameObject);
     }
 
     public void OnResetProgressButtonClicked() {
