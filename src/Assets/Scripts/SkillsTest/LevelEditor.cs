@@ -190,7 +190,7 @@ public class LevelEditor : PersistentManager<LevelEditor>
         dragableComponent.minPosX = float.MinValue;
         dragableComponent.maxPosX = float.MaxValue;
         
-        LevelEditorDragableObject levelEditorDragableObject = collectable.gameObject.AddComponent<LevelEditorDragableObject>();
+        collectable.gameObject.AddComponent<LevelEditorDragableObject>();
         return collectable;
     }
 
@@ -418,8 +418,8 @@ public class LevelEditor : PersistentManager<LevelEditor>
         DragablesGroup group = groupsManager.FindGroupOfObject(currentDragable.name);
         if (group != null)
         {
-            Quaternion currentPos = currentDragable.transform.rotation;
-            Vector3 rot = currentDragable.transform.position;
+            Quaternion currentRot = currentDragable.transform.rotation;
+            Vector3 currentPos = currentDragable.transform.position;
             string size = GetCurrentDragableSize();
             GameObject currentDrag = currentDragable;
             DragableObject match = group.GetDragables(size).Find(
@@ -431,7 +431,7 @@ public class LevelEditor : PersistentManager<LevelEditor>
             {
                 return;
             }
-            currentDragable = CreateNewDragable(match, rot, currentPos).gameObject;
+            currentDragable = CreateNewDragable(match, currentPos, currentRot).gameObject;
             Destroy(currentDrag);
 
             if (isStand)

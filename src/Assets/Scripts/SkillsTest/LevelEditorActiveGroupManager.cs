@@ -59,7 +59,7 @@ public class LevelEditorActiveGroupManager : MonoBehaviour
         foreach (ObjectUIHandle item in group.uiHandles)
         {
             GameObject ui = AddUIHandle(item);
-            LevelEditorUIHandle handle = InitializeUIHandle(ui, group);
+            InitializeUIHandle(ui, group);
         }
         layout.Scroll(System.Single.MaxValue);
     }

@@ -20,7 +20,7 @@ public class LevelEditorDragableObject : MonoBehaviour
 
     public void Select()
     {
-        Vector2 rot = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position);
+        Vector2 offset = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position);
         if (tag == "Dropable")
         {
             myDragable.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
@@ -34,7 +34,7 @@ public class LevelEditorDragableObject : MonoBehaviour
 
         if (myDragable != null)
         {
-            myDragable.BeginDrag(rot);
+            myDragable.BeginDrag(offset);
         }
         LevelEditor.findSelf.SetCurrentDragableObject(myDragable);
     }
