@@ -47,9 +47,9 @@ public class LevelEditorCollectableItemsPanel : MonoBehaviour
         {
             GameObject icon = new GameObject("Text");
             RectTransform iconRect = icon.AddComponent<RectTransform>();
-            Text iconImg = icon.AddComponent<Text>();
+            Text iconText = icon.AddComponent<Text>();
             iconRect.SetParent(modelRect, false);
-            iconImg.text = item.name;
+            iconText.text = item.name;
             iconRect.anchoredPosition = Vector2.zero;
             iconRect.sizeDelta = new Vector2(200, 200);
         }
@@ -60,9 +60,9 @@ public class LevelEditorCollectableItemsPanel : MonoBehaviour
         entry.callback.AddListener((data) => { OnButtonClicked(item); });
         trigger.triggers.Add(entry);
 
-        Button comp = go.AddComponent<Button>();
-        comp.transition = Selectable.Transition.ColorTint;
-        comp.targetGraphic = background;
+        Button button = go.AddComponent<Button>();
+        button.transition = Selectable.Transition.ColorTint;
+        button.targetGraphic = background;
     }
 
     private void CreateItemInstance(CollectableItem item)

@@ -43,11 +43,11 @@ public class Tutorial : MonoBehaviour {
 		UIOnDragInstantiate<DragableObject>.OnObjectCreated -= OnNewObjectCreated;
 	}
 
-	void DisableStage(int index){
+	void ActivateStage(int index){
 		stages [index].Activate ();
 	}
 
-	void EnableStage(int index){
+	void DeactivateStage(int index){
 		stages [index].Deactivate ();
 	}
 

@@ -23,9 +23,9 @@ public class SettingsPanel : ManagedWindow {
 	}
 
     public void ToggleScreenshot() {
-        bool x = GameManager.IsScreenshotEnabled ();
-        GameManager.SetScreenshotEnabled (!x);
-        screenshotX.SetActive (x);
+        bool screenshotEnabled = GameManager.IsScreenshotEnabled ();
+        GameManager.SetScreenshotEnabled (!screenshotEnabled);
+        screenshotX.SetActive (screenshotEnabled);
     }
 
     protected override void OnEnable() {

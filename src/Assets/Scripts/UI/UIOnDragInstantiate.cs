@@ -100,9 +100,9 @@ public class UIOnDragInstantiate<T> : MonoBehaviour where T:MonoBehaviour {
     #endregion
 
     public void CreateObject() {
-        T o = Instantiate (objectToSpawn);
+        T created = Instantiate (objectToSpawn);
         if (OnObjectCreated != null)
-            OnObjectCreated (o, this);
+            OnObjectCreated (created, this);
     }
 
     public virtual void EnableInteraction() {
