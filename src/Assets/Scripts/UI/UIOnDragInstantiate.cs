@@ -17,9 +17,9 @@ public class UIOnDragInstantiate<T> : MonoBehaviour where T:MonoBehaviour {
     private EventTrigger.Entry beginDragEntry;
 
     public static UIOnDragInstantiate<T>[] GetAllActiveInstances() {
-        UIOnDragInstantiate<T>[] array = new UIOnDragInstantiate<T>[active.Count];
-        active.CopyTo (array);
-        return array;
+        UIOnDragInstantiate<T>[] instances = new UIOnDragInstantiate<T>[active.Count];
+        active.CopyTo (instances);
+        return instances;
     }
 
     #region Setup
