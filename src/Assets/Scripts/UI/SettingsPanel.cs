@@ -23,9 +23,9 @@ public class SettingsPanel : ManagedWindow {
 	}
 
     public void ToggleScreenshot() {
-        bool x = GameManager.IsScreenshotEnabled ();
-        GameManager.SetScreenshotEnabled (!x);
-        screenshotX.SetActive (x);
+        bool screenshotEnabled = GameManager.IsScreenshotEnabled ();
+        GameManager.SetScreenshotEnabled (!screenshotEnabled);
+        screenshotX.SetActive (screenshotEnabled);
     }
 
     protected override void OnEnable() {
@@ -93,7 +93,7 @@ public class SettingsPanel : ManagedWindow {
             }
         }
         DestroyImmediate (GameSystems.self.gameObject);
-        DestroyImmediate (PersistentManager<MainMenuLoadingScreen>.self.gameObject);
+        DestroyImmediate (MainMenuLoadingScreen.self.gameObject);
     }
 
     public void OnResetProgressButtonClicked() {

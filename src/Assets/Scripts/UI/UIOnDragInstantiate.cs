@@ -17,9 +17,9 @@ public class UIOnDragInstantiate<T> : MonoBehaviour where T:MonoBehaviour {
     private EventTrigger.Entry beginDragEntry;
 
     public static UIOnDragInstantiate<T>[] GetAllActiveInstances() {
-        UIOnDragInstantiate<T>[] array = new UIOnDragInstantiate<T>[active.Count];
-        active.CopyTo (array);
-        return array;
+        UIOnDragInstantiate<T>[] instances = new UIOnDragInstantiate<T>[active.Count];
+        active.CopyTo (instances);
+        return instances;
     }
 
     #region Setup
@@ -100,9 +100,9 @@ public class UIOnDragInstantiate<T> : MonoBehaviour where T:MonoBehaviour {
     #endregion
 
     public void CreateObject() {
-        T o = Instantiate (objectToSpawn);
+        T created = Instantiate (objectToSpawn);
         if (OnObjectCreated != null)
-            OnObjectCreated (o, this);
+            OnObjectCreated (created, this);
     }
 
     public virtual void EnableInteraction() {
