@@ -39,10 +39,10 @@ public class Hint : MonoBehaviour {
 
     public void OnHintButtonClicked() {
         if (GameManager.RemoveHint (1)) {
-            PersistentManager<LevelManager>.findSelf.hintContent.gameObject.SetActive (true);
+            LevelManager.findSelf.hintContent.gameObject.SetActive (true);
             gameObject.SetActive(false);
         } else {
-            ShopManager.ShowPopup_BuyNewItem (PersistentManager<GameManager>.self.hintPack);
+            ShopManager.ShowPopup_BuyNewItem (GameManager.self.hintPack);
         }
     }
 }

@@ -48,8 +48,8 @@ public class DragableObject : MonoBehaviour {
     IEnumerator Start() {
         yield return new WaitForEndOfFrame();
         overlappingColor = new Color(1f, 1f, 1f, 0.5f);
-        if (GetComponent<Substance_Glass>() == null && PersistentManager<GameManager>.self) {
-            svgRenderer.transparentMaterial = PersistentManager<GameManager>.self.svgRendererFixMaterial;
+        if (GetComponent<Substance_Glass>() == null && GameManager.self) {
+            svgRenderer.transparentMaterial = GameManager.self.svgRendererFixMaterial;
         }
 
     }
@@ -111,7 +111,7 @@ public class DragableObject : MonoBehaviour {
         moveBegan = false;
         dragStartOffset = offset;
         UpdatePosition();
-        PersistentManager<TouchesManager>.findSelf.ResetDoubleTap();
+        TouchesManager.findSelf.ResetDoubleTap();
         if (OnDragStarted != null) {
             OnDragStarted(this);
         }
