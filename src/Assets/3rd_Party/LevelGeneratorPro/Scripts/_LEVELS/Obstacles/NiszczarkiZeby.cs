@@ -27,8 +27,7 @@ public class NiszczarkiZeby : MonoBehaviour
 
         tarcze.Sort((x,y) =>
         {
-            var aa = x.transform.position;
-            return aa.x.CompareTo(y.transform.position.x);
+            return x.transform.position.x.CompareTo(y.transform.position.x);
         });
 
         bPositions.Sort((x, y) =>
