@@ -67,10 +67,10 @@ public class Dragable : MonoBehaviour {
 
 
 	void Awake () {
-		var rb2D = GetComponent<BoxCollider2D>();
+		var boxCollider = GetComponent<BoxCollider2D>();
 
 		InitializeDragHandle();
-		rb2D.enabled = false;
+		boxCollider.enabled = false;
 		basePosition = transform.position;
 
 

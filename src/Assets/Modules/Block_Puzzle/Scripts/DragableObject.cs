@@ -182,9 +182,9 @@ public class DragableObject : MonoBehaviour {
     Vector3? CalculateNewPosition() {
         Touch? touch = TouchesManager.GetTouchByID(0);
         if (touch != null) {
-            var pos2 = InputUtility.ScreenToWorldPosZ0(touch.Value.position) - dragStartOffset;
-            pos2.x = Mathf.Clamp(pos2.x, minPosX, maxPosX);
-            return pos2;
+            var position = InputUtility.ScreenToWorldPosZ0(touch.Value.position) - dragStartOffset;
+            position.x = Mathf.Clamp(position.x, minPosX, maxPosX);
+            return position;
         }
         return null;
     }
@@ -202,8 +202,8 @@ public class DragableObject : MonoBehaviour {
             return;
         }
         if (Inputs.touchCount == 1) {
-            Vector3 screenPos = InputUtility.ScreenToWorldPosZ0(touch.position);
-            if (dragHandle.Contains(screenPos)) {
+            Vector3 worldPos = InputUtility.ScreenToWorldPosZ0(touch.position);
+            if (dragHandle.Contains(worldPos)) {
                 BeginMove(InputUtility.ScreenToWorldPosZ0(touch.position));
             }
         } else {

@@ -19,9 +19,9 @@ public class DropDetector : MonoBehaviour {
             return;
         }
 		if (destroyEverything){
-			var x = other.GetComponent<ColorToCube>();
-			if (x){
-				x.Explode();
+			var colorToCube = other.GetComponent<ColorToCube>();
+			if (colorToCube){
+				colorToCube.Explode();
 			}
 			Destroy(other.gameObject);
 			return;
