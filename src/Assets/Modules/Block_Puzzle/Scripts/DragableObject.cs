@@ -48,8 +48,8 @@ public class DragableObject : MonoBehaviour {
     IEnumerator Start() {
         yield return new WaitForEndOfFrame();
         overlappingColor = new Color(1f, 1f, 1f, 0.5f);
-        if (GetComponent<Substance_Glass>() == null && PersistentManager<GameManager>.self) {
-            svgRenderer.transparentMaterial = PersistentManager<GameManager>.self.svgRendererFixMaterial;
+        if (GetComponent<Substance_Glass>() == null && GameManager.self) {
+            svgRenderer.transparentMaterial = GameManager.self.svgRendererFixMaterial;
         }
 
     }
@@ -111,7 +111,7 @@ public class DragableObject : MonoBehaviour {
         moveBegan = false;
         dragStartOffset = offset;
         UpdatePosition();
-        PersistentManager<TouchesManager>.findSelf.ResetDoubleTap();
+        TouchesManager.findSelf.ResetDoubleTap();
         if (OnDragStarted != null) {
             OnDragStarted(this);
         }
@@ -182,9 +182,9 @@ public class DragableObject : MonoBehaviour {
     Vector3? CalculateNewPosition() {
         Touch? touch = TouchesManager.GetTouchByID(0);
         if (touch != null) {
-            var pos2 = InputUtility.ScreenToWorldPosZ0(touch.Value.position) - dragStartOffset;
-            pos2.x = Mathf.Clamp(pos2.x, minPosX, maxPosX);
-            return pos2;
+            var position = InputUtility.ScreenToWorldPosZ0(touch.Value.position) - dragStartOffset;
+            position.x = Mathf.Clamp(position.x, minPosX, maxPosX);
+            return position;
         }
         return null;
     }
@@ -202,8 +202,8 @@ public class DragableObject : MonoBehaviour {
             return;
         }
         if (Inputs.touchCount == 1) {
-            Vector3 screenPos = InputUtility.ScreenToWorldPosZ0(touch.position);
-            if (dragHandle.Contains(screenPos)) {
+            Vector3 worldPos = InputUtility.ScreenToWorldPosZ0(touch.position);
+            if (dragHandle.Contains(worldPos)) {
                 BeginMove(InputUtility.ScreenToWorldPosZ0(touch.position));
             }
         } else {
