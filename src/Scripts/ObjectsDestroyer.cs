@@ -15,8 +15,8 @@ public class ObjectsDestroyer : MonoBehaviour
 			DestroyImmediate(GameSystems.self.gameObject);
 		}
 
-		if (PersistentManager<MainMenuLoadingScreen>.self) {
-			DestroyImmediate(PersistentManager<MainMenuLoadingScreen>.self.gameObject);
+		if (MainMenuLoadingScreen.self) {
+			DestroyImmediate(MainMenuLoadingScreen.self.gameObject);
 		}
 
 		yield return null;

@@ -72,7 +72,7 @@ public class Polaroid : MonoBehaviour
 
 			ApplyWatermakrs(texWithWatermark);
 
-			PersistentManager<SocialManager>.findSelf.ShareTexture(description, texWithWatermark);
+			SocialManager.findSelf.ShareTexture(description, texWithWatermark);
 		} else {
 			Debug.LogWarning("Polaroid texture is null!");
 		}

@@ -35,7 +35,7 @@ public class HintContent : ManagedWindow
 	}
 	public void OnCloseButtonClicked()
 	{
-		PersistentManager<LevelManager>.findSelf.RestartLevel(true);
+		LevelManager.findSelf.RestartLevel(true);
 	}
 	public void SetSize(Vector2 size, Vector2 position)
 	{

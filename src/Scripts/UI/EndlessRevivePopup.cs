@@ -30,7 +30,7 @@ public class EndlessRevivePopup : MonoBehaviour
 
 	private void OnEnable()
 	{
-		diamondsCostText.text = PersistentManager<GameManager>.findSelf.endlessReviveCost.ToString().Replace('0', 'O');
+		diamondsCostText.text = GameManager.findSelf.endlessReviveCost.ToString().Replace('0', 'O');
 
 		if (GameManager.IsLowEndDevice()) {
 			reviveForVideoWidget.SetActive(false);
@@ -48,7 +48,7 @@ public class EndlessRevivePopup : MonoBehaviour
 
 	public void OnReviveForVideoButtonClicked()
 	{
-		if (PersistentManager<AdsManager>.findSelf.ShowVideo(() => {
+		if (AdsManager.findSelf.ShowVideo(() => {
 			gameObject.SetActive(false);
 
 			if (OnReviveResolved != null) {

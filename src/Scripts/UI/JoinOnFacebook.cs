@@ -9,7 +9,7 @@ public class JoinOnFacebook : MonoBehaviour
 		if (itemToUnlock != null) {
 			GameManager.UnlockItem(itemToUnlock.shopID);
 
-			Application.OpenURL(PersistentManager<GameManager>.findSelf.facebookProfileURL);
+			Application.OpenURL(GameManager.findSelf.facebookProfileURL);
 		}
 	}
 

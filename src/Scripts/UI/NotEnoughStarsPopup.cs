@@ -30,7 +30,7 @@ public class NotEnoughStarsPopup : ManagedWindow
 	{
 		base.OnEnable();
 
-		costText.text = PersistentManager<ShopManager>.findSelf.worldUnlockCost.ToString();
+		costText.text = ShopManager.findSelf.worldUnlockCost.ToString();
 	}
 
 	public void OnBuyButtonClicked()

@@ -54,7 +54,7 @@ public class OutOfDiamondsPopup : ManagedWindow
 	/// </summary>
 	public void OnFreeDiamondsClicked()
 	{
-		if (PersistentManager<AdsManager>.findSelf.ShowVideo(OnFinishedWatchingVideo, null)) {
+		if (AdsManager.findSelf.ShowVideo(OnFinishedWatchingVideo, null)) {
 			ShopManager.CloseAllPopups();
 		}
 	}

@@ -39,8 +39,8 @@ public class RemoveAllAdsPopup : ManagedWindow
 	{
 		base.OnDisable();
 
-		if (PersistentManager<AdsManager>.findSelf) {
-			PersistentManager<AdsManager>.findSelf.ShowInterstitial(null, null);
+		if (AdsManager.findSelf) {
+			AdsManager.findSelf.ShowInterstitial(null, null);
 		}
 	}
 }

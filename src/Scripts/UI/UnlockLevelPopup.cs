@@ -19,7 +19,7 @@ public class UnlockLevelPopup : ManagedWindow
 	{
 		targetLevel = levelName;
 
-		costText.text = PersistentManager<ShopManager>.findSelf.GetCostForLevel(levelName).ToString();
+		costText.text = ShopManager.findSelf.GetCostForLevel(levelName).ToString();
 	}
 
 
@@ -32,7 +32,7 @@ public class UnlockLevelPopup : ManagedWindow
 
 				if (autoLoad) {
 					if (targetLevel.StartsWith("sm_")) {
-						PersistentManager<GameManager>.self.LoadStarsModeMap(targetLevel);
+						GameManager.self.LoadStarsModeMap(targetLevel);
 					} else {
 						MainMenuLoadingScreen.LoadMap(targetLevel, 2);
 					}

@@ -16,8 +16,8 @@ public class UnlockMasterModePopup : MonoBehaviour
 			GameManager.UnlockMasterMode();
 
 			if (GameManager.IsMainMenuLoaded()) {
-				PersistentManager<MenusManager>.findSelf.gameModesPanel.gameObject.SetActive(false);
-				PersistentManager<MenusManager>.findSelf.gameModesPanel.gameObject.SetActive(true);
+				MenusManager.findSelf.gameModesPanel.gameObject.SetActive(false);
+				MenusManager.findSelf.gameModesPanel.gameObject.SetActive(true);
 
 				gameObject.SetActive(false);
 			}

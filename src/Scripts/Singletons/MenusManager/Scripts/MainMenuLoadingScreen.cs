@@ -11,9 +11,9 @@ public class MainMenuLoadingScreen : PersistentManager<MainMenuLoadingScreen>
 
     public static void LoadMap(string name, int index = 2, Action OnLoadingFinished = null)
     {
-        PersistentManager<MainMenuLoadingScreen>.self.loadingInfo.SetActive(false);
-        PersistentManager<MainMenuLoadingScreen>.self.StopAllCoroutines();
-        PersistentManager<MainMenuLoadingScreen>.self.StartCoroutine(PersistentManager<MainMenuLoadingScreen>.self.Loader(name, index, OnLoadingFinished));
+        self.loadingInfo.SetActive(false);
+        self.StopAllCoroutines();
+        self.StartCoroutine(self.Loader(name, index, OnLoadingFinished));
     }
 
     IEnumerator WaitUnsacledSeconds(float duration)
@@ -34,7 +34,7 @@ public class MainMenuLoadingScreen : PersistentManager<MainMenuLoadingScreen>
 
         yield return WaitUnsacledSeconds(0.3f);
 
-        PersistentManager<GameManager>.self.SetPauseState(false);
+        GameManager.self.SetPauseState(false);
         LevelManager.isRestarting   = false;
         LevelManager.levelToLoad    = name;
 
@@ -58,7 +58,7 @@ public class MainMenuLoadingScreen : PersistentManager<MainMenuLoadingScreen>
 
         overlayIn.SetActive(false);
         overlayOut.SetActive(true);
-        PersistentManager<MainMenuLoadingScreen>.self.loadingInfo.SetActive(false);
+        self.loadingInfo.SetActive(false);
 
         if(OnLoadingFinished != null)
             OnLoadingFinished();

@@ -111,9 +111,9 @@ public class MapLevelWidget : MonoBehaviour
 
             isLoading = true;
 
-            PersistentManager<LevelManager>.self.AssignNewRandomSeed();
+            LevelManager.self.AssignNewRandomSeed();
 
-            PersistentManager<GameManager>.findSelf.ResetLevelTries();
+            GameManager.findSelf.ResetLevelTries();
 
             MainMenuLoadingScreen.LoadMap(this.name);
         }

@@ -195,17 +195,17 @@ public class MenusManager : PersistentManager<MenusManager>
         HideSettings();
         HideMainMenu();
 
-        PersistentManager<ShopManager>.self.Open();
+        ShopManager.self.Open();
     }
 
     public void OnAchievementsButtonClicked()
     {
-        PersistentManager<SocialManager>.findSelf.ShowAchievements();
+        SocialManager.findSelf.ShowAchievements();
     }
 
     public void OnLeaderboardsButtonClicked()
     {
-        PersistentManager<SocialManager>.findSelf.ShowLeaderboards();
+        SocialManager.findSelf.ShowLeaderboards();
     }
 
     public void OnNoAdsButtonClicked()
