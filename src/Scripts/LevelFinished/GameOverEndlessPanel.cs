@@ -170,7 +170,7 @@ public class GameOverEndlessPanel : GameFinishedScreen
 
 		if (AdsManager.findSelf)
 		{
-			AdsManager.findSelf.ShowInterstitial(null, "oaisjd9siaidas");
+			AdsManager.findSelf.ShowInterstitial(null, AdsManager.INTERSITIAL_LOCATION_GAMEOVER);
 		}
 	}
 
