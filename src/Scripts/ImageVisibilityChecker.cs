@@ -61,14 +61,14 @@ public class ImageVisibilityChecker : MonoBehaviour
     void Update()
     {
         overlapper.GetWorldCorners(corners);
-        float minOverlapper, maxindooverlapper;
-        GetMinMaxY(corners, out minOverlapper, out maxindooverlapper);
+        float minOverlapper, maxOverlapper;
+        GetMinMaxY(corners, out minOverlapper, out maxOverlapper);
         for (int i = 0; i < images.Length; i++)
         {
             images[i].rectTransform.GetWorldCorners(corners);
             float minSecond, maxSecond;
             GetMinMaxY(corners, out minSecond, out maxSecond);
-            if (maxindooverlapper < minSecond || minOverlapper > maxSecond)
+            if (maxOverlapper < minSecond || minOverlapper > maxSecond)
             {
                 if (images[i].enabled)
                 {
