@@ -25,7 +25,7 @@ public class SpecialOfferPopup : ManagedWindow
 
 	public void SetOffPct(decimal pct)
 	{
-		offText.text = (pct * (decimal)100).ToString("0") + "%\nOFF";
+		offText.text = (pct * 100).ToString("0") + "%\nOFF";
 	}
 
 	public void ShowOffPrices()
