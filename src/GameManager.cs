@@ -77,7 +77,7 @@ public class GameManager : PersistentManager<GameManager>
     int[] ResolveStars(out bool newRecord, out int newStars, out int newDiamonds, out bool wasZeroStars)
     {
         //Current level stars record
-        int levelStarsRecord = GetLevelStarsRecord(PersistentManager<LevelManager>.self.loadedLevel);
+        int levelStarsRecord = GetLevelStarsRecord(LevelManager.self.loadedLevel);
 
         int starsCount = 0;
 
@@ -88,23 +88,23 @@ public class GameManager : PersistentManager<GameManager>
         }
         else
         {
-            starsCount = PersistentManager<TimeManager>.findSelf.GetCurrentStarsCount();
+            starsCount = TimeManager.findSelf.GetCurrentStarsCount();
             starsCount = Mathf.Clamp(starsCount, 1, 3);
         }
 
         wasZeroStars = starsCount == 0;
 
-        int levelIndex = PersistentManager<LevelManager>.findSelf.GetLevelIndex(LevelManager.levelToLoad) + 1;
+        int levelIndex = LevelManager.findSelf.GetLevelIndex(LevelManager.levelToLoad) + 1;
 
         float prizeMultiplier = PrizeMultiplier(levelIndex);
 
         int diamondsSummaryPreviousBest = 0;
         if (levelStarsRecord > 0)
-            diamondsSummaryPreviousBest = Mathf.FloorToInt(PersistentManager<LevelManager>.findSelf.diamondsForStars[levelStarsRecord - 1] * prizeMultiplier);
+            diamondsSummaryPreviousBest = Mathf.FloorToInt(LevelManager.findSelf.diamondsForStars[levelStarsRecord - 1] * prizeMultiplier);
 
         int diamondsSummaryCurrent = 0;
         if (starsCount > 0)
-            diamondsSummaryCurrent = Mathf.FloorToInt(PersistentManager<LevelManager>.findSelf.diamondsForStars[starsCount - 1] * prizeMultiplier);
+            diamondsSummaryCurrent = Mathf.FloorToInt(LevelManager.findSelf.diamondsForStars[starsCount - 1] * prizeMultiplier);
 
         if (currentGameMode != null)
         {
@@ -157,7 +157,7 @@ public class GameManager : PersistentManager<GameManager>
 
         if (newRecord)
         {
-            GameManager.SetLevelStarsRecord(PersistentManager<LevelManager>.self.loadedLevel, starsCount);
+            GameManager.SetLevelStarsRecord(LevelManager.self.loadedLevel, starsCount);
         }
 
         newStars = starsCount - levelStarsRecord;
@@ -169,7 +169,7 @@ public class GameManager : PersistentManager<GameManager>
     {
         int totalStars = GetTotalStarsCount();
 
-        foreach (var item in PersistentManager<LevelManager>.findSelf.gameWorlds)
+        foreach (var item in LevelManager.findSelf.gameWorlds)
         {
             if (IsWorldUnlocked(item.id) == false)
             {
@@ -218,7 +218,7 @@ public class GameManager : PersistentManager<GameManager>
                 AddDiamonds(item, true);
             }
 
-            int levelIndex = PersistentManager<LevelManager>.findSelf.GetLevelIndex(LevelManager.levelToLoad);
+            int levelIndex = LevelManager.findSelf.GetLevelIndex(LevelManager.levelToLoad);
 
             bool firstLevelTime = IsLevelFinished(LevelManager.levelToLoad);
 
@@ -229,11 +229,11 @@ public class GameManager : PersistentManager<GameManager>
             int nextMapIndex = (levelIndex + 1);
             print("nextMapIndex: " + nextMapIndex);
 
-            PersistentManager<LevelManager>.findSelf.UnlockMapIfPossible(nextMapIndex);
+            LevelManager.findSelf.UnlockMapIfPossible(nextMapIndex);
 
             if (currentGameMode == null)
             {
-                foreach (var item in PersistentManager<LevelManager>.self.gameWorlds)
+                foreach (var item in LevelManager.self.gameWorlds)
                 {
                     if (item.maps[item.maps.Count - 1] == LevelManager.levelToLoad)
                     {
@@ -278,16 +278,16 @@ public class GameManager : PersistentManager<GameManager>
                                 break;
                         }
 
-                        PersistentManager<SocialManager>.findSelf.UnlockAchievement(achievementCode);
+                        SocialManager.findSelf.UnlockAchievement(achievementCode);
 
                         break;
                     }
                 }
             }
 
-            if (PersistentManager<LevelManager>.findSelf.loadedLevel.StartsWith("xms_"))
+            if (LevelManager.findSelf.loadedLevel.StartsWith("xms_"))
             {
-                var allxmmaps = PersistentManager<LevelManager>.findSelf.GetAllXMassMaps();
+                var allxmmaps = LevelManager.findSelf.GetAllXMassMaps();
                 bool xmassc = true;
 
                 foreach (var item in allxmmaps)
@@ -301,14 +301,14 @@ public class GameManager : PersistentManager<GameManager>
 
                 if (xmassc)
                 {
-                    PersistentManager<SocialManager>.findSelf.UnlockAchievement("<ACHIEVEMENT_ID_XMASS>");
+                    SocialManager.findSelf.UnlockAchievement("<ACHIEVEMENT_ID_XMASS>");
                 }
 
             }
 
             //submit score to leaderboards...
-            PersistentManager<SocialManager>.findSelf.SubmitLeaderboardScore_Levels();
-            PersistentManager<SocialManager>.findSelf.SubmitLeaderboardScore_Stars();
+            SocialManager.findSelf.SubmitLeaderboardScore_Levels();
+            SocialManager.findSelf.SubmitLeaderboardScore_Stars();
 
             if (!firstLevelTime)
             {
@@ -316,7 +316,7 @@ public class GameManager : PersistentManager<GameManager>
 
                 var analyticsData = new Dictionary<string, object> {
                 { "levelID", LevelManager.levelToLoad },
-                { "time" , PersistentManager<TimeManager>.findSelf.timeElapsed },
+                { "time" , TimeManager.findSelf.timeElapsed },
                 { "tries" , currentLevelTries }
             };
 
@@ -512,7 +512,7 @@ public class GameManager : PersistentManager<GameManager>
     {
         if (itemsCreated == 0)
         {
-            PersistentManager<TimeManager>.self.StartCounting();
+            TimeManager.self.StartCounting();
         }
 
         SoundManager.PlayRandomSoundVariation("03_select_from_top_bar", 1, 4);
@@ -544,16 +544,16 @@ public class GameManager : PersistentManager<GameManager>
             if (GameUI.findSelf.hintWidget)
                 GameUI.findSelf.hintWidget.SetActive(false);
 
-            if (PersistentManager<LevelManager>.findSelf.hintContent)
+            if (LevelManager.findSelf.hintContent)
             {
-                PersistentManager<LevelManager>.findSelf.hintContent.gameObject.SetActive(false);
+                LevelManager.findSelf.hintContent.gameObject.SetActive(false);
             }
 
             lastConfirmedObject = dragable;
 
             countdownCollision = false;
 
-            PersistentManager<TimeManager>.self.StopCounting();
+            TimeManager.self.StopCounting();
         }
         else
         {
@@ -669,7 +669,7 @@ public class GameManager : PersistentManager<GameManager>
 
             var analyticsData = new Dictionary<string, object> {
                 { "levelID", LevelManager.levelToLoad },
-                { "time" , PersistentManager<TimeManager>.findSelf.timeElapsed }
+                { "time" , TimeManager.findSelf.timeElapsed }
                 };
 
             UnityEngine.Analytics.Analytics.CustomEvent(eventName, analyticsData);
@@ -726,16 +726,16 @@ public class GameManager : PersistentManager<GameManager>
             if (GameUI.findSelf.hintWidget)
                 GameUI.findSelf.hintWidget.SetActive(false);
 
-            if (PersistentManager<LevelManager>.findSelf.hintContent)
+            if (LevelManager.findSelf.hintContent)
             {
-                PersistentManager<LevelManager>.findSelf.hintContent.RestoreRenderersState();
-                PersistentManager<LevelManager>.findSelf.hintContent.gameObject.SetActive(false);
+                LevelManager.findSelf.hintContent.RestoreRenderersState();
+                LevelManager.findSelf.hintContent.gameObject.SetActive(false);
             }
 
             StartCoroutine(GameOverCoordinator(otherGO));
         }
 
-        PersistentManager<TimeManager>.self.StopCounting();
+        TimeManager.self.StopCounting();
         GameUI.findSelf.countdownTimer.gameObject.SetActive(false);
     }
 
@@ -852,12 +852,12 @@ public class GameManager : PersistentManager<GameManager>
         ShopManager.CloseAllPopups();
         UnlockItem(PrefsPath.noAdsKey);
 
-        PersistentManager<ShopManager>.findSelf.removeAllAdsPopup.gameObject.SetActive(false);
+        ShopManager.findSelf.removeAllAdsPopup.gameObject.SetActive(false);
 
         if (IsMainMenuLoaded())
         {
-            PersistentManager<MainMenu>.findSelf.Initialize();
-            PersistentManager<MenusManager>.findSelf.Initialize();
+            MainMenu.findSelf.Initialize();
+            MenusManager.findSelf.Initialize();
         }
     }
     public static bool IsNoAdsEnabled()
@@ -892,13 +892,13 @@ public class GameManager : PersistentManager<GameManager>
                 item.InitializeMaps();
             }
 
-            PersistentManager<MenusManager>.findSelf.Initialize();
-            PersistentManager<MapsManager>.findSelf.Initialize();
+            MenusManager.findSelf.Initialize();
+            MapsManager.findSelf.Initialize();
         }
 
         CloudManager.SavePlayerDataToCloud(false);
 
-        PersistentManager<ShopManager>.findSelf.unlockAllLevelsPopup.gameObject.SetActive(false);
+        ShopManager.findSelf.unlockAllLevelsPopup.gameObject.SetActive(false);
     }
 
     public static void UnlockAllCutters()
@@ -907,13 +907,13 @@ public class GameManager : PersistentManager<GameManager>
 
         UnlockItem(PrefsPath.allCuttersKey);
 
-        foreach (var item in PersistentManager<GameManager>.self.przecinaki)
+        foreach (var item in GameManager.self.przecinaki)
         {
             UnlockItem(item.shopID);
         }
 
-        PersistentManager<ShopManager>.findSelf.unlockAllCuttersPopup.gameObject.SetActive(false);
-        PersistentManager<ShopManager>.findSelf.Initialize();
+        ShopManager.findSelf.unlockAllCuttersPopup.gameObject.SetActive(false);
+        ShopManager.findSelf.Initialize();
     }
 
     public static void UnlockAllMusic()
@@ -922,13 +922,13 @@ public class GameManager : PersistentManager<GameManager>
 
         UnlockItem(PrefsPath.allMusicKey);
 
-        foreach (var item in PersistentManager<GameManager>.self.musicItems)
+        foreach (var item in GameManager.self.musicItems)
         {
             UnlockItem(item.shopID);
         }
 
-        PersistentManager<ShopManager>.findSelf.unlockAllMusicPopup.gameObject.SetActive(false);
-        PersistentManager<ShopManager>.findSelf.Initialize();
+        ShopManager.findSelf.unlockAllMusicPopup.gameObject.SetActive(false);
+        ShopManager.findSelf.Initialize();
     }
 
     public static void UnlockAllStuff()
@@ -973,7 +973,7 @@ public class GameManager : PersistentManager<GameManager>
 
             var analyticsData = new Dictionary<string, object> {
                 { "levelID", LevelManager.levelToLoad },
-                { "time" , PersistentManager<TimeManager>.findSelf.timeElapsed },
+                { "time" , TimeManager.findSelf.timeElapsed },
                 { "tries" , currentLevelTries }
                 };
 
@@ -1073,7 +1073,7 @@ public class GameManager : PersistentManager<GameManager>
     {
         if (ObscuredPrefs.HasKey(PrefsPath.cutterSelected) == false)
         {
-            ObscuredPrefs.SetString(PrefsPath.cutterSelected, PersistentManager<GameManager>.self.przecinaki[0].name);
+            ObscuredPrefs.SetString(PrefsPath.cutterSelected, GameManager.self.przecinaki[0].name);
         }
 
         return ObscuredPrefs.GetString(PrefsPath.cutterSelected);
@@ -1083,9 +1083,9 @@ public class GameManager : PersistentManager<GameManager>
     {
         string name = GetSelectedCutterID();
 
-        if (PersistentManager<GameManager>.self.przecinakiDict.ContainsKey(name))
+        if (GameManager.self.przecinakiDict.ContainsKey(name))
         {
-            return PersistentManager<GameManager>.self.przecinakiDict[name].Value;
+            return GameManager.self.przecinakiDict[name].Value;
         }
 
         return 0;
@@ -1167,7 +1167,7 @@ public class GameManager : PersistentManager<GameManager>
         {
             Debug.Log("recalculating stars");
 
-            var allLevels = PersistentManager<LevelManager>.findSelf.jsonlevels;
+            var allLevels = LevelManager.findSelf.jsonlevels;
 
             shouldRecalculateStars = allLevels.Count == 0;
 
@@ -1189,7 +1189,7 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetTotalFinishedLevelsCount()
     {
-        var allLevels = PersistentManager<LevelManager>.findSelf.jsonlevels;
+        var allLevels = LevelManager.findSelf.jsonlevels;
 
         int count = 0;
 
@@ -1206,7 +1206,7 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetLevelCount_Classic()
     {
-        var allWorlds = PersistentManager<LevelManager>.findSelf.gameWorlds;
+        var allWorlds = LevelManager.findSelf.gameWorlds;
 
         int count = 0;
 
@@ -1220,7 +1220,7 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetTotalFinishedLevelsCount_Classic()
     {
-        var allWorlds = PersistentManager<LevelManager>.findSelf.gameWorlds;
+        var allWorlds = LevelManager.findSelf.gameWorlds;
         int count = 0;
 
         foreach (var item in allWorlds)
@@ -1237,14 +1237,14 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetLevelCount_Master()
     {
-        var all = PersistentManager<LevelManager>.findSelf.GetAllMasterModeMaps();
+        var all = LevelManager.findSelf.GetAllMasterModeMaps();
 
         return all.Count;
     }
 
     public static int GetTotalFinishedLevelsCount_Master()
     {
-        var allMaps = PersistentManager<LevelManager>.findSelf.GetAllMasterModeMaps();
+        var allMaps = LevelManager.findSelf.GetAllMasterModeMaps();
 
         int count = 0;
 
@@ -1260,14 +1260,14 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetLevelCount_Stars()
     {
-        var all = PersistentManager<LevelManager>.findSelf.GetAllCollectableMaps();
+        var all = LevelManager.findSelf.GetAllCollectableMaps();
 
         return all.Count;
     }
 
     public static int GetTotalFinishedLevelsCount_Stars()
     {
-        var allMaps = PersistentManager<LevelManager>.findSelf.GetAllCollectableMaps();
+        var allMaps = LevelManager.findSelf.GetAllCollectableMaps();
 
         int count = 0;
 
@@ -1282,7 +1282,7 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetTotalFinishedLevelsCount_XMass()
     {
-        var allMaps = PersistentManager<LevelManager>.findSelf.GetAllXMassMaps();
+        var allMaps = LevelManager.findSelf.GetAllXMassMaps();
 
         int count = 0;
 
@@ -1297,7 +1297,7 @@ public class GameManager : PersistentManager<GameManager>
 
     public static int GetLevelCount_XMass()
     {
-        var all = PersistentManager<LevelManager>.findSelf.GetAllXMassMaps();
+        var all = LevelManager.findSelf.GetAllXMassMaps();
 
         return all.Count;
     }
