@@ -287,19 +287,19 @@ public class GameManager : PersistentManager<GameManager>
 
             if (LevelManager.findSelf.loadedLevel.StartsWith("xms_"))
             {
-                var allxmmaps = LevelManager.findSelf.GetAllXMassMaps();
-                bool xmassc = true;
+                var allXMassMaps = LevelManager.findSelf.GetAllXMassMaps();
+                bool allXMassFinished = true;
 
-                foreach (var item in allxmmaps)
+                foreach (var item in allXMassMaps)
                 {
                     if (IsLevelFinished(item.name) == false)
                     {
-                        xmassc = false;
+                        allXMassFinished = false;
                         break;
                     }
                 }
 
-                if (xmassc)
+                if (allXMassFinished)
                 {
                     SocialManager.findSelf.UnlockAchievement("<ACHIEVEMENT_ID_XMASS>");
                 }
@@ -334,9 +334,9 @@ public class GameManager : PersistentManager<GameManager>
 
         GameUI.findSelf.countdownTimer.gameObject.SetActive(false);
 
-        var dragables = FindObjectsOfType<Collider2D>();
-        Bounds bounds = new Bounds(dragables[0].transform.position, Vector3.zero);
-        foreach (var item in dragables)
+        var colliders = FindObjectsOfType<Collider2D>();
+        Bounds bounds = new Bounds(colliders[0].transform.position, Vector3.zero);
+        foreach (var item in colliders)
         {
             if (item.tag == "Dropable" || item.tag == "Stand")
             {
