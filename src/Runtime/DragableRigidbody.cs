@@ -164,7 +164,6 @@ public class DragableRigidbody : Dragable
 	protected override void OnDragFinished()
 	{
 		base.OnDragFinished();
-		var overlapping = isOverlapping;
 	}
 
 
