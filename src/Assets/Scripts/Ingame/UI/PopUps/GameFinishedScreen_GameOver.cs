@@ -87,7 +87,7 @@ public class GameFinishedScreen_GameOver : GameFinishedScreen
         totalEnables++;
         if (!GameManager.IsNoAdsEnabled() && (totalEnables > 1) && PersistentManager<AdsManager>.findSelf)
         {
-            PersistentManager<AdsManager>.findSelf.ShowInterstitial(null, "oaisjd9siaidas");
+            AdsManager.findSelf.ShowInterstitial(null, AdsManager.INTERSITIAL_LOCATION_GAMEOVER);
         }
     }
 
